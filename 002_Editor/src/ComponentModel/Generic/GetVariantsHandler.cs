@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Editor.ComponentModel.Generic {
+/// <summary>
+/// Called on demand, so the list of choices can change between calls.
+/// </summary>
+public delegate IList<T> GetVariantsHandler<T>();
+
+}

@@ -1,0 +1,1 @@
+namespace Editor.ComponentModel { public delegate void PropertySpecEventHandler(object sender, PropertySpecEventArgs e); }

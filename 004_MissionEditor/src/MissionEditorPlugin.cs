@@ -1,0 +1,64 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using Editor;
+using MissionEditor.JavaClasses;
+using MissionEditor.LoadSave;
+using MissionEditor.MissionEditor_Logic;
+using MissionEditor.Objects;
+using MissionEditor.Options;
+using MissionEditor.Forms;
+using MissionEditor.EditorLogic.Commands;
+using MissionEditor.ActionRecord;
+
+
+
+namespace MissionEditor
+{
+    /// <summary>
+    /// Plugin entry point: creates the editor control and passes its menu to the host.
+    /// </summary>
+    public class MissionEditorPlugin : Plugin
+    {
+        private MissionEditor.Forms.MissionEditorControl _control;
+        /// <summary>
+        /// Static, so all plugin instances share one set of options.
+        /// </summary>
+        public static MissionEditorOptions Options = new MissionEditorOptions();
+
+        public MissionEditorPlugin()
+            : base()
+        {
+            info.Name = "MissionEditor";
+            info.Description = "Editor of missions";
+        }
+
+        #region public properties ==================================================
+
+        public MissionEditor.Forms.MissionEditorControl MainWin
+        {
+            get { return _control; }
+        }
+
+        #endregion
+
+        public override Control CreatePluginWindow(Control parent)
+        {
+            _control = new MissionEditor.Forms.MissionEditorControl();
+            _control.Dock = DockStyle.Fill;
+
+            parent.Controls.Add(_control);
+            parent.Text = "MissionEditor";
+
+            return _control;
+        }
+
+        /// <summary>
+        /// Valid only after CreatePluginWindow, because the control is created there.
+        /// </summary>
+        public override Menu GetMenu()
+        {
+            return _control.GetMenu();
+        }
+    }
+}

@@ -125,7 +125,7 @@ namespace CampaignEditor
         }
 
         private const string BriefingRoot = "Briefing";
-        private static Serializer_TextTable serializer = new Serializer_TextTable();
+        private static Serializer_TextWithTabs serializer = new Serializer_TextWithTabs();
 
         private string m_fileName;
 

@@ -610,7 +610,7 @@ namespace CampaignEditor
 			}
 			// The text table is loaded even when the XML could not be read; the return value
 			// reflects only the XML.
-			new Serializer_TextTable().LoadFromFile( FileNameTexts, _table );
+			new Serializer_TextWithTabs().LoadFromFile( FileNameTexts, _table );
 			return ret;
 		}
 		public bool LoadFromFile( string fileName)
@@ -738,7 +738,7 @@ namespace CampaignEditor
 			{
 				if (FileNameTexts != null)
 				{
-					new Serializer_TextTable().SaveToFile(FileNameTexts, _table);
+					new Serializer_TextWithTabs().SaveToFile(FileNameTexts, _table);
 				}
 			}
 			catch (UnauthorizedAccessException ex)

@@ -18,7 +18,6 @@ using Editor.JavaClasses;
 using Editor.Utils;
 using Editor.Xml;
 using MissionEditor.EditorLogic;
-using MissionEditor.ObjectInspector;
 
 namespace CampaignEditor
 {
@@ -250,7 +249,7 @@ namespace CampaignEditor
                 // new campaign
                 campaign.SID.SetValue(dirname, false);
                 // A new user campaign always starts with the Allies country and CAMPAIGN type.
-                campaign.UserCampaignCountry.Value = Country.CountryAllies.ToString();
+                campaign.UserCampaignCountry.Value = Country.USA.ToString();
                 _campaigns.Add(campaign);
                 SetStructureChanged();
 

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using Editor;
-using Editor.Export;
 using Editor.Configuration;
 
 namespace CampaignEditor

@@ -8,15 +8,12 @@ using System.Xml;
 
 using Editor;
 using Editor.Xml;
-using Editor.Config;
 using Editor.Localization;
-using Editor.UndoManager;
 
 using System.IO;
 
 using Editor.ComponentModel;
 using Editor.ComponentModel.Property;
-using Editor.ComponentModel.Collections.Generic;
 
 using System.Collections;
 using System.Text;

@@ -8,10 +8,7 @@ using Editor.Utils;
 
 using Editor.Configuration.WW2Project;
 using Editor.Localization;
-using Editor.Op.Localize;
-using Editor.Op.ObjectProperties;
 using Editor.SectFile;
-using Editor.WW2Document;
 
 namespace Editor
 {

@@ -19,9 +19,9 @@ namespace Editor
 		public void UpdatePluginTree() {
 			pluginLoadInfo.Clear();
 
-			// Only these two modules, resolved against the current working folder, are searched; a
+			// Only these modules, resolved against the current working folder, are searched; a
 			// load failure is logged and the next module is tried.
-			string[] files = new string[] { "missioneditor.dll", "campaigneditor.dll" };
+			string[] files = new string[] { "EditorLib.dll", "missioneditor.dll", "campaigneditor.dll" };
 
 			foreach (string file in files) {
 				try {
@@ -69,7 +69,7 @@ namespace Editor
 		/// Writes every known plugin in the current list order; the written order becomes the load
 		/// order on the next start.
 		/// </summary>
-		protected void SaveConfig(string pluginsConfig) {
+		public void SaveConfig(string pluginsConfig) {
 			if (!UtilsUnsorted.MakeWritable(pluginsConfig)) {
 				return;
 			}
@@ -123,7 +123,7 @@ namespace Editor
 
 
 			//order list
-			XmlNodeList nodes = UtilsUnsorted.GetXmlNodeList(pluginsConfig, "plugins", "plugin");
+			XmlNodeList nodes = Editor.Xml.Xml.GetXmlNodeList(pluginsConfig, "plugins", "plugin");
 			int loadOrder = 0;
 			foreach (XmlNode xmlNode in nodes){
 				XmlAttribute m_className = xmlNode.Attributes["module"];

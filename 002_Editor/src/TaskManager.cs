@@ -11,10 +11,7 @@ using Editor.Utils;
 using System.Windows.Forms;
 using Editor.Configuration.WW2Project;
 using Editor.Localization;
-using Editor.Op.Localize;
-using Editor.Op.ObjectProperties;
 using Editor.SectFile;
-using Editor.WW2Document;
 using Editor.Configuration; 
 
 namespace Editor

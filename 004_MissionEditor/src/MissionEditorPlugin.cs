@@ -1,15 +1,12 @@
+using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
 using Editor;
-using MissionEditor.JavaClasses;
-using MissionEditor.LoadSave;
-using MissionEditor.MissionEditor_Logic;
 using MissionEditor.Objects;
 using MissionEditor.Options;
 using MissionEditor.Forms;
 using MissionEditor.EditorLogic.Commands;
-using MissionEditor.ActionRecord;
 
 
 
@@ -49,6 +46,9 @@ namespace MissionEditor
 
             parent.Controls.Add(_control);
             parent.Text = "MissionEditor";
+
+            // "editor.exe -campaign C -mission M" opens that mission once the window is shown.
+            _control.Load += delegate { _control.OpenFromCommandLine(Environment.GetCommandLineArgs()); };
 
             return _control;
         }

@@ -8,16 +8,17 @@ namespace Editor.Commands
 	public interface ICommandEnv
 	{
 		/// <summary>
-		/// The command will be Done and added to the undoRedo list
+		/// The command will be Done and added to the undoRedo list; execImmediately is passed on
+		/// to the command as its notifyUI flag.
 		/// </summary>
-		object Do( ICommand command, bool notifyUI );
+		object Do( ICommand command, bool execImmediately );
 
 		/// <summary>
 		/// The command will be Done and added to the undoRedo list
 		/// with command.Undo called when user calls Do and
 		/// command.Do called when user calls Undo.
 		/// </summary>
-		object DoInversed(ICommand command, bool notifyUI);
+		object DoInversed(ICommand command, bool execImmediately);
 
 		/// <summary>
 		/// Undo and Redo take no notifyUI argument, unlike ICommand.Do and ICommand.Undo.

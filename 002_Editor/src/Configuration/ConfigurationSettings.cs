@@ -30,7 +30,7 @@ internal static class ConfigurationSettings
             IOptions options = OptionFactoryImpl.Instance.CreateOptions(configFileName);
             if (File.Exists(configFileName))
             {
-                XmlDocument document = UtilsUnsorted.ReadXmlDocument(Path.GetFullPath(configFileName));
+                XmlDocument document = Editor.Xml.Xml.ReadXmlDocument(Path.GetFullPath(configFileName));
                 if (document != null)
                 {
                     XmlElement element = Editor.Xml.Xml.GetXmlElement(document, sectionName);

@@ -295,7 +295,7 @@ internal class OptionFactoryImpl : IOptionFactory {
 			doc.Load(fileName);
 			xmlRoot = Xml.Xml.GetXmlElement( doc, "configuration" );
 			if( xmlRoot != null ) {
-				XmlElement options2 = UtilsUnsorted.FindXmlElement( xmlRoot, "options" );
+				XmlElement options2 = Xml.Xml.GetXmlElement( xmlRoot, "options" );
 				if( options2 != null ) {
 					// Only the old options element is replaced. The rest of an existing file is
 					// kept.
@@ -311,7 +311,7 @@ internal class OptionFactoryImpl : IOptionFactory {
 
 		// store section
 		XmlElement configSections = 
-			UtilsUnsorted.FindXmlElement( xmlRoot, "configSections" );
+			Xml.Xml.GetXmlElement( xmlRoot, "configSections" );
 		// The section handler is registered only once per file.
 		if( configSections == null ) {
 			configSections = doc.CreateElement("configSections");
@@ -346,7 +346,7 @@ internal class OptionFactoryImpl : IOptionFactory {
 
 	public static string UserConfigFileName {
 		get {
-			return Path.Combine(@"settings\", @"user.config");
+			return Path.Combine("settings", "user.config");
 		}
 	}
 

@@ -11,7 +11,7 @@ namespace Editor.Configuration
     /// base implemenation of IOptions
     /// it holds IOptions hierarchy of categories and options
     /// </summary>
-    internal class OptionsImpl : IOptions, IDocument
+    public class OptionsImpl : IOptions, IDocument
     {
         protected internal string name;
         protected internal IOptions parent;

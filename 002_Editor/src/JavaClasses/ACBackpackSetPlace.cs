@@ -1,5 +1,4 @@
 using Editor.SectFile;
-using Editor.EntityTree.Entity;
 
 namespace Editor.JavaClasses {
   /// <summary>

@@ -6,7 +6,6 @@ using Editor.Configuration.WW2Project;
 using Editor.SectFile;
 using Editor.UI;
 using Editor.Utils;
-using Editor.Resources;
 
 namespace Editor.JavaClasses {
 	/// <summary>

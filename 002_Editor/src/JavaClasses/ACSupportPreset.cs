@@ -6,10 +6,7 @@ using Editor.Conditions;
 using Editor.Configuration.WW2Project;
 using Editor.Configuration; 
 using Editor.Localization;
-using Editor.Op.Localize;
-using Editor.Op.ObjectProperties;
 using Editor.SectFile;
-using Editor.WW2Document;
 using Editor.Xml;
 
 using Editor.Utils;

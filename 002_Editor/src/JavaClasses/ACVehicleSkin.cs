@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Editor.SectFile;
 using Editor.Utils;
-using Editor.Collections;
 
 namespace Editor.JavaClasses
 {

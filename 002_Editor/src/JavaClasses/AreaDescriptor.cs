@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Editor;
 using Editor.Utils;
-using Editor.Resources;
 
 namespace Editor.JavaClasses {
 	/// <summary>

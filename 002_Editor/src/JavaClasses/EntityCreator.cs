@@ -5,11 +5,7 @@ using System.Windows.Forms;
 using Editor.SectFile;
 
 using Editor.JavaClasses;
-using Editor.JavaClasses.ScriptEngine;
-using Editor.JavaClasses.Missions.MCommands;
 
-using Editor.EntityTree;
-using Editor.EntityWidget;
 
 namespace Editor.JavaClasses {
   /// <summary>

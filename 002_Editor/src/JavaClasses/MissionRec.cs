@@ -4,8 +4,6 @@ using System.Collections;
 using Editor.SectFile;
 using Editor.Configuration.WW2Project;
 using Editor.Features;
-using Editor.JavaClasses.GameEffects;
-using Editor.JavaClasses.ScriptEngine;
 
 namespace Editor.JavaClasses {
   /// <summary>
@@ -24,7 +22,7 @@ namespace Editor.JavaClasses {
     private bool _isTemporary;
     private string _dirName;
     private string _fullName;
-    private Country _country = null;
+    private Country _country;
     private string _description;
     private string _layer;
     private int    _number;

@@ -135,7 +135,7 @@ namespace Editor.JavaClasses {
     private static StreamReader Launch(string cmdParams) {
       using (System.Diagnostics.Process pr = new System.Diagnostics.Process()) {
         System.Diagnostics.ProcessStartInfo prInfo = pr.StartInfo;
-        prInfo.FileName = Path.Combine(WW2Options.Instance.Path.WW2_DATA, COMPILER_PROGRAM);
+        prInfo.FileName = Path.GetFullPath(Path.Combine(WW2Options.Instance.Path.WW2_DATA, COMPILER_PROGRAM));
         // The leading space keeps the arguments separated even when the prefix is empty.
         prInfo.Arguments = " " + cmdParams;
         prInfo.RedirectStandardOutput = true;

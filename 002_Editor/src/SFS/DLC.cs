@@ -51,7 +51,8 @@ namespace Editor.SFS
 		public static Object getEntityGUID(string  entityPath )
 		{
 
-			string fileName = entityPath + "/~$__entity_guid.dlc";
+			// The entity is named by its game file id (JavaPath.Prepare), the form of its folder on disk.
+			string fileName = System.IO.Path.Combine(Editor.Configuration.WW2Project.WW2Options.Instance.Path.WW2_DATA, Editor.JavaClasses.JavaPath.Prepare(entityPath) + "/~$__entity_guid.dlc");
 			string s_GUID = "";
 			if(SFSStream.Exists(fileName)) 
 			{

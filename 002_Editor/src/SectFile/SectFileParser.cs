@@ -198,6 +198,14 @@ namespace Editor.SectFile
 			return _result;
 		}
 
+		/// <summary>
+		/// Null when the key or the section is missing.
+		/// </summary>
+		public static string GetString(ISection section, string KeyName)
+		{
+			return GetString(section, KeyName, null);
+		}
+
 		public static bool GetBool(ISection section, string KeyName, bool defaultValue)
 		{
 			bool _result = defaultValue;
@@ -316,6 +324,11 @@ namespace Editor.SectFile
 			return StringArrayFromString(s);
 		}
 
+		public static string[] GetStringArray(ISection section, string KeyName)
+		{
+			return GetStringArray(section, KeyName, null);
+		}
+
 		public static int[] GetIntArray(ISection section, string KeyName, int[] defaultValue)
 		{
 			int[] _result = defaultValue;
@@ -370,6 +383,11 @@ namespace Editor.SectFile
 					e);
 			}
 			return _result;
+		}
+
+		public static float[] GetFloatArray(ISection section, string KeyName)
+		{
+			return GetFloatArray(section, KeyName, null);
 		}
 
 		public static string[] GetValues(ISection section, Editor.Conditions.IStringCondition condition, string[] defaultValue)

@@ -182,7 +182,7 @@ namespace Editor.Utils
         /// True when all three cross products are non-negative. That holds only for one winding of
         /// the corners, so the caller orders them first.
         /// </summary>
-        private bool checkTriangle(PointF point, float x0, float y0, float x1, float y1, float x2, float y2)
+        private bool checkTriangle(System.Drawing.PointF point, float x0, float y0, float x1, float y1, float x2, float y2)
         {
             return ((point.X - x0) * (y0 - y1) - (point.Y - y0) * (x0 - x1) >= 0 &&
                     (point.X - x1) * (y1 - y2) - (point.Y - y1) * (x1 - x2) >= 0 &&
@@ -193,7 +193,7 @@ namespace Editor.Utils
         /// Checks the orientation, then swaps the last two corners so checkTriangle always sees one
         /// consistent winding. Points on an edge count as inside.
         /// </summary>
-        private bool isPointInTriangle(PointF point, float x0, float y0, float x1, float y1, float x2, float y2)
+        private bool isPointInTriangle(System.Drawing.PointF point, float x0, float y0, float x1, float y1, float x2, float y2)
         {
             if ((x0 - x1) * (y2 - y1) > (y0 - y1) * (x2 - x1))
                 return checkTriangle(point, x0, y0, x2, y2, x1, y1);
@@ -205,7 +205,7 @@ namespace Editor.Utils
         /// Splits the quad along the diagonal 0-2. This is exact only for a convex quad with
         /// corners in order.
         /// </summary>
-        public bool isPointInQuadrilateral(PointF point)
+        public bool isPointInQuadrilateral(System.Drawing.PointF point)
         {
             return (isPointInTriangle(point, X0, Y0, X1, Y1, X2, Y2) ||
                     isPointInTriangle(point, X0, Y0, X2, Y2, X3, Y3));
@@ -215,12 +215,12 @@ namespace Editor.Utils
         /// Returns one shared PointF field. Because PointF is a struct, the caller receives a copy,
         /// so a later call cannot change an earlier result.
         /// </summary>
-        private PointF tmpPoint = new PointF();
+        private System.Drawing.PointF tmpPoint = new System.Drawing.PointF();
         /// <summary>
         /// Returns the centre of the bounding box, not the average of the corners. For example,
         /// corners at x 0, 0, 10 and 2 give a centre x of 5.
         /// </summary>
-        public PointF getCenterPoint()
+        public System.Drawing.PointF getCenterPoint()
         {
             float minX = Single.MaxValue;
             float minY = Single.MaxValue;

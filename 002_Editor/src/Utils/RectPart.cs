@@ -9,11 +9,11 @@ namespace Editor.Utils
 		/// <summary>
 		/// Flags, so a point on a corner can have two border bits set together.
 		/// </summary>
-		Outside     = 0x00,
-		Inside		= 0x01,
-		LeftBorder	= 0x02,
-		RightBorder	= 0x04,
-		TopBorder	= 0x08,
-		BottomBorder= 0x10
+		None		= 0x00,
+		Move		= 0x01,
+		Left		= 0x02,
+		Right		= 0x04,
+		Top			= 0x08,
+		Bottom		= 0x10
 	}
 }

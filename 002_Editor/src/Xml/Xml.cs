@@ -7,9 +7,6 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-using Editor.Collections;
-using Editor.IO;
-using Editor.Streams;
 using Editor.Utils;
 using Editor.Conditions;
 
@@ -21,7 +18,7 @@ namespace Editor.Xml
   /// Static helpers for reading, querying and writing XML settings documents; every lookup returns
   /// a default or null instead of throwing when a node is absent.
   /// </summary>
-  public class Xml
+  public static class Xml
   {
     /// <summary>
     /// Condition for GetChildElementsByCondition that matches element names by ordinal-culture
@@ -111,7 +108,7 @@ namespace Editor.Xml
 
     #region GetXmlElement
 
-    public static XmlElement GetXmlElement(XmlNode nodeStart, string nodeName)
+    public static XmlElement GetXmlElement(this XmlNode nodeStart, string nodeName)
     {
       return GetXmlElement(nodeStart, nodeName, false);
     }
@@ -147,7 +144,7 @@ namespace Editor.Xml
     /// type. A null defaultValue yields no useful converter, and conversion failures are logged
     /// before the default is returned.
     /// </summary>
-    public static object GetValue(XmlNode node, string elemName, object defaultValue)
+    public static object GetValue(this XmlNode node, string elemName, object defaultValue)
     {
       XmlElement elem = GetXmlElement(node, elemName);
       if (elem != null)
@@ -173,7 +170,7 @@ namespace Editor.Xml
     /// When defaultValue is null, the raw attribute string is returned. Conversion errors are not
     /// caught here and reach the caller.
     /// </summary>
-    public static object GetAttrValue(XmlNode node, string elemName, object defaultValue)
+    public static object GetAttrValue(this XmlNode node, string elemName, object defaultValue)
     {
       object result = defaultValue;
       // Attributes is null for non-element nodes, so node must be an element.
@@ -196,14 +193,27 @@ namespace Editor.Xml
       return result;
     }
 
-    public static string GetValue(XmlNode node, string elemName, string defaultValue)
+    /// <summary>
+    /// Typed form of GetValue: a non-null default converts as in the object overload, a null one
+    /// by the converter of T.
+    /// </summary>
+    public static T GetValue<T>(this XmlNode node, string elemName, T defaultValue)
+    {
+      if (defaultValue != null)
+        return (T)GetValue(node, elemName, (object)defaultValue);
+      XmlElement elem = GetXmlElement(node, elemName);
+      if (elem == null) return defaultValue;
+      return (T)System.ComponentModel.TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(null, elem.InnerText);
+    }
+
+    public static string GetValue(this XmlNode node, string elemName, string defaultValue)
     {
       XmlElement elem = GetXmlElement(node, elemName);
       if (elem == null) return defaultValue;
       return elem.InnerText;
     }
 
-    public static float GetValue(XmlNode node, string elemName, float defaultValue)
+    public static float GetValue(this XmlNode node, string elemName, float defaultValue)
     {
       float result = defaultValue;
       XmlElement elem = GetXmlElement(node, elemName);
@@ -220,7 +230,7 @@ namespace Editor.Xml
       return result;
     }
 
-    public static int GetValue(XmlNode node, string elemName, int defaultValue)
+    public static int GetValue(this XmlNode node, string elemName, int defaultValue)
     {
       int result = defaultValue;
       XmlElement elem = GetXmlElement(node, elemName);
@@ -235,7 +245,7 @@ namespace Editor.Xml
       return result;
     }    
 
-    public static bool GetValue(XmlNode node, string elemName, bool defaultValue)
+    public static bool GetValue(this XmlNode node, string elemName, bool defaultValue)
     {
       bool result = defaultValue;
       XmlElement elem = GetXmlElement(node, elemName);
@@ -256,7 +266,7 @@ namespace Editor.Xml
     /// Only direct children are checked, unlike GetElementsByTagName, and names are compared
     /// case-insensitively. A null node gives an empty list rather than null.
     /// </summary>
-    public static XmlNodeList GetChildElementsByName(XmlNode node, string tagName)
+    public static XmlNodeList GetChildElementsByName(this XmlNode node, string tagName)
     {
       MyXmlNodeList result = new MyXmlNodeList();
       if (node != null)
@@ -316,7 +326,7 @@ namespace Editor.Xml
       return defaultValue;      
     }
 
-    public static XmlNodeList GetChildElementsByCondition(XmlNode node, IStringCondition cond)
+    public static XmlNodeList GetChildElementsByCondition(this XmlNode node, IStringCondition cond)
     {
       MyXmlNodeList result = new MyXmlNodeList();
       if (node != null)
@@ -432,7 +442,7 @@ namespace Editor.Xml
     /// <param name="parentNode">родительский элемент</param>
     /// <param name="name">имя создаваемого элемента</param>
     /// <param name="obj">значение создаваемого элемента</param>
-    public static XmlNode AppendNode(XmlNode parentNode, string name, object obj)
+    public static XmlNode AppendNode(this XmlNode parentNode, string name, object obj)
     {
       XmlElement node = null;
       if (obj != null && obj.ToString() != string.Empty)
@@ -451,7 +461,7 @@ namespace Editor.Xml
     /// <param name="parentNode">родительский элемент</param>
     /// <param name="name">имя атрибута</param>
     /// <param name="value">значение атрибута</param>
-    public static void AppendAttribute(XmlNode parentNode, string name, string value)
+    public static void AppendAttribute(this XmlNode parentNode, string name, string value)
     {
       if (value != null && value.Length > 0)
       {
@@ -488,7 +498,7 @@ namespace Editor.Xml
     /// </summary>
     /// <param name="parentNode">родительский элемент</param>
     /// <param name="name">имя дочернего элемента</param>
-    public static XmlElement CreateNode(XmlNode parentNode, string name)
+    public static XmlElement CreateNode(this XmlNode parentNode, string name)
     {
       XmlElement koren = parentNode.OwnerDocument.CreateElement(name);
       parentNode.AppendChild(koren);

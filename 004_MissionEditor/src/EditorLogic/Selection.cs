@@ -340,7 +340,7 @@ namespace MissionEditor.EditorLogic
 									result.Add(new UnitAzimuthDragger(unit));
 							
 							// net army units
-							if (mission.MPType != AEMP_ENUM.ONLINE && Mission.ALLOW_NET_ARMY_COMPOSITION)
+							if (mission.MPType != Mission.eMPType.none && Mission.ALLOW_NET_ARMY_COMPOSITION)
 								foreach (MissionArmy army in mission.Armies)
 									if (army != null && army.getMPArmyComposition() != null && army.getMPArmyComposition().Reserves != null)
 										foreach (MissionUnit unit in army.getMPArmyComposition().Reserves.Army.AllUnitsEnumerator)
@@ -349,7 +349,7 @@ namespace MissionEditor.EditorLogic
 						}
 
 						// net army units outside the groups
-						if (mission.MPType != AEMP_ENUM.ONLINE && Mission.ALLOW_NET_ARMY_COMPOSITION)
+						if (mission.MPType != Mission.eMPType.none && Mission.ALLOW_NET_ARMY_COMPOSITION)
 						{
 							foreach (MissionArmy army in mission.Armies)
 								if (army != null && army.getMPArmyComposition() != null && army.getMPArmyComposition().Reserves != null)
@@ -388,7 +388,7 @@ namespace MissionEditor.EditorLogic
 								result.Add(unit);
 
 						// net army units
-						if (mission.MPType != AEMP_ENUM.ONLINE && Mission.ALLOW_NET_ARMY_COMPOSITION)
+						if (mission.MPType != Mission.eMPType.none && Mission.ALLOW_NET_ARMY_COMPOSITION)
 							foreach (MissionArmy army in mission.Armies)
 								if (army != null && army.getMPArmyComposition() != null && army.getMPArmyComposition().Reserves != null)
 									foreach (MissionUnit unit in army.getMPArmyComposition().Reserves.Army.AllUnitsEnumerator)
@@ -399,7 +399,7 @@ namespace MissionEditor.EditorLogic
 					if (flags.Selectors)
 					{
 						// net army units outside the groups
-						if (mission.MPType != AEMP_ENUM.ONLINE && Mission.ALLOW_NET_ARMY_COMPOSITION)
+						if (mission.MPType != Mission.eMPType.none && Mission.ALLOW_NET_ARMY_COMPOSITION)
 						{
 							foreach (MissionArmy army in mission.Armies)
 								if (army != null && army.getMPArmyComposition() != null && army.getMPArmyComposition().Reserves != null)
@@ -422,7 +422,7 @@ namespace MissionEditor.EditorLogic
 					}
 
 					// просто точки для показа маркеров
-					if (flags.MPPlaces && mission.MPType != AEMP_ENUM.ONLINE) 
+					if (flags.MPPlaces && mission.MPType != Mission.eMPType.none) 
 					{
 						NetSpawn sp = mission.NetSpawn;
 						// A place contributes only when both Pos and Target exist, and the two are

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 using MissionEditor.Forms;
 

@@ -4,6 +4,7 @@ using System.ComponentModel;
 
 using Editor;
 using Editor.JavaClasses;
+using Editor.Xml;
 
 namespace MissionEditor.Objects
 {

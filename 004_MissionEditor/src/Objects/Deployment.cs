@@ -42,7 +42,7 @@ namespace MissionEditor.Objects
 
       // A single-player mission, or one where net army composition is off, always uses the player
       // army; otherwise the army selected for multiplayer is used.
-      MissionArmy army = (_mission.MPType == MissionType.SP || !Mission.ALLOW_NET_ARMY_COMPOSITION) ? _army : _mission.getMPSelectedArmy();
+      MissionArmy army = (_mission.MPType == Mission.eMPType.none || !Mission.ALLOW_NET_ARMY_COMPOSITION) ? _army : _mission.getMPSelectedArmy();
 
       var prefix = "[" + army.Name + "] ";
 
@@ -125,7 +125,7 @@ namespace MissionEditor.Objects
         }
       }
 
-      MissionArmy army = (_mission.MPType == MissionType.SP || !Mission.ALLOW_NET_ARMY_COMPOSITION) ? _army : _mission.getMPSelectedArmy();
+      MissionArmy army = (_mission.MPType == Mission.eMPType.none || !Mission.ALLOW_NET_ARMY_COMPOSITION) ? _army : _mission.getMPSelectedArmy();
 
       var group = (MissionGroup)Editor.ClipboardHelper.GetData(dataObject, typeof(MissionGroup));
       // When a group is present but cannot be added, this falls through to try a unit from the

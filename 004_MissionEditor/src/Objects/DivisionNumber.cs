@@ -7,8 +7,6 @@ using Editor.ComponentModel.Property;
 using Editor.JavaClasses;
 using Editor.Xml;
 
-using MissionEditor.Common;
-
 namespace MissionEditor.Objects
 {
 	/// <summary>

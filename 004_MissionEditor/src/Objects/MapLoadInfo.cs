@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Editor;
-using ComCtl = Editor.ComponentModel.Collections;
 using ListViewItem=System.Windows.Forms.ListViewItem;
 using System.ComponentModel;
 using Editor.SectFile;

@@ -32,7 +32,7 @@ using MissionEditor.Render;
 using MissionEditor.TriggerEditor;
 using MissionEditor.Utils;
 
-using Utils=Editor.UtilsUnsorted;
+using Filter = Microsoft.DirectX.Direct3D.Filter;
 
 namespace MissionEditor.Objects
 {
@@ -54,6 +54,7 @@ namespace MissionEditor.Objects
 			MISSION_TEMPLATE = 0,
 			ARMY_TEMPLATE = 1,
 			NONE = 2,
+			BF532 = 3,
 		}
 
 		public enum eMPType

@@ -12,10 +12,10 @@ using Editor;
 using Editor.JavaClasses;
 using Editor.Xml;
 using Editor.Utils;
-using Editor.Mathem;
 using Editor.CommonInterfaces;
 using Editor.GameObjects;
 using MissionEditor.Objects.AC;
+using PointF = System.Drawing.PointF;
 
 namespace MissionEditor.Objects
 {
@@ -30,7 +30,7 @@ namespace MissionEditor.Objects
 	{
 		private Editor.ComponentModel.Property.StringVariant _country;
 		
-		private ACArmyMPState _mpState = ACArmyMPState.AI; 
+		private ACArmyMPState _mpState = ACArmyMPState.static_army; 
 		private Color _color = Color.Lime;
 		private int _armyIndex;
 		private ArrayList _groups = new ArrayList();
@@ -575,12 +575,12 @@ namespace MissionEditor.Objects
 			{
 				// A bad state string is logged and falls back to AI instead of stopping the load.
 				_mpState = (ACArmyMPState)StringParser.GetConvertedValue(_mpState,
-					parentNode.GetValue<string>("state", ACArmyMPState.AI.ToString()));
+					parentNode.GetValue<string>("state", ACArmyMPState.static_army.ToString()));
 			}
 			catch (FormatException er)
 			{
 				Trace.TraceError("Bad army state: " + er.ToString());
-				_mpState = ACArmyMPState.AI;
+				_mpState = ACArmyMPState.static_army;
 			}
 
 
@@ -635,7 +635,7 @@ namespace MissionEditor.Objects
 					_armyPlace.SaveToXml(armyPlaceNode);
 				}//if
 
-				if (_armyComposition != null && this.Mission.MPType != MPTypes.Single && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION)
+				if (_armyComposition != null && this.Mission.MPType != Mission.eMPType.none && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION)
 					_armyComposition.SaveToXml(parentNode);
 				}//if TEMPLATE mode
 			}//if
@@ -682,7 +682,7 @@ namespace MissionEditor.Objects
 		/// </summary>
 		public bool IsPlayerArmy()
 		{
-			if (_mission.MPType != MPTypes.Single)
+			if (_mission.MPType != Mission.eMPType.none)
 				return false;
 
 			return (this == _mission.PlayerArmy);
@@ -696,10 +696,10 @@ namespace MissionEditor.Objects
 			if (!IsGameArmy())
 				return false;
 
-			if (_mission.MPType == MPTypes.Single)
+			if (_mission.MPType == Mission.eMPType.none)
 				return false;
 
-			if (ACArmyMPState.AI == _mpState)
+			if (ACArmyMPState.static_army == _mpState)
 				return false;
 
 			return true;
@@ -746,7 +746,7 @@ namespace MissionEditor.Objects
 				}//if
 
 				//army composition
-				if (_armyComposition != null && this.Mission.MPType != MPTypes.Single && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION)
+				if (_armyComposition != null && this.Mission.MPType != Mission.eMPType.none && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION)
 				{
 					TreeNode acNode = _armyComposition.GetTreeNode();
 					thisArmy.Nodes.Add(acNode);
@@ -763,11 +763,11 @@ namespace MissionEditor.Objects
 			bool isPlayerArmy = IsPlayerArmy();
 			// Awake groups go under Deployment and sleeping ones directly under the army;
 			// otherwise all groups sit under the army node.
-			if (isPlayerArmy || (this.Mission.MPType != MPTypes.Single && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION))
+			if (isPlayerArmy || (this.Mission.MPType != Mission.eMPType.none && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION))
 			{
 				groupsNode = new TreeNode(prefix + "Deployment");
 				groupsNode.Checked = true;
-				groupsNode.Tag = (this.Mission.MPType != MPTypes.Single && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION) ? new Deployment(_mission) : null;
+				groupsNode.Tag = (this.Mission.MPType != Mission.eMPType.none && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION) ? new Deployment(_mission) : null;
 				armyNode.Nodes.Add(groupsNode);
 			}
 			else
@@ -786,7 +786,7 @@ namespace MissionEditor.Objects
 
 				foreach (MissionGroup grp in coll)//step by step adding groups
 				{
-					if (isPlayerArmy || (this.Mission.MPType != MPTypes.Single && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION))
+					if (isPlayerArmy || (this.Mission.MPType != Mission.eMPType.none && MissionEditor.Objects.Mission.ALLOW_NET_ARMY_COMPOSITION))
 						armyNode = grp.Sleep ? thisArmy : groupsNode;
 
 					armyNode.Nodes.Add(grp.GetTreeNode());

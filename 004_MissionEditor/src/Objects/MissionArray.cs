@@ -300,7 +300,7 @@ namespace MissionEditor.Objects {
 				if(mission != null)
 				{
 					Editor.ComponentModel.PropertyHelper filter = new Editor.ComponentModel.PropertyHelper(attrs);
-					if(mission.MPType == MissionMPType.NONE)
+					if(mission.MPType == Mission.eMPType.none)
 					{
 						// remove MPState attribute for single players
 						filter.RemoveProperty("MPState");

@@ -10,22 +10,16 @@ using System.Diagnostics;
 using Microsoft.DirectX.Direct3D;
 
 using Editor;
-using Editor.Helpers;
 using Editor.Commands;
-using Editor.Misc;
-using Editor.Errors;
 using Editor.Utils;
 using Editor.Xml;
 using Editor.Windows.Forms;
 
-using Debug = Editor.AppDebug;
-using Color4 = Editor.Utils.ColorValue;
 using Color = System.Drawing.Color;
 
 using MissionEditor.Objects;
 using MissionEditor.EditorLogic;
 using MissionEditor.EditorLogic.Commands;
-using MissionEditor.Misc;
 
 
 namespace MissionEditor.Objects

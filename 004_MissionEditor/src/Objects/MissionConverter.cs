@@ -26,7 +26,7 @@ namespace MissionEditor.Objects
 
 				// Any multiplayer type hides single-player properties such as diplomacy and
 				// camera; single player hides max players and the time limit.
-				if (mission.MPType != MPType.eMPNone)
+				if (mission.MPType != Mission.eMPType.none)
 				{
 					helper.RemoveProperty("PlayerArmyIndex");
 					helper.RemoveProperty("Diplomacy");

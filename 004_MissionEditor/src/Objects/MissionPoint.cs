@@ -77,9 +77,9 @@ namespace MissionEditor.Objects
 		{
 			// Loading assigns the fields directly, so it skips the name cleanup and does not mark
 			// the mission modified.
-			_name = Xml.GetAttribute(nodeRect, "name");
-			_x = Xml.GetAttrValue(nodeRect, "x", 0f);
-			_y = Xml.GetAttrValue(nodeRect, "y", 0f);
+			_name = Xml.GetAttribute(nodeRect, "name", null);
+			_x = (float)Xml.GetAttrValue(nodeRect, "x", 0f);
+			_y = (float)Xml.GetAttrValue(nodeRect, "y", 0f);
 		}
 
 		public void SaveToXml(XmlElement parentNode)

@@ -11,7 +11,7 @@ using Microsoft.DirectX;
 
 using MissionEditor.Render;
 using System.Windows.Forms;
-using MissionEditor.Common;
+using PointF = System.Drawing.PointF;
 using Editor.ComponentModel.Property;
 
 namespace MissionEditor.Objects
@@ -292,8 +292,8 @@ namespace MissionEditor.Objects
 		{
 			base.LoadFromXml(nodeQuad);
 
-			_name = Xml.GetAttribute(nodeQuad, "Name");
-			string col = Xml.GetAttribute(nodeQuad, "Color");
+			_name = Xml.GetAttribute(nodeQuad, "Name", null);
+			string col = Xml.GetAttribute(nodeQuad, "Color", null);
 			// A missing Color attribute falls back to the default colour, matching SaveToXml,
 			// which skips writing the default.
 			_color =
@@ -453,7 +453,7 @@ namespace MissionEditor.Objects
 				PropertyDescriptorCollection propertyDescrCollection = base.GetProperties(context, value, attributes);
 				// Sets the display order in the property grid; names the grid does not expose are
 				// ignored.
-				return propertyDescrCollection.Sort("Color", "Rotation", "Name", "X0", "Y0", "X1", "Y1", "X2", "Y2", "X3", "Y3", "Rotation");
+				return propertyDescrCollection.Sort(new[] { "Color", "Rotation", "Name", "X0", "Y0", "X1", "Y1", "X2", "Y2", "X3", "Y3", "Rotation" });
 			}
 		}
 	}

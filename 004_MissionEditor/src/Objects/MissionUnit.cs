@@ -17,7 +17,6 @@ using Editor.ComponentModel.Property;
 using Editor.Xml;
 using Editor.GameObjects;
 using MissionEditor.EditorLogic;
-using PropertyEditor = Editor.ComponentModel.Design.PropertyEditor;
 
 namespace MissionEditor.Objects
 {
@@ -861,12 +860,12 @@ namespace MissionEditor.Objects
 
 		public bool IsContainer()
 		{
-			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.CONTAINER));
+			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.container));
 		}
 
 		public bool IsHuman()
 		{
-			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.HUMAN));
+			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.human));
 		}
 
 		public bool IsVehicle()
@@ -876,7 +875,7 @@ namespace MissionEditor.Objects
 
 		public bool IsDetachment()
 		{
-			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.DETACHMENT));
+			return Classification.IsNotEmpty && Classification.EqualsEgnoreCase(ClassificationTypesParser.GetName(ClassificationTypes.detachment));
 		}
 
 		/// <summary>
@@ -996,7 +995,7 @@ namespace MissionEditor.Objects
 					// and offset is zero, but they should not just overlap the old crew.
 					if (oldCrewGroup.Units.Count > 0 && oldCrewGroup.Units.Count < newGroup.Units.Count)
 					{
-						Editor.Utils.PointF newPos = this.Point.Clone();
+						Editor.Utils.PointF newPos = this.Point.Clone(_mission);
 						List<MissionUnit> _removedUnitsBecausePosIsSame = new List<MissionUnit>();
 						// Starts one slot before the first extra crewman, so the last reused
 						// crewman is also stepped; e.g. old 3 and new 5 walks indices 2..4, each
@@ -1211,7 +1210,7 @@ namespace MissionEditor.Objects
 			Array levels = System.Enum.GetValues(typeof(LevelTypes));
 			foreach (LevelTypes level in levels)
 			{
-				if (level != LevelTypes.INVALID)
+				if (level != LevelTypes.UNKNOWN)
 				{
 					variants.Add(LevelTypesParser.GetName(level));
 				}
@@ -1622,13 +1621,13 @@ namespace MissionEditor.Objects
 						if (set.Country == _data.country)
 						{
 							Array levels = Enum.GetValues(typeof(LevelTypes));
-							// One slot fewer than the enum size, since INVALID is skipped; this
-							// assumes INVALID is a single enum value.
+							// One slot fewer than the enum size, since UNKNOWN is skipped; this
+							// assumes UNKNOWN is a single enum value.
 							MenuItem[] menus = new MenuItem[levels.Length - 1];
 							int i = 0;
 							foreach (LevelTypes level in levels)
 							{
-								if (level != LevelTypes.INVALID)
+								if (level != LevelTypes.UNKNOWN)
 								{
 									menus[i++] = new MenuItem(LevelTypesParser.GetName(level), new EventHandler(OnAddCrew));
 								}

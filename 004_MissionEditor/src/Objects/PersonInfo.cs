@@ -166,7 +166,7 @@ namespace MissionEditor.Objects
 				var section = parser.GetSection(PresetName.Value);
 				if(section!=null)
 				{
-					string[] values = section.GetValues(null);
+					string[] values = section.GetValues(null, new string[0]);
 					list.AddRange(values);
 				}
 			}
@@ -201,7 +201,7 @@ namespace MissionEditor.Objects
 				var section = parser.GetSection(PresetLastName.Value);
 				if(section!=null)
 				{
-					string[] values = section.GetValues(null);
+					string[] values = section.GetValues(null, new string[0]);
 					list.AddRange(values);
 				}
 			}
@@ -238,7 +238,7 @@ namespace MissionEditor.Objects
 			var section = (SectFileSection_KeyValueList)parser.GetSection(PresetFace.Value);
 			if(section!=null)
 			{
-				foreach(var p in section.Items)
+				foreach(SectFileSection_KeyValueList.SingleLine p in section.Items)
 				{
 					string key = p.Key;
 					// Keys share a prefix up to the first underscore, and only that prefix is
@@ -276,7 +276,7 @@ namespace MissionEditor.Objects
 			var pResultFace = (SectFileSection_KeyValueList)parserFace.GetSection(PresetFace.Value);
 			if(pResultFace!=null)
 			{
-			    foreach (var item in pResultFace.Items)
+			    foreach (SectFileSection_KeyValueList.SingleLine item in pResultFace.Items)
                 {
 					// Only entries whose key ends in "Big" are used. Their value gets a .tga
 					// extension and is rooted under the in-game faces folder, so "a/b.dds" becomes

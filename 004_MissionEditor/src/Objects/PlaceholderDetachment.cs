@@ -57,7 +57,7 @@ namespace MissionEditor.Objects
 			ph._parent = null;
 			ph._name = this._name;
 			ph._azimut = this._azimut;
-			ph._point = this._point;
+			ph._point = this._point.Clone( mission );
 			ph.UnitCost = this.UnitCost;
 			ph._classificationCountryUnit = new ClassificationCountryUnit( this._classificationCountryUnit, mission );
 
@@ -74,7 +74,7 @@ namespace MissionEditor.Objects
 		}
 
 
-		public void setSupportGroup( MissionGroup supportGroup )
+		public override void setSupportGroup( MissionGroup supportGroup )
 		{
 			base.setSupportGroup( supportGroup );
 			foreach( PlaceholderHuman child in _children )

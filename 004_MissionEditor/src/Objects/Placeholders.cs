@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using ComCtl = Editor.ComponentModel.Collections;
 using MissionEditor.EditorLogic;
 using MissionEditor.Forms;
 using MissionEditor.EditorLogic.Commands;

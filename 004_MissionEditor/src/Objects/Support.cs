@@ -15,6 +15,7 @@ using Editor.ComponentModel;
 using Editor.ComponentModel.Property;
 
 using MissionEditor.EditorLogic;
+using PointF = System.Drawing.PointF;
 
 namespace MissionEditor.Objects
 {
@@ -249,6 +250,21 @@ namespace MissionEditor.Objects
 			}
 
 		};
+
+		/// <summary>
+		/// Support kinds, numbered as the preset types of <see cref="ACSupportPreset"/>; MISC2 is
+		/// the jet mortar.
+		/// </summary>
+		public enum SupportType
+		{
+			ARTILLERY = ACSupportPreset.TYPE_ARTILLERY,
+			MORTAR = ACSupportPreset.TYPE_MORTAR,
+			RECON = ACSupportPreset.TYPE_RECON_PLANE,
+			BOMBER = ACSupportPreset.TYPE_BOMBER_PLANE,
+			FIGHTER = ACSupportPreset.TYPE_FIGHTER_PLANE,
+			ATTACK = ACSupportPreset.TYPE_ATTACK_PLANE,
+			MISC2 = ACSupportPreset.TYPE_JET_MORTAR,
+		}
 
 		ACSupportPreset	_supportPreset;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using Editor;
-using Editor.ComponentModel.CategorySorting;
-using Editor.ComponentModel.DataTypes;
 using Editor.ComponentModel.Generic;
 using Editor.GameObjects;
 using Editor.JavaClasses;
@@ -69,7 +67,7 @@ namespace MissionEditor.Objects
         if (_classification == null)
         {
           _classification = new TStringVariant (null, GetVariants_Classification);
-          _classification.Policy = new VariantPolicy (editableTextPart: true, valueExistencePolicyAfterEditing: false);
+          _classification.Policy = new VariantPolicy (true, false);
           _classification.ValueAfterChange += Classification_ValueAfterChange;
         }
 
@@ -85,7 +83,7 @@ namespace MissionEditor.Objects
         if (_country == null)
         {
           _country = new TStringVariant (null, GetVariants_Country);
-          _country.Policy = new VariantPolicy (editableTextPart: true, valueExistencePolicyAfterEditing: false);
+          _country.Policy = new VariantPolicy (true, false);
           _country.ValueAfterChange += Country_ValueAfterChange;
         }
 
@@ -101,7 +99,7 @@ namespace MissionEditor.Objects
         if (_name == null)
         {
           _name = new TStringVariant (null, GetVariants_Name);
-          _name.Policy = new VariantPolicy (editableTextPart: true, valueExistencePolicyAfterEditing: false);
+          _name.Policy = new VariantPolicy (true, false);
           _name.ValueAfterChange += Name_ValueAfterChange;
         }
 
@@ -122,8 +120,9 @@ namespace MissionEditor.Objects
       List<string> result = new List<string>();
 
       // удаляем КШ
-      string shtabClassify = ClassificationTypesParser.GetName (ClassificationTypes.SHTAB);
-      // The SHTAB classification is left out of the offered list, compared without regard to case.
+      string shtabClassify = ClassificationTypesParser.GetName (ClassificationTypes.UNKNOWN);
+      // The staff classification has no value of its own in ClassificationTypes and reads as
+      // UNKNOWN; it is left out of the offered list, compared without regard to case.
       foreach (string classify in ACDataRequests.GetVariantsHighLevelUnitsClassification (true))
       {
         if (!string.Equals (shtabClassify, classify, StringComparison.InvariantCultureIgnoreCase))

@@ -267,7 +267,7 @@ namespace MissionEditor.Objects
         }
 
         /// <summary>
-        /// Lists every level name except BAD_LEVEL_TYPE.
+        /// Lists every level name except UNKNOWN.
         /// </summary>
         private IList GetVariants_Level()
         {
@@ -276,7 +276,7 @@ namespace MissionEditor.Objects
             var v = Enum.GetValues(typeof (LevelTypes));
             foreach (LevelTypes o in v)
             {
-                if (o != LevelTypes.BAD_LEVEL_TYPE)
+                if (o != LevelTypes.UNKNOWN)
                 {
                     lst.Add(LevelTypesParser.GetName(o));
                 }

@@ -187,14 +187,14 @@ namespace MissionEditor.Options
 
 			group.AddKeywords(TriggerManager.Constants,"[ \t]*","[ \t]*");
 
-			// Every classification name except NONE becomes a constant keyword, together with the
+			// Every classification name except UNKNOWN becomes a constant keyword, together with the
 			// literal ALL.
 			Array cts=Enum.GetValues(typeof(ClassificationTypes));
 
 			string sClassification;
 			foreach(ClassificationTypes ct in cts)
 			{
-				if(ClassificationTypes.NONE==ct)
+				if(ClassificationTypes.UNKNOWN==ct)
 					continue;
 				sClassification=ClassificationTypesParser.GetName(ct);
 				group.AddKeyword("[ \t]*"+sClassification+"[ \t]*");

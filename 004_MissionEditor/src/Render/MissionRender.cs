@@ -13,6 +13,7 @@ using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 using MissionEditor.Objects.Sounds;
 using Font = Microsoft.DirectX.Direct3D.Font;
+using PointF = System.Drawing.PointF;
 
 namespace MissionEditor.Render
 {
@@ -886,7 +887,7 @@ namespace MissionEditor.Render
             // in single player mode we never reach this
             // method since MPPlaces option is disabled
 
-            if (mission.MPType == MPType.SINGLE_PLAYER)
+            if (mission.MPType == Mission.eMPType.none)
                 return;
 
             NetSpawn netSpawn = mission.NetSpawn;
@@ -1395,7 +1396,7 @@ namespace MissionEditor.Render
 
             // 2) Net army composition units
 
-            if(mission.MPType != MPType.SINGLE_PLAYER 
+            if(mission.MPType != Mission.eMPType.none 
                 && Mission.ALLOW_NET_ARMY_COMPOSITION)
             {
                 foreach (MissionArmy army in mission.Armies)
@@ -1798,7 +1799,7 @@ namespace MissionEditor.Render
         private void RenderLineCameraPos(Mission mission)
         {
             // do this for Mission Editor only
-            if (mission.MPType != MPType.SINGLE_PLAYER || !_missionEditorStyle)
+            if (mission.MPType != Mission.eMPType.none || !_missionEditorStyle)
                 return;
 
             PointF pos = _editor.GetWinFromWorld(mission.CameraCurrentPosition.X, mission.CameraCurrentPosition.Y);
@@ -1828,7 +1829,7 @@ namespace MissionEditor.Render
         {
             // Multiplayer missions with net army composition take placeholders from each army's
             // reserves; otherwise the mission-wide reserves are used.
-            if (mission.MPType != MPType.SINGLE_PLAYER && Mission.ALLOW_NET_ARMY_COMPOSITION)
+            if (mission.MPType != Mission.eMPType.none && Mission.ALLOW_NET_ARMY_COMPOSITION)
             {
                 foreach (MissionArmy army in mission.Armies)
                 {

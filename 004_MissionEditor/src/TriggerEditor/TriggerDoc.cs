@@ -311,7 +311,7 @@ namespace MissionEditor.TriggerEditor
 			//
 			foreach (TriggerStatement ts in refs)
 			{
-				SyntaxConstruct SyntaxConstruct = ts.ElementTriggerName;
+				ISyntaxConstruct SyntaxConstruct = ts.ElementTriggerName;
 				if (SyntaxConstruct != null)
 					SyntaxConstruct.Text = newName;
 			}

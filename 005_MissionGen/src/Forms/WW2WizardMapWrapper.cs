@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Editor.Utils;
+using PointF = System.Drawing.PointF;
 using MissionEditor.Forms.Render;
 using MissionEditor.Render;
 using MissionEditor.Objects;

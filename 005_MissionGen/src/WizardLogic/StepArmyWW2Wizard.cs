@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Editor.JavaClasses;
 using Editor.Utils;
+using PointF = System.Drawing.PointF;
 using MissionEditor.EditorLogic;
 using MissionEditor.Objects;
 using MissionGen.Forms;

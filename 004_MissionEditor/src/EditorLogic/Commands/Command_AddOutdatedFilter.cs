@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Editor.Commands;
 using MissionEditor.Objects;
 using MissionEditor.Objects.AC;
-using RCCreator;
 using Editor;
 
 namespace MissionEditor.EditorLogic.Commands

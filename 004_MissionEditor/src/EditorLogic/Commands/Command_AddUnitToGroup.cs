@@ -1,6 +1,5 @@
 using Editor.ComponentModel.Property;
 
-using MissionEditor.Common;
 using MissionEditor.Objects;
 
 namespace MissionEditor.EditorLogic.Commands

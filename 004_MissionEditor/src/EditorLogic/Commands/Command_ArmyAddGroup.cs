@@ -1,7 +1,6 @@
 using Editor;
 using Editor.Commands;
 using Editor.Data;
-using Editor.Map;
 using Editor.Utils;
 using MissionEditor.Objects;
 
@@ -24,8 +23,6 @@ namespace MissionEditor.EditorLogic.Commands
             // armies at once.
             _group.UnLink();
             _army.AddGroup(_group);
-
-            GroupAircraft groupAircraft = _group.CrewOwner;
 
             // The views are refreshed whether or not notifyUI is set.
             _army.GetDocument().Modified = true;

@@ -1,5 +1,4 @@
 using System;
-using Editor.Classes;
 using Editor.Commands;
 using Editor;
 

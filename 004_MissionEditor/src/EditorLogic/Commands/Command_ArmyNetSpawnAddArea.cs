@@ -34,7 +34,7 @@ namespace MissionEditor.EditorLogic.Commands
             {
                 Selection selection = Selection.Instance;
                 selection.Set(_mpArea);
-                selection.NotifySelectionChanged();
+                selection.NotifySelectionChanged(Editor.eUpdateViewAction.SelectionChanged);
                 Editor.DocumentManager.Instance.UpdateViews(_netSpawn.Mission);
             }
 
@@ -71,7 +71,7 @@ namespace MissionEditor.EditorLogic.Commands
                     else
                         selection.Set(_netSpawn);
 
-                    selection.NotifySelectionChanged();
+                    selection.NotifySelectionChanged(Editor.eUpdateViewAction.SelectionChanged);
                 }
 
                 // now update ui

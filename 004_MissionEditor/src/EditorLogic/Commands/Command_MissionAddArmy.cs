@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Editor;
 using Editor.Commands;
 using MissionEditor.Objects;
-using Matrix=Microsoft.DirectX.Direct3D.Matrix;
 
 namespace MissionEditor.EditorLogic.Commands
 {

@@ -1,7 +1,6 @@
 using Editor;
 using Editor.Commands;
 using Editor.Data;
-using Editor.Map;
 using Editor.Utils;
 using MissionEditor.Objects;
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using Editor.Commands;
 using MissionEditor.Objects;
+using MissionEditor.Objects.AC;
 
 
 namespace MissionEditor.EditorLogic.Commands
@@ -34,7 +35,7 @@ namespace MissionEditor.EditorLogic.Commands
 				// In multiplayer with net army composition allowed, the placeholder goes to the
 				// selected army's composition; if there is no army or no composition, nothing is
 				// added but the mission is still marked modified.
-				if ((MPType.eMPNone != _mission.MPType) && Mission.ALLOW_NET_ARMY_COMPOSITION)
+				if ((Mission.eMPType.none != _mission.MPType) && Mission.ALLOW_NET_ARMY_COMPOSITION)
 				{
 					MissionArmy army = _mission.getMPSelectedArmy();
 					if (army != null)
@@ -69,7 +70,7 @@ namespace MissionEditor.EditorLogic.Commands
 			}
 			else
 			{
-				if ((MPType.eMPNone != _mission.MPType) && Mission.ALLOW_NET_ARMY_COMPOSITION)
+				if ((Mission.eMPType.none != _mission.MPType) && Mission.ALLOW_NET_ARMY_COMPOSITION)
 				{
 					// Undo looks up the army by SelectedArmyID with its own bounds check, so it
 					// only removes from the right list while the selected army is the same as at

@@ -1,4 +1,3 @@
-using EditorLib.Undo;
 using MissionEditor.Objects;
 
 

@@ -5,7 +5,6 @@ using Editor;
 using Editor.Commands;
 using Microsoft.DirectX.Direct3D;
 using MissionEditor.Objects;
-using SettlerNET3D.AABoxCullingDemo;
 
 namespace MissionEditor.EditorLogic.Commands
 {

@@ -41,7 +41,7 @@ namespace MissionEditor.EditorLogic.Commands
     {
       _army.SetCmdMPState(_newValue);
 
-      if (ACArmyMPState.MP_Static == _newValue)
+      if (ACArmyMPState.static_army == _newValue)
         ToStaticArmy();
       else
         ToPlayableArmy();
@@ -56,7 +56,7 @@ namespace MissionEditor.EditorLogic.Commands
     {
       _army.SetCmdMPState(_oldValue);
 
-      if (ACArmyMPState.MP_Static == _oldValue)
+      if (ACArmyMPState.static_army == _oldValue)
         ToStaticArmy();
       else
         ToPlayableArmy();

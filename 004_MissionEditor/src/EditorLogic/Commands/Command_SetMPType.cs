@@ -45,11 +45,11 @@ namespace MissionEditor.EditorLogic.Commands
 			Mission.eMPType oldValue = _mission.MPType;
 
 			_mission.SetCmdMPType( _newValue );
-			if( _newValue == Mission.eMPType.SP )
+			if( _newValue == Mission.eMPType.none )
 			{
 				ToSPMission();
 			}
-			else if( oldValue == Mission.eMPType.SP )
+			else if( oldValue == Mission.eMPType.none )
 			{
 				ToMPMission();
 			}
@@ -66,7 +66,7 @@ namespace MissionEditor.EditorLogic.Commands
 		public void Undo( bool notifyUI )
 		{
 			_mission.SetCmdMPType( _oldValue );
-			if( _oldValue == Mission.eMPType.SP )
+			if( _oldValue == Mission.eMPType.none )
 			{
 				ToSPMission();
 			}

@@ -11,11 +11,8 @@ using System.Data;
 
 using MissionEditor.Objects;
 
-using Editor.Utilities;
-using Editor.Controls;
 using Editor.Windows.Forms;
 
-using WeifenLuo.WinFormsUI.Docking;
 
 #endregion
 

@@ -10,10 +10,7 @@ using Editor.Utils;
 using Editor.Windows.Forms;
 using MissionEditor.EditorLogic.Commands;
 using MissionEditor.Objects;
-using DebugEditor = Editor.AppDebug;
-using Editor.Helpers;
 using EditorLogic = MissionEditor.EditorLogic;
-using MissionEditor.Misc;
 using MissionEditor.EditorLogic;
 
 namespace MissionEditor.Forms.Objects
@@ -66,7 +63,7 @@ namespace MissionEditor.Forms.Objects
 
             object[] tags = this.TreeViewSelection.SelectedNodesTags;
             
-            if (action == TreeViewSelectionAction.Replace)
+            if (action == TreeViewSelectionAction.ByInterface)
             {
                 Selection.Instance .ClearSelection();
                 // A single selected node selects its tag, whatever its type. With several nodes,

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Editor;
 using Editor.Features;
-using Editor.Map;
 using Editor.Windows.Forms;
-using Editor.Windows.Docking;
 using MissionEditor.EditorLogic;
 using MissionEditor.Objects;
 

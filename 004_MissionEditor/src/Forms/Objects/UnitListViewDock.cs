@@ -17,7 +17,7 @@ namespace MissionEditor.Forms.Objects
 	/// <summary>
 	/// Summary description for UnitListViewDock.
 	/// </summary>
-	public partial class UnitListViewDock : WeifenLuo.WinFormsUI.DockContent
+	public partial class UnitListViewDock : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		/// <summary>
 		/// Minimum width of the Name column in Details view. It is enforced while the user drags
@@ -86,8 +86,8 @@ namespace MissionEditor.Forms.Objects
 			m_comboBox_Country.Items.Add("All");
 			Array countries = Enum.GetValues(typeof(Country));
 			foreach (Country country in countries)
-				if (Country.INVALID != country &&
-					Country.DEFAULT != country &&
+				if (Country.UNKNOWN != country &&
+					Country.ANY != country &&
 					ACDataRequests.countryUnitsExist(country))
 				{
 					// FilterUnits parses this text back into an enum value, so it must stay
@@ -100,7 +100,7 @@ namespace MissionEditor.Forms.Objects
 			m_comboBox_UnitType.Items.Add("All");
 			Array unitTypes = Enum.GetValues(typeof(ClassificationTypes));
 			foreach (ClassificationTypes type in unitTypes)
-				if (ClassificationTypes.INVALID != type && ACDataRequests.IsHeaderUnitThatHaveIcon(type))
+				if (ClassificationTypes.UNKNOWN != type && ACDataRequests.IsHeaderUnitThatHaveIcon(type))
 				{
 					String name = ClassificationTypesParser.GetName(type).ToUpper();
 					m_comboBox_UnitType.Items.Add(name);
@@ -146,10 +146,10 @@ namespace MissionEditor.Forms.Objects
 						ACUnitData data = ACDataRequests.TryGetOrdinaryMissionXmlUnit(id);
 						if (null == data)
 							continue;
-						if (Country.INVALID != country)
+						if (Country.UNKNOWN != country)
 							if (!data.country.Equals(country))
 								continue;
-						if (ClassificationTypes.INVALID != unitType)
+						if (ClassificationTypes.UNKNOWN != unitType)
 							if (!data.unitClassification.Equals(unitType))
 								continue;
 						// Units whose type has no icon are skipped even when the type filter is
@@ -162,7 +162,7 @@ namespace MissionEditor.Forms.Objects
 						{
 							iconPath = "icons/item.tga";
 							}
-						else if (ClassificationTypes.DETACHMENT == data.unitClassification)
+						else if (ClassificationTypes.detachment == data.unitClassification)
 						{
 							iconPath = "icons/detachment.tga";
 							}

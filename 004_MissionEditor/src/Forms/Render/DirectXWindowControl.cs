@@ -5,6 +5,7 @@ using MissionEditor.Render;
 using Editor.Utils;
 using MissionEditor.EditorLogic;
 using MissionEditor.Objects;
+using PointF = System.Drawing.PointF;
 
 namespace MissionEditor.Forms.Render
 {

@@ -8,11 +8,10 @@ namespace MissionEditor.Forms.TriggerEditor
 	using MissionEditor.EditorLogic;
 	using MissionEditor.TriggerEditor;
 	using MissionEditor.TriggerEditor.Parser;
-	using MissionEditor.Library;
 	using Editor;
-	using Editor.UserLog;
 	using Editor.Utils;
 	using Editor.Math2D;
+	using PointF = System.Drawing.PointF;
 
 	public class TriggerDiagrammControl : System.Windows.Forms.UserControl
 	{

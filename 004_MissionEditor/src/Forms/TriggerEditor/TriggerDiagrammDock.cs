@@ -10,7 +10,7 @@ namespace MissionEditor.Forms.TriggerEditor
 	/// Dockable panel with a toolbar of six toggles, each showing or hiding one kind of link in the
 	/// diagram held by m_drawWindow.
 	/// </summary>
-	public class TriggerDiagrammDock : WeifenLuo.WinFormsUI.DockContent
+	public class TriggerDiagrammDock : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
         /// <summary>
         /// Required designer variable.

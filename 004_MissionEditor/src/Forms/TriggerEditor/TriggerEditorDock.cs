@@ -10,7 +10,6 @@ namespace MissionEditor.Forms.TriggerEditor
 
 	using Editor;
 	using Editor.Plugins;
-	using Editor.Observer;
 	using Editor.Utils;
 	using Editor.JavaClasses;
 
@@ -23,7 +22,7 @@ namespace MissionEditor.Forms.TriggerEditor
 	/// Dock pane editing one trigger's text at a time. It colours the text with the configured
 	/// highlight groups and follows trigger, statement and mission events.
 	/// </summary>
-	public class TriggerEditorDock : WeifenLuo.WinFormsUI.DockContent
+	public class TriggerEditorDock : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		const string WINDOW_NAME = "TriggerEditor";
 
@@ -60,7 +59,6 @@ namespace MissionEditor.Forms.TriggerEditor
 			_richTextBox.KeyPress += new KeyPressEventHandler(OnEditBoxKeyPress);
 			_richTextBox.TextChanged += new EventHandler(OnEditBoxTextChanged);
 			_richTextBox.SelectionChanged += new EventHandler(OnEditBoxSelectionChanged);
-			_richTextBox.LanguageOption = RichTextBoxLanguageOptions.Default;
 			_richTextBox.ContextMenu = new ContextMenu();
 			_richTextBox.ContextMenu.Popup += new EventHandler(ContextMenu_Popup);
 
@@ -130,7 +128,6 @@ namespace MissionEditor.Forms.TriggerEditor
 				_trigger.Text = _richTextBox.Text;
 				// Check if the UndoAction is Paste, this won't cause the left shift bug and hilite speed goes up...
 				bool pasteClicked = _richTextBox.UndoActionName.Equals("Paste", StringComparison.InvariantCultureIgnoreCase);
-				_richTextBox.LanguageOption = RichTextBoxLanguageOptions.Default;
 				// Undo history is cleared after every highlight, so UndoActionName names only the
 				// edit that raised this event.
 				if (pasteClicked)
@@ -209,7 +206,7 @@ namespace MissionEditor.Forms.TriggerEditor
 			// in the box text.
 			if (statement != null && statement.Owner == _trigger)
 			{
-				if (message == TriggerStatement.Message.Selected)
+				if (message == TriggerStatement.Message.Select)
 				{
 					_richTextBox.SelectionStart = statement.Index;
 					_richTextBox.SelectionLength = statement.Length;
@@ -261,7 +258,9 @@ namespace MissionEditor.Forms.TriggerEditor
 			if (_trigger != null)
 			{
 				Show();
-				Pane.Refresh();
+				// A dock hosted as a child form has no pane.
+				if (Pane != null)
+					Pane.Refresh();
 			}
 			else
 			{

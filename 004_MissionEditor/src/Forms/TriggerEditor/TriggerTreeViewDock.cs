@@ -3,6 +3,7 @@ using Editor;
 using Editor.Features;
 using Editor.Windows.Forms;
 using MissionEditor.EditorLogic;
+using MissionEditor.Objects;
 using MissionEditor.TriggerEditor;
 
 namespace MissionEditor.Forms.TriggerEditor

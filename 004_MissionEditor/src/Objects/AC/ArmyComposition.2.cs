@@ -5,7 +5,6 @@ using System.Xml;
 using Editor;
 using Editor.Xml;
 using MissionEditor.Objects.AC;
-using RCCreator;
 
 namespace MissionEditor.Objects.AC
 {
@@ -196,7 +195,7 @@ namespace MissionEditor.Objects.AC
 			var armyCompositionNode = new TreeNode("ArmyComposition");
 			// The root node gets no tag in network missions when net army composition is allowed,
 			// so it cannot be selected for editing there.
-			armyCompositionNode.Tag = Mission.MPType == MPType.MP_None || !Mission.ALLOW_NET_ARMY_COMPOSITION ? this : null;
+			armyCompositionNode.Tag = Mission.MPType == Mission.eMPType.none || !Mission.ALLOW_NET_ARMY_COMPOSITION ? this : null;
 			armyCompositionNode.Checked = true;
 			// Outdated
 			var outdatedNode = new TreeNode("Outdated");

@@ -10,14 +10,12 @@ using Editor.GameObjects;
 using Editor.JavaClasses;
 using Editor.Utils;
 using Editor.ComponentModel.Generic;
-using Editor.Misc;
 using Editor.ComponentModel;
 using Editor.Windows.Forms;
 using Editor.Commands;
 
 using MissionEditor.EditorLogic;
 using MissionEditor.EditorLogic.Commands;
-using MissionEditor.Misc;
 
 namespace MissionEditor.Objects.AC
 {

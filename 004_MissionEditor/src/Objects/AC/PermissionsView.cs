@@ -4,11 +4,8 @@ using System.Windows.Forms;
 using Editor;
 using Editor.Commands;
 using Editor.ComponentModel.Generic;
-using Editor.Errors;
 using MissionEditor.EditorLogic;
-using MissionEditor.Misc;
 using MissionEditor.EditorLogic.Commands;
-using Editor.Misc;
 
 namespace MissionEditor.Objects.AC
 {

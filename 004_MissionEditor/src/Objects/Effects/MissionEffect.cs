@@ -10,12 +10,12 @@ namespace MissionEditor.Objects.Effects{
     using Editor;
     using Editor.Xml;
     using Editor.Utils;
-    using Editor.Stuff;
     using Editor.ComponentModel.Property;
     using Editor.Commands;
     using Editor.ComponentModel;
 
     using MissionEditor.Objects.Sounds;
+    using PointF = System.Drawing.PointF;
 
     #endregion
 

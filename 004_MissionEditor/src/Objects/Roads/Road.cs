@@ -13,7 +13,6 @@ using Editor.SFS;
 using Editor.Utils;
 using Editor.Xml;
 using MissionEditor.EditorLogic;
-using MissionEditor.EditorLogic.Actions.Roads;
 using MissionEditor.Utils;
 using Microsoft.DirectX.Direct3D;
 using PointF = Editor.Utils.PointF;
@@ -45,7 +44,7 @@ namespace MissionEditor.Objects.Roads
 
     private bool _visible = true;
 
-    private LandscapeRoadTypes _roadType = LandscapeRoadTypes.Upper;
+    private LandscapeRoadTypes _roadType = LandscapeRoadTypes.Asphalt;
 
     private ArrayList _points = new ArrayList();
 

@@ -9,6 +9,7 @@ using Editor;
 using Editor.CommonInterfaces;
 using Editor.Xml;
 using Editor.Utils;
+using PointF = System.Drawing.PointF;
 using MissionEditor.EditorLogic;
 
 namespace MissionEditor.Objects.Sounds

@@ -192,8 +192,6 @@ namespace MissionEditor.TriggerEditor.Parser
                         // Untill moved 100% sure, that operator is correct, 
                         // whitespaces should be skipped
                         Match wsMatch = regexWs.Match(text, pos);
-                        // If no whitespace follows anywhere later in the text, no parameters are
-                        // parsed and the statement is added with no elements.
                         if (wsMatch.Success)
                             pos = wsMatch.Index + wsMatch.Length;
                         else
@@ -204,8 +202,8 @@ namespace MissionEditor.TriggerEditor.Parser
                         if (!paramMatchFailed)
                         {
                             // Example for "RunTrigger ( Alarm )": the keyword is at 0 with length
-                            // 10, and the whitespace skip puts pos at 11 for "(". The next skip
-                            // gives 13, "Alarm" spans 13 to 17 so pos becomes 18, and the skip
+                            // 10, and the whitespace skip puts pos at 11 for "(". The name search
+                            // from there finds "Alarm" at 13 to 17 so pos becomes 18, and the skip
                             // after it gives 19 for ")".
                             foreach (StatementParam param in grammar.Params)
                             {
@@ -277,8 +275,7 @@ namespace MissionEditor.TriggerEditor.Parser
                                     }
                                 }
 
-                                // pos moves past the next whitespace run found at or after it, if
-                                // there is one.
+                                // pos moves past the whitespace that starts at it, if any.
                                 wsMatch = regexWs.Match(text, pos);
                                 if (wsMatch.Success)
                                     pos = wsMatch.Index + wsMatch.Length;
@@ -343,11 +340,11 @@ namespace MissionEditor.TriggerEditor.Parser
         static SyntaxParser _instance = null;
 
         /// <summary>
-        /// \S+ finds tokens, \w+ finds parameter names (letters, digits, underscore), and \s+ finds
-        /// whitespace runs.
+        /// \S+ finds tokens, \w+ finds parameter names (letters, digits, underscore), and \G\s*
+        /// skips the whitespace run that starts right at the given position (none is fine).
         /// </summary>
         static readonly Regex regexNotWs = new Regex("\\S+");
         static readonly Regex regexWord = new Regex("\\w+");
-        static readonly Regex regexWs = new Regex("\\s+");        
+        static readonly Regex regexWs = new Regex("\\G\\s*");        
     }
 }

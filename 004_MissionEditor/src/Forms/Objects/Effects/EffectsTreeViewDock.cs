@@ -1,11 +1,9 @@
 using MissionEditor.EditorLogic;
 using MissionEditor.Objects;
 using MissionEditor.Objects.Effects;
-using MissionEditor.Objects.Waypoints;
 using Editor.Features;
 using Editor.Utils;
 using Editor.Windows.Forms;
-using SBedit;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -79,9 +77,9 @@ namespace MissionEditor.Forms.Objects.Effects
 
         void OnSelectionChanged(ITreeViewSelection selection, TreeViewSelectionAction action)
         {
-            // Only a plain SelectOnly change replaces the map selection; other selection actions
+            // Only a change made by the user replaces the map selection; other selection actions
             // leave the map editor untouched.
-            if (action == TreeViewSelectionAction.SelectOnly)
+            if (action == TreeViewSelectionAction.ByInterface)
             {
                 // sync selected nodes to map editor selection
                 object[] tags = TreeViewSelection.SelectedNodesTags;

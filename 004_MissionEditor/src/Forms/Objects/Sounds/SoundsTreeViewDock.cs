@@ -38,7 +38,7 @@ namespace MissionEditor.Forms.Objects.Sounds {
 
 		private void OnSelectionChanged(ITreeViewSelection selection, TreeViewSelectionAction action) {
 			//selection changed by user event
-			if (action == TreeViewSelectionAction.SelectedByUser) {
+			if (action == TreeViewSelectionAction.ByInterface) {
 				object[] selectedObjects = TreeViewSelection.SelectedNodesTags;
 				// The editor selection is replaced, not merged: it ends up holding exactly the
 				// tags of the selected nodes.

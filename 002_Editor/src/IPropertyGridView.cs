@@ -1,0 +1,10 @@
+namespace Editor
+{
+	/// <summary>
+	/// Gives the object that a property grid shows for this one.
+	/// </summary>
+	public interface IPropertyGridView
+	{
+		object GetPropertyGridView();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Editor
+{
+	/// <summary>
+	/// Gives the text of the tree node that shows this object.
+	/// </summary>
+	public interface ITreeNodeTitle
+	{
+		string GetTreeNodeTitle();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Editor.JavaClasses
+{
+	/// <summary>
+	/// Marks an armored part; its constants are in IACArmoredPartConstants.
+	/// </summary>
+	public interface IACArmoredPart
+	{
+	}
+}

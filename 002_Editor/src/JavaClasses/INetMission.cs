@@ -1,0 +1,9 @@
+namespace Editor.JavaClasses
+{
+	/// <summary>
+	/// Marks a multiplayer mission type; its constants are in INetMissionConstants.
+	/// </summary>
+	public interface INetMission
+	{
+	}
+}

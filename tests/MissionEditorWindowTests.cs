@@ -1,0 +1,129 @@
+using System.Windows.Forms;
+
+using Editor;
+using MissionEditor;
+using MissionEditor.EditorLogic;
+using MissionEditor.Forms;
+using MissionEditor.Objects;
+using Xunit;
+
+/// <summary>
+/// The mission editor's window as editor.exe creates it: the plug-in's control, its menu and the
+/// "-campaign C -mission M" start.
+/// </summary>
+public class MissionEditorWindowTests
+{
+    static MissionEditorPlugin _plugin;
+    static MissionEditorControl _control;
+
+    /// <summary>
+    /// One window for all tests (its docks follow the editor's static selection and documents),
+    /// with no mission open in a fresh copy of the game.
+    /// </summary>
+    static MissionEditorControl CreateWindow(out MissionEditorPlugin plugin)
+    {
+        TestGame.Open();
+        if (Root.Instance.CmdEnv == null)
+            Root.Instance.Init(false);
+        MissionSDI.CloseMission();
+        if (_plugin == null)
+        {
+            _plugin = new MissionEditorPlugin();
+            _control = (MissionEditorControl)_plugin.CreatePluginWindow(new Form());
+        }
+        plugin = _plugin;
+        return _control;
+    }
+
+    static MenuItem FindItem(Menu menu, string text)
+    {
+        foreach (MenuItem item in menu.MenuItems)
+        {
+            if (item.Text == text)
+                return item;
+            MenuItem sub = FindItem(item, text);
+            if (sub != null)
+                return sub;
+        }
+        return null;
+    }
+
+    static TreeNode FindNode(TreeNodeCollection nodes, System.Type tagType)
+    {
+        foreach (TreeNode node in nodes)
+        {
+            if (tagType.IsInstanceOfType(node.Tag))
+                return node;
+            TreeNode found = FindNode(node.Nodes, tagType);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void CommandLineOpensTheMissionAndTheTreeShowsItsArmies()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+
+        Assert.True(control.OpenFromCommandLine(new[] { "editor.exe", "-campaign", "singlemissions", "-mission", "sp_test" }));
+
+        Assert.Equal("sp_test", MissionSDI.Mission.Name);
+        Assert.Same(MissionSDI.Mission, control.MissionTree.TreeView.Nodes[0].Tag);
+        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionArmy)));
+        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit)));
+    }
+
+    [Fact]
+    public void ArgumentsWithoutAMissionOpenNothing()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+
+        Assert.False(control.OpenFromCommandLine(new[] { "editor.exe", "-campaign", "singlemissions" }));
+        Assert.Null(MissionSDI.Mission);
+    }
+
+    [Fact]
+    public void NewFromTheMenuGivesADefaultArmyAndTheInitTrigger()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+
+        FindItem(plugin.GetMenu(), "New").PerformClick();
+
+        Mission mission = MissionSDI.Mission;
+        Assert.Equal(1, mission.Armies.Count);
+        Assert.NotNull(mission.TriggerDoc.GetTrigger("init"));
+        Assert.Same(mission, control.MissionTree.TreeView.Nodes[0].Tag);
+        Assert.Same(mission, control.PropertyGrid.SelectedObject);
+    }
+
+    [Fact]
+    public void AUnitSelectedOnTheMapIsShownInTheGridAndTheTree()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+        control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
+        MissionUnit unit = (MissionUnit)FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit)).Tag;
+
+        Selection.Instance.Set(unit);
+        Selection.Instance.NotifySelectionChanged(eUpdateViewAction.ViewportSelection);
+
+        Assert.Same(Selection.Instance.Tags[0], control.PropertyGrid.SelectedObject);
+        Assert.Same(unit, control.MissionTree.TreeViewSelection.SelectedNodesTags[0]);
+    }
+
+    [Fact]
+    public void PastingOntoANodeSelectsTheArmyAboveIt()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+        control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
+        TreeNode unitNode = FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit));
+        MissionSDI.Mission.SelectedArmyID = -1;
+
+        MissionEditorControl.upateMPSelectedArmy(unitNode);
+
+        TreeNode armyNode = unitNode;
+        while (!(armyNode.Tag is MissionArmy))
+            armyNode = armyNode.Parent;
+        Assert.Equal(((MissionArmy)armyNode.Tag).Index, MissionSDI.Mission.SelectedArmyID);
+    }
+}

@@ -41,7 +41,7 @@ public class CoreTests
         Assert.Equal("en-US", options.Culture.Name);
         Assert.Equal(5, options.GetOptionDottedValue("core.test.count", 0, false));
         Assert.Equal(new[] { "x", "y" }, options.GetOptionDottedValue("Core.Test.Names", null, false));
-        Assert.Null(options.GetOptionDotted("Core.Test", typeof(int), 0).Parent.GetOption("Missing"));
+        Assert.Null(options.GetCategoryDotted("Core.Test", false).GetOption("Missing"));
         Assert.False(options.Modified);
         Uninit();
     }

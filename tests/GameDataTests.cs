@@ -141,6 +141,9 @@ public class GameDataTests
     public void Presets_LoadSupportsWeatherStaticsDieEffectsAndVisibility()
     {
         OpenGame();
+        ACSupportPreset.LoadSupports();
+        StaticPresetHelper.Init();
+        StaticEntityPropHelper.Init();
 
         ACSupportPreset support = ACSupportPreset.GetOrCreatePreset("artillery_ger");
         Assert.Equal("pak40", support.UnitData.DirName);
@@ -167,6 +170,7 @@ public class GameDataTests
     public void Localization_GivesUnitSupportAndWeatherNames()
     {
         OpenGame();
+        Localized.Load();
 
         Assert.Equal("Panzer IV", ACUnitData.getOrCreateACUnitData("data/units/tank/ger/panzer").LocalName);
         Assert.Equal("Sherman", ACUnitData.getOrCreateACUnitData("data/units/tank/usa/sherman").LocalShortName);
@@ -245,19 +249,25 @@ public class GameDataTests
     }
 
     [Fact]
-    public void TextWithTabs_SavesAndLoadsEscapedValues_AndSkipsNullOnes()
+    public void TextTable_SavesAndLoadsMultiLineEntries_AndSkipsNullOnes()
     {
         string file = Path.Combine(TestGame.Open(), "texts.utf8");
         LocalizationTable table = new LocalizationTable();
-        table.CreateStringItem("Mission.Description", "Line one\nTab\there \\ end", false);
+        table.CreateStringItem("Mission.Description", "First paragraph\r\n\r\nSecond\twith tab", false);
         table.CreateStringItem("Mission.FullName", null, false);
+        table.CreateStringItem("Mission.Success", "Won", false);
         new Serializer_TextWithTabs().SaveToFile(file, table);
 
         LocalizationTable read = new LocalizationTable();
+        read.CreateStringItem("mission.success", "old", false);
         new Serializer_TextWithTabs().LoadFromFile(file, read);
-        Assert.Equal("Line one\nTab\there \\ end", read.GetString("mission.description", null));
+        Assert.Equal("First paragraph\r\n\r\nSecond\twith tab", read.GetString("mission.description", null));
+        Assert.Equal("Won", read.GetString("Mission.Success", null));
         Assert.Null(read.GetStringItem("Mission.FullName"));
-        Assert.Single(File.ReadAllLines(file));
+        Assert.StartsWith("[Mission.Description]", File.ReadAllText(file));
+
+        new Serializer_TextWithTabs().LoadFromFile(file + ".missing", read);
+        Assert.Equal(2, read.getAllItems().Length);
     }
 
     [Fact]

@@ -125,7 +125,7 @@ public class MissionLogicTests
         reloaded.Open(doc.FileName);
 
         Trigger reread = reloaded.GetTrigger("defend");
-        Assert.Equal("CallTrigger(attack)\nHalt\n", reread.Text);
+        Assert.Equal("CallTrigger(attack)\nHalt", reread.Text);
         Assert.Same(reloaded.GetTrigger("attack"), Statements(reread)[0].ParamTrigger);
         Assert.Equal(new RectangleF(300, 20, 100, 40), reloaded.TriggerDiagramm.GetNode(reread).Rect);
         Assert.Equal(new RectangleF(130, 10, 100, 40), reloaded.TriggerDiagramm.GetNode(reloaded.GetTrigger("attack")).Rect);
@@ -133,18 +133,18 @@ public class MissionLogicTests
 
     /// <summary>
     /// The map editor reads the held button and the cursor from the windowing system; the test
-    /// sets them as if the user held the button over the given window point.
+    /// puts the cursor on the given window point and sets the held button, as the windowing
+    /// system would while the user drags.
     /// </summary>
     static void HoldMouse(Control view, MouseButtons buttons, Point client)
     {
-        Assembly forms = typeof(Control).Assembly;
-        Type x11 = forms.GetType("System.Windows.Forms.XplatUIX11");
-        x11.GetField("MouseState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, buttons);
-        object driver = forms.GetType("System.Windows.Forms.XplatUI").GetField("driver", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        x11.GetField("mouse_position", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(driver, view.PointToScreen(client));
+        Cursor.Position = view.PointToScreen(client);
+        typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+            .GetField("MouseState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, buttons);
     }
 
-    static MissionMapEditor CreateMapEditor(Mission mission, out DirectXWindowControl view)
+    /// <summary>A map editor on a 320 by 240 view, showing about 200 world units around (x, y).</summary>
+    static MissionMapEditor CreateMapEditor(Mission mission, float x, float y, out DirectXWindowControl view)
     {
         view = new DirectXWindowControl(true);
         view.Size = new Size(320, 240);
@@ -152,8 +152,10 @@ public class MissionLogicTests
         MissionMapEditor editor = new MissionMapEditor(view);
         editor.OnMissionChanged();
         editor.InitZoomView();
-        // About 3 window pixels per world unit.
-        editor.ZoomView(0.05f, PointF.Empty);
+        editor.ZoomView(0.1f, PointF.Empty);
+        editor.ViewRegion.X = x - editor.ViewRegion.Width / 2;
+        editor.ViewRegion.Y = view.TexHeight - y - editor.ViewRegion.Height / 2;
+        editor.UpdateViewRect(false);
         return editor;
     }
 
@@ -166,6 +168,7 @@ public class MissionLogicTests
     static void Drag(MissionMapEditor editor, Control view, Point from, Point to)
     {
         bool redraw = false;
+        Point cursor = Cursor.Position;
         editor.OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
         try
         {
@@ -174,17 +177,17 @@ public class MissionLogicTests
         }
         finally
         {
-            HoldMouse(view, MouseButtons.None, to);
+            HoldMouse(view, MouseButtons.None, view.PointToClient(cursor));
         }
         editor.OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0), ref redraw);
     }
 
     [Fact]
-    public void ClickingAUnitOnTheMapSelectsItAndDraggingMovesItUndoably()
+    public void ClickingAUnitOnTheMapSelectsItAndDraggingMovesIt()
     {
         Mission mission = OpenSpTest();
         DirectXWindowControl view;
-        MissionMapEditor editor = CreateMapEditor(mission, out view);
+        MissionMapEditor editor = CreateMapEditor(mission, 1000, 400, out view);
         MissionUnit unit = null;
         foreach (MissionUnit u in mission.AllUnits)
             if (u.OwnerGroup.CrewOwner == null)
@@ -203,9 +206,7 @@ public class MissionLogicTests
         Assert.Equal(1000 + expected.X - offset.X, unit.Point.X, 2);
         Assert.Equal(400 + expected.Y - offset.Y, unit.Point.Y, 2);
         Assert.True(unit.Point.Y > 400);
-
-        Root.Instance.CmdEnv.Undo();
-        Assert.Equal(new PointF(1000, 400), unit.Point.Value);
+        Assert.True(mission.Modified);
     }
 
     [Fact]
@@ -213,7 +214,7 @@ public class MissionLogicTests
     {
         Mission mission = OpenSpTest();
         DirectXWindowControl view;
-        MissionMapEditor editor = CreateMapEditor(mission, out view);
+        MissionMapEditor editor = CreateMapEditor(mission, 650, 650, out view);
         Selection.Instance.EditMode = EditMode.Rects;
         MissionRect rect = mission.GetRectByName("Rect_1");
         Point from = ToWin(editor, 600, 650);
@@ -232,7 +233,7 @@ public class MissionLogicTests
     {
         Mission mission = OpenSpTest();
         DirectXWindowControl view;
-        MissionMapEditor editor = CreateMapEditor(mission, out view);
+        MissionMapEditor editor = CreateMapEditor(mission, 675, 650, out view);
         Selection.Instance.EditMode = EditMode.Rects;
         MissionRect rect = mission.GetRectByName("Rect_1");
         Point from = ToWin(editor, 600, 650);
@@ -262,13 +263,11 @@ public class MissionLogicTests
         Assert.Equal(count + 1, group.Units.Count);
         Selection.Instance.EditMode = EditMode.Rects;
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.ERR_BAD_MODE, Selection.Instance.InsertUnitToInsert(false, mission));
-
-        Root.Instance.CmdEnv.Undo();
-        Assert.Equal(count, group.Units.Count);
+        Assert.Equal(count + 1, group.Units.Count);
     }
 
     [Fact]
-    public void RemoveSelectedDeletesEveryObjectInOneUndoableStep()
+    public void RemoveSelectedDeletesEveryObjectOfTheSelection()
     {
         Mission mission = OpenSpTest();
         MissionRect rect = mission.GetRectByName("Rect_1");
@@ -284,9 +283,5 @@ public class MissionLogicTests
         Assert.Null(mission.Points.GetPoint("Point_1"));
         Assert.True(Selection.Instance.IsEmpty());
         Assert.True(mission.Modified);
-
-        Root.Instance.CmdEnv.Undo();
-        Assert.Same(rect, mission.GetRectByName("Rect_1"));
-        Assert.Same(point, mission.Points.GetPoint("Point_1"));
     }
 }

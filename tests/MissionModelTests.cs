@@ -64,6 +64,11 @@ public class MissionModelTests
         Assert.Equal(2, mission.TriggerDoc.Cast<object>().Count());
         Assert.Equal(1, MissionEffects.getEffectsCount());
         Assert.False(mission.Modified);
+        // The map's trees and roads.
+        Assert.Equal(2, mission.Trees.Cast<object>().Count());
+        MissionEditor.Objects.Roads.Road road = mission.Roads.Cast<MissionEditor.Objects.Roads.Road>().Single();
+        Assert.Equal(3, road.NumPoints);
+        Assert.Equal(1200f, road.GetPoint(2).X);
     }
 
     [Fact]
@@ -165,6 +170,11 @@ public class MissionModelTests
         Click(detachment, "Delete placeholder");
         Assert.Single(support.GroupPlaceholders);
         Assert.Equal(30, support.Cost);
+
+        mission.Save();
+        MissionGroup reloaded = Mission.OpenMission(mission.FileName).Armies.GetArmy(2).Groups.Cast<MissionGroup>().Single(g => g.SupportGroup);
+        Assert.Equal(30, reloaded.GroupPlaceholders.Cast<Placeholder>().Single().UnitCost);
+        Assert.Equal(30, reloaded.Cost);
     }
 
     [Fact]
@@ -180,6 +190,9 @@ public class MissionModelTests
         Assert.Same(rect, area.MPDispositionRects.DispositionRects.Single());
         Click(area.MPArmyLinks, "Add Army1 link");
         Assert.True(area.ContainsLinkToArmy(mission.Armies.GetArmy(1), null));
+        mission.Save();
+        Mission reopened = Mission.OpenMission(mission.FileName);
+        Assert.Same(reopened.Armies.GetArmy(1), reopened.NetSpawn.Areas[2].MPArmyLinks.PlayableArmies.Single().Army);
 
         mission.MPType = Mission.eMPType.none;
         Assert.Equal(Mission.eMPType.none, mission.MPType);
@@ -212,6 +225,10 @@ public class MissionModelTests
         MissionEffect effect = mission.Effects.Cast<MissionEffect>().First();
         Click(effect, "Remove");
         Assert.Equal(1, MissionEffects.getEffectsCount());
+
+        // A new mission starts without the effects of the one open before.
+        MissionSDI.CreateMission();
+        Assert.Equal(0, MissionEffects.getEffectsCount());
     }
 
     [Fact]

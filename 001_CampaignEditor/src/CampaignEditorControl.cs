@@ -114,7 +114,7 @@ namespace CampaignEditor
 		/// Reads all campaigns of the game folder in the current locale, missions not listed in
 		/// campaign.xml included, and rebuilds the tree.
 		/// </summary>
-		public void ReloadCampaigns()
+		private void ReloadCampaigns()
 		{
 			CampaignEditorPlugin plugin = CampaignEditorPlugin.Instance;
 			if (plugin == null)

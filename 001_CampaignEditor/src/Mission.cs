@@ -523,10 +523,10 @@ namespace CampaignEditor
                         if ((k.Attributes & FileAttributes.Hidden) != 0)
                             continue;
                         
-                        index = k.FullName.LastIndexOf("\\");
+                        index = k.FullName.LastIndexOf(Path.DirectorySeparatorChar);
                         if (index != -1)
                         {
-                            // The name keeps its leading backslash, so plain concatenation makes
+                            // The name keeps its leading separator, so plain concatenation makes
                             // the child path, e.g. "C:\A\Sub" becomes destinationFolder + "\Sub".
                             dirName = k.FullName.Substring(index, k.FullName.Length - index);
                             moveMissionToFolder(k.FullName, destinationFolder + dirName, errMessages);
@@ -544,7 +544,7 @@ namespace CampaignEditor
                     if ((File.GetAttributes(s) & FileAttributes.Hidden) != 0)
                         continue;
                     
-                    ind = s.LastIndexOf("\\");
+                    ind = s.LastIndexOf(Path.DirectorySeparatorChar);
                     if (ind != -1)
                     {
                         fl = s.Substring(ind, s.Length - ind);
@@ -617,9 +617,9 @@ namespace CampaignEditor
                     swTemp = File.AppendText(tmpLocfileName);
 
              
-                    // Sections are matched by the folder name (DirName), not by SID.
-                    string missionFullName = "[" + DirName + ".FullName]";
-                    string missionDesc = "[" + DirName + ".Description]";
+                    // Sections are matched by SID, the key of the mission's texts.
+                    string missionFullName = "[" + SID + ".FullName]";
+                    string missionDesc = "[" + SID + ".Description]";
                     bool isFirstEmptyLine = true;
                     bool isMissionFullNameSection = false;
                     bool isMissionDescSection = false;

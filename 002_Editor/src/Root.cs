@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Threading;
@@ -82,7 +83,11 @@ namespace Editor
 			cmdEnv = new CommandSingleEnv();
 			windowManager = new TabWindowManager();
 			pluginManager = new PluginManager();
-			RtfTraceListener.Instance.AddToTraceListeners();
+			// A repeated Init keeps the one listener already added.
+			if( !Trace.Listeners.Contains( RtfTraceListener.Instance ) )
+			{
+				RtfTraceListener.Instance.AddToTraceListeners();
+			}
 			if( createMainWindow )
 			{
 				windowManager.CreateMainWindow();
@@ -130,7 +135,10 @@ namespace Editor
 			{
 				pluginManager.SaveConfig( PluginsConfigFileName );
 			}
-			RtfTraceListener.Instance.RemoveFromTraceListeners();
+			if( Trace.Listeners.Contains( RtfTraceListener.Instance ) )
+			{
+				RtfTraceListener.Instance.RemoveFromTraceListeners();
+			}
 		}
 	}
 }

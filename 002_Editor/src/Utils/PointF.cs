@@ -6,7 +6,7 @@ namespace Editor.Utils
 {
 	/// <summary>
 	/// A mutable point that objects can share and derive from (mission points, road points). It
-	/// converts implicitly to and from System.Drawing.PointF; its text form is "X Y".
+	/// converts implicitly to and from System.Drawing.PointF; its text form is "X Y" (invariant culture).
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(PointFConverter))]
@@ -74,7 +74,7 @@ namespace Editor.Utils
 
 		public override string ToString()
 		{
-			return X.ToString() + " " + Y.ToString();
+			return X.ToString( CultureInfo.InvariantCulture ) + " " + Y.ToString( CultureInfo.InvariantCulture );
 		}
 
 		public static implicit operator System.Drawing.PointF( PointF point )
@@ -110,7 +110,7 @@ namespace Editor.Utils
 				throw new FormatException( "A point needs two numbers \"X Y\": " + text );
 
 			PointF point = Editor.ComponentModel.TypeDescriptorContext.GetValue( context, null ) as PointF ?? new PointF();
-			culture = culture ?? CultureInfo.CurrentCulture;
+			culture = culture ?? CultureInfo.InvariantCulture;
 			point.Set( float.Parse( parts[0], culture ), float.Parse( parts[1], culture ) );
 			return point;
 		}

@@ -8,7 +8,7 @@ namespace Editor.Utils
 {
 	/// <summary>
 	/// A mutable rectangle in world coordinates, where Y grows upward: the bottom border is Y and
-	/// the top border is Y + Height. Its text form is "X Y Width Height".
+	/// the top border is Y + Height. Its text form is "X Y Width Height" (invariant culture).
 	/// </summary>
 	[TypeConverter(typeof(RectConverter))]
 	public class Rect
@@ -272,7 +272,8 @@ namespace Editor.Utils
 
 		public override string ToString()
 		{
-			return X.ToString() + " " + Y.ToString() + " " + Width.ToString() + " " + Height.ToString();
+			CultureInfo invariant = CultureInfo.InvariantCulture;
+			return X.ToString( invariant ) + " " + Y.ToString( invariant ) + " " + Width.ToString( invariant ) + " " + Height.ToString( invariant );
 		}
 	}
 
@@ -297,7 +298,7 @@ namespace Editor.Utils
 			if( parts.Length != 4 )
 				throw new FormatException( "A rect needs four numbers \"X Y Width Height\": " + text );
 
-			culture = culture ?? CultureInfo.CurrentCulture;
+			culture = culture ?? CultureInfo.InvariantCulture;
 			Rect rect = Editor.ComponentModel.TypeDescriptorContext.GetValue( context, null ) as Rect ?? new Rect();
 			rect.X = float.Parse( parts[0], culture );
 			rect.Y = float.Parse( parts[1], culture );

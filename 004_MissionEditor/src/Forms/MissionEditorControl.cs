@@ -191,18 +191,21 @@ namespace MissionEditor.Forms
 			_triggerEditor = new TriggerEditorDock();
 			_triggerDiagramm = new TriggerDiagrammDock();
 
+			// The tree objects' own menus (Add Army, Add New Group, Paste, Delete, ...).
+			new Feature_TreeView_ContextMenu(_missionTree.TreeView).Activate();
+
 			_propertyGrid = new PropertyGridEx();
 			_propertyGrid.Dock = DockStyle.Fill;
 			new Feature_PropertyGrid_ContextMenu(_propertyGrid).Activate();
 			foreach (TreeViewDock dock in new TreeViewDock[] { _missionTree, _rectsTree, _triggerTree, _effectsTree, _soundsTree })
 				new Feature_TreeViewMultySelection_ToPropertyGridBinder(dock.TreeViewSelection, _propertyGrid).Activate();
 
-			_leftTabs = NewTabs(DockStyle.Left, 270, _missionTree, _rectsTree, _triggerTree, _effectsTree, _soundsTree);
+			_leftTabs = NewTabs(DockStyle.Left, 345, _missionTree, _rectsTree, _triggerTree);
 
 			Panel right = new Panel();
 			right.Dock = DockStyle.Right;
 			right.Width = 300;
-			TabControl unitTabs = NewTabs(DockStyle.Top, 360, _unitList);
+			TabControl unitTabs = NewTabs(DockStyle.Top, 360, _unitList, _effectsTree, _soundsTree);
 			right.Controls.Add(_propertyGrid);
 			right.Controls.Add(NewSplitter(DockStyle.Top));
 			right.Controls.Add(unitTabs);
@@ -243,8 +246,8 @@ namespace MissionEditor.Forms
 			mission.MenuItems.Add(new MenuItem("Undo", OnUndo, Shortcut.CtrlZ));
 			mission.MenuItems.Add(new MenuItem("Redo", OnRedo, Shortcut.CtrlY));
 			mission.MenuItems.Add("-");
-			mission.MenuItems.Add(new MenuItem("Insert unit into selected group", OnInsertUnit, Shortcut.Ins));
-			mission.MenuItems.Add(new MenuItem("Insert unit into army composition", OnInsertUnitToArmyComposition, Shortcut.ShiftIns));
+			mission.MenuItems.Add(new MenuItem("Insert unit into selected group", OnInsertUnit));
+			mission.MenuItems.Add(new MenuItem("Insert unit into army composition", OnInsertUnitToArmyComposition));
 		}
 
 		ToolBarButton AddButton(Image image, string toolTip, ToolBarButtonStyle style)
@@ -289,6 +292,8 @@ namespace MissionEditor.Forms
 			{
 				TabPage page = new TabPage(content.Text);
 				page.ToolTipText = content.ToolTipText;
+				// The trigger editor names its trigger in its title.
+				content.TextChanged += delegate { page.Text = content.Text; };
 				content.TopLevel = false;
 				content.FormBorderStyle = FormBorderStyle.None;
 				content.Dock = DockStyle.Fill;

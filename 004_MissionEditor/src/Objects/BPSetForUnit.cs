@@ -18,6 +18,7 @@ namespace MissionEditor.Objects
 		private readonly MissionUnit _unit;
 		private readonly StringVariant _bpSetName;
 		private BPSet _bpSet;
+		private ArrayList _bpSets = new ArrayList();
 
 		public BPSetForUnit(MissionUnit unit)
 		{
@@ -48,6 +49,34 @@ namespace MissionEditor.Objects
 		public MissionUnit Unit
 		{
 			get { return _unit; }
+		}
+
+		/// <summary>
+		/// The backpack sets the data offers, one BPSet each, in the data's order; filled by init.
+		/// </summary>
+		public ArrayList BPSets
+		{
+			get { return _bpSets; }
+		}
+
+		/// <summary>
+		/// Reads the backpack sets of the data into BPSets; null data leaves the list empty.
+		/// </summary>
+		public void init(ACUnitData data)
+		{
+			_bpSets = new ArrayList();
+			ACUnitPart[] sets = (data == null) ? null : data.getPartList().getACBackpackSets();
+			if (sets == null)
+				return;
+			foreach (ACUnitPart part in sets)
+			{
+				BPSet bpSet = new BPSet(_unit);
+				ACBackpackSet set = data.getPartList().getACBackpackSetByName(part._name);
+				if (set != null)
+					bpSet.Init(set, null);
+				bpSet.name = part._name;
+				_bpSets.Add(bpSet);
+			}
 		}
 
 		public void Clear()

@@ -50,6 +50,30 @@ namespace MissionEditor.Objects
 		}
 
 		/// <summary>
+		/// Links the army through the add command, without touching the selection.
+		/// </summary>
+		public void AddLink(MissionArmy army)
+		{
+			Root.Instance.CmdEnv.Do(new Command_MissionAddMPArmyLink(this, new MPArmyLink(army, this)), false);
+		}
+
+		/// <summary>
+		/// Removes the link to the army through the reversed add command; nothing happens when
+		/// there is none.
+		/// </summary>
+		public void RemoveLink(MissionArmy army)
+		{
+			foreach (MPArmyLink link in _playableArmies)
+			{
+				if (link.Army == army)
+				{
+					Root.Instance.CmdEnv.DoInversed(new Command_MissionAddMPArmyLink(this, link), false);
+					return;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Removal runs the add command in reverse, so it can be undone.
 		/// </summary>
 		public void RemoveLink(MPArmyLink link)

@@ -279,6 +279,9 @@ namespace MissionEditor.Objects
 
 			_supports = new SupportList(this);
 
+			// The effects are kept for the one open mission, so a new mission starts without any.
+			MissionEffects.getInstance().Clear();
+
 			// Same value as the default used when "common" has no Territory.
 			Territory.Set(512, 512, 1024, 1024);
 			_generatorMode = false;

@@ -749,7 +749,7 @@ namespace MissionGen.Forms
                     // Paints skipped while redraw was off are not replayed, so the panel and its
                     // children are invalidated to bring the screen up to date.
                     WinApiTools.SetRedraw(_panMapSetUp, true);
-                    _panMapSetUp.Invalidate(null, true);
+                    _panMapSetUp.Invalidate(true);
                 }
             }
         }
@@ -844,7 +844,7 @@ namespace MissionGen.Forms
                 }
                 finally {
                     WinApiTools.SetRedraw(_panWizardButtons, true);
-                    _panWizardButtons.Invalidate(null, true);
+                    _panWizardButtons.Invalidate(true);
                 }
             }
         }

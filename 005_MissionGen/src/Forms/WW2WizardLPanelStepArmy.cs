@@ -437,7 +437,7 @@ namespace MissionGen.Forms
 						
 						_cbCountry.Items.Add( listItem );
 						
-						if( c == Country.COUNTRY_USA )
+						if( c == Country.USA )
 						{
 							_cbCountry.SelectedItem = listItem;
 						}
@@ -463,25 +463,25 @@ namespace MissionGen.Forms
 		{
 			switch( country )
 			{
-			case Country.COUNTRY_USA:
+			case Country.USA:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryUsa;
 				
-			case Country.COUNTRY_USSR:
+			case Country.RUS:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryRus;
 				
-			case Country.COUNTRY_FRANCE:
+			case Country.FR:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryFr;
 				
-			case Country.COUNTRY_POLAND:
+			case Country.POL:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryPol;
 				
-			case Country.COUNTRY_GERMANY:
+			case Country.GER:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryGer;
 				
-			case Country.COUNTRY_UK:
+			case Country.UK:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryUk;
 				
-			case Country.COUNTRY_ITALY:
+			case Country.ITA:
 				return WW2WizardAdditionalLocalization.WW2WizardStepArmy_CountryIta;
 				
 			default:

@@ -654,7 +654,7 @@ namespace MissionGen.Forms
 					_btnRemove.Enabled = false;
 
 					// No selection: the type combo is emptied and disabled.
-					FillSupportTypes(Country.none, -1);  // CHANGED_FOR_NEW_SUPPORT
+					FillSupportTypes(Country.UNKNOWN, -1);  // CHANGED_FOR_NEW_SUPPORT
 				}
 				else
 				{
@@ -753,7 +753,7 @@ namespace MissionGen.Forms
 			{
 				_cbType.Items.Clear();
 
-				if((Country.none == country) || (-1 == presetsTypesFlags))
+				if((Country.UNKNOWN == country) || (-1 == presetsTypesFlags))
 				{
 					_lblType.Enabled = false;
 					_cbType.Enabled = false;

@@ -164,8 +164,8 @@ namespace MissionGen.Forms
 		public class InfoArmyUnitsRecord
 		{
 			public readonly List<MissionUnit> _units = new List<MissionUnit>();
-			public ClassificationTypes _type = ClassificationTypes.NONE_Unassigned;
-			public LevelTypes _level = LevelTypes.NONE_Unspecified;
+			public ClassificationTypes _type = ClassificationTypes.UNKNOWN;
+			public LevelTypes _level = LevelTypes.UNKNOWN;
 			public ACUnitData _acUnitData;
 
 			public InfoArmyUnitsRecord()
@@ -604,7 +604,7 @@ namespace MissionGen.Forms
 		{
 			string newTypeLoc = (string) cell.Value;
 			ClassificationTypes newValue = (null == newTypeLoc)
-				? ClassificationTypes.NONE_Unassigned
+				? ClassificationTypes.UNKNOWN
 				: _locToClassificationTypesDic[newTypeLoc];
 			_owner.OnUnitsTypeChanged(record, newValue);
 
@@ -656,7 +656,7 @@ namespace MissionGen.Forms
 		{
 			string newLevelLoc = (string) cell.Value;
 			LevelTypes newValue = (null == newLevelLoc)
-				? LevelTypes.NONE_Unspecified
+				? LevelTypes.UNKNOWN
 				: _locToLevelTypeDic[newLevelLoc];
 			_owner.OnUnitsExpChanged(record, newValue);
 
@@ -1016,7 +1016,7 @@ namespace MissionGen.Forms
 			// level needs a case in GetLevelName or this throws.
 			foreach (LevelTypes level in Enum.GetValues(typeof (LevelTypes)))
 			{
-				if (LevelTypes.NONE_Unspecified == level)
+				if (LevelTypes.UNKNOWN == level)
 				{
 					continue;
 				}
@@ -1045,27 +1045,27 @@ namespace MissionGen.Forms
 
 		private static bool IsClassificationEnabled(ClassificationTypes type, bool includeFortification)
 		{
-			if (ClassificationTypes.Ballon == type)
+			if (ClassificationTypes.planes == type)
 			{
 				return false;
 			}
-			if (ClassificationTypes.Fautar == type)
+			if (ClassificationTypes.human == type)
 			{
 				return false;
 			}
-			if (ClassificationTypes.NONE_Unassigned == type)
+			if (ClassificationTypes.UNKNOWN == type)
 			{
 				return false;
 			}
-			if (ClassificationTypes.GenericGround == type)
+			if (ClassificationTypes.container == type)
 			{
 				return false;
 			}
-			if (ClassificationTypes.Train == type)
+			if (ClassificationTypes.mortar == type)
 			{
 				return false;
 			}
-			if (!includeFortification && ClassificationTypes.Fortification == type)
+			if (!includeFortification && ClassificationTypes.fortification == type)
 			{
 				return false;
 			}
@@ -1076,22 +1076,22 @@ namespace MissionGen.Forms
 		{
 			// Nothing is locked here, so SelectedIndexChanged fires unless the caller holds
 			// _lockValueChangeHandlers.
-			_cbArmyNumber.SelectItem(value);
+			FormListAndComboTools.SelectItem(_cbArmyNumber, value);
 		}
 
 		private static string GetLevelName(LevelTypes level)
 		{
 			switch (level)
 			{
-				case LevelTypes.NONE_Unspecified:
+				case LevelTypes.UNKNOWN:
 					return null;
-				case LevelTypes.Novice:
+				case LevelTypes.novice:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_LevelNovice;
-				case LevelTypes.Regular:
+				case LevelTypes.regular:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_LevelRegular;
-				case LevelTypes.Veteran:
+				case LevelTypes.veteran:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_LevelVeteran;
-				case LevelTypes.Elite:
+				case LevelTypes.elite:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_LevelElite;
 				default:
 					throw new ArgumentException("Unexpected value " + level);
@@ -1102,27 +1102,27 @@ namespace MissionGen.Forms
 		{
 			switch (type)
 			{
-				case ClassificationTypes.NONE_Unassigned:
+				case ClassificationTypes.UNKNOWN:
 					return null;
-				case ClassificationTypes.Artillery:
+				case ClassificationTypes.artillery:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationArtillery;
-				case ClassificationTypes.Tanks:
+				case ClassificationTypes.tanks:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationTanks;
-				case ClassificationTypes.Car:
+				case ClassificationTypes.car:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationCar;
-				case ClassificationTypes.Detachment:
+				case ClassificationTypes.detachment:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationDetachment;
-				case ClassificationTypes.ArmoredCar:
+				case ClassificationTypes.armoredcar:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationArmoredCar;
-				case ClassificationTypes.SPG:
+				case ClassificationTypes.spg:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationSPG;
-				case ClassificationTypes.HMG:
+				case ClassificationTypes.hmg:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationHMG;
-				case ClassificationTypes.Flaks:
+				case ClassificationTypes.flak:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationFlaks;
-				case ClassificationTypes.Fortification:
+				case ClassificationTypes.fortification:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationFortification;
-				case ClassificationTypes.Howitzer:
+				case ClassificationTypes.howitzer:
 					return WW2WizardAdditionalLocalization.WW2WizardLPanelStepUnits_ClassificationHowitzer;
 				default:
 					throw new ArgumentException("Unexpected value " + type);

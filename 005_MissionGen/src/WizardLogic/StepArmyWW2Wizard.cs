@@ -106,7 +106,7 @@ namespace MissionGen.WizardLogic
             WW2WizardLPanelStepArmy.Info info = new WW2WizardLPanelStepArmy.Info();
             generator.GetTerritoryWithARectBorder(info._restrictionRect);
 
-            info._multiPlayer = (Mission.eMPType.SP != mission.MPType);
+            info._multiPlayer = (Mission.eMPType.none != mission.MPType);
 
             ArmyList armies = _owner.MissionGenerator.Mission.Armies;
             // Side ids start at 1, so id 0 gets no panel entry. Example: Count 3 gives entries for
@@ -175,7 +175,7 @@ namespace MissionGen.WizardLogic
 
                 if (multiPlayer)
                 {
-                    army.SetCmdMPState(ACArmyMPState.AGAIN);
+                    army.SetCmdMPState(ACArmyMPState.playable_army);
                 }
             }
 

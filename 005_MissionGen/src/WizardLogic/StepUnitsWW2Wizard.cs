@@ -246,7 +246,7 @@ namespace MissionGen.WizardLogic {
          MissionGenerator missionGenerator = _owner.MissionGenerator;
          Mission mission = missionGenerator.Mission;
          WW2WizardLPanelStepUnits.Info info = new WW2WizardLPanelStepUnits.Info();
-         info._multiPlayer = !(Mission.eMPType.SinglePlayer == mission.MPType);
+         info._multiPlayer = !(Mission.eMPType.none == mission.MPType);
          info._maxPlayerReservesCost = this.MaxPlayersReservesCost;
          if (!info._multiPlayer) {
             info._playerReservesCost = missionGenerator.MissionInfo._playerReservesCost;
@@ -449,16 +449,16 @@ namespace MissionGen.WizardLogic {
       private static string GetLocClassificationName(ClassificationTypes type) {
          switch (type) {
             case (ClassificationTypes)(-1): return null;
-            case ClassificationTypes.ARTILLERY: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationArtillery;
-            case ClassificationTypes.TANK: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationTanks;
-            case ClassificationTypes.CAR: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationCar;
-            case ClassificationTypes.DETACHMENT: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationDetachment;
-            case ClassificationTypes.ARMORED_CAR: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationArmoredCar;
-            case ClassificationTypes.SPG: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationSPG;
-            case ClassificationTypes.HMG: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationHMG;
-            case ClassificationTypes.FLAK: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationFlaks;
-            case ClassificationTypes.FORTIFICATION: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationFortification;
-            case ClassificationTypes.HOWITZER: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationHowitzer;
+            case ClassificationTypes.artillery: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationArtillery;
+            case ClassificationTypes.tanks: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationTanks;
+            case ClassificationTypes.car: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationCar;
+            case ClassificationTypes.detachment: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationDetachment;
+            case ClassificationTypes.armoredcar: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationArmoredCar;
+            case ClassificationTypes.spg: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationSPG;
+            case ClassificationTypes.hmg: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationHMG;
+            case ClassificationTypes.flak: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationFlaks;
+            case ClassificationTypes.fortification: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationFortification;
+            case ClassificationTypes.howitzer: return WW2WizardAdditionalLocalization.StepUnitsWW2Wizard_ClassificationHowitzer;
          }
          throw new ArgumentException("Unexpected value " + type);
       }
@@ -470,7 +470,7 @@ namespace MissionGen.WizardLogic {
          get {
             Mission mission = _owner.MissionGenerator.Mission;
             int maxReservesCost;
-            if (mission.MPType == Mission.eMPType.SinglePlayer) {
+            if (mission.MPType == Mission.eMPType.none) {
                MissionArmy mainArmy = mission.Armies.GetArmy(0);
                maxReservesCost = mainArmy.GetSumCost();
             } else {

@@ -19,9 +19,6 @@ namespace Editor.Configuration.WW2Project
 		private WW2Options() : base(null, "WW2Project")
 		{
 			m_Path = new WW2Options_Path(this, "Path");
-
-			// This writes the settings back when creating them added defaults.
-			this.SaveIfModified();
 		}
 
 		#region Properties

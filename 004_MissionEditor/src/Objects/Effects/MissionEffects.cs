@@ -57,6 +57,15 @@ namespace MissionEditor.Objects.Effects
             effects._modified = true;
         }
 
+        /// <summary>
+        /// Drops every effect; a new mission starts without the effects of the previous one.
+        /// </summary>
+        public void Clear()
+        {
+            _effects.Clear();
+            _modified = false;
+        }
+
         public static int getEffectsCount()
         {
             return getInstance()._effects.Count;
@@ -106,7 +115,7 @@ namespace MissionEditor.Objects.Effects
         /// </summary>
         public bool LoadFromFile(string fileName)
         {
-            _effects.Clear();
+            Clear();
             XmlDocument doc = System.IO.File.Exists(fileName) ? Xml.ReadXmlDocument(fileName) : null;
             if (doc != null)
             {

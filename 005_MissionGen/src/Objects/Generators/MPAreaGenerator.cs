@@ -143,7 +143,7 @@ namespace MissionGen.Objects.Generators
                             area.Name = name;
                         }
                         int m = netSpawn.Areas.Count;
-                        foreach (var army in mission.Armies)
+                        foreach (MissionArmy army in mission.Armies)
                         {
                             if (army.IsMPPlayableArmy())
                             {
@@ -166,7 +166,7 @@ namespace MissionGen.Objects.Generators
                     {
                         var mpArea1 = AddMPArea();
                         var mpArea2 = AddMPArea();
-                        foreach (var army in mission.Armies)
+                        foreach (MissionArmy army in mission.Armies)
                         {
                             if (army.IsMPPlayableArmy())
                             {
@@ -331,7 +331,7 @@ namespace MissionGen.Objects.Generators
                 }
             }
             int requiredForMP = 0;
-            foreach (var army in mission.Armies)
+            foreach (MissionArmy army in mission.Armies)
             {
                 if (army.IsMPPlayableArmy())
                 {
@@ -348,11 +348,11 @@ namespace MissionGen.Objects.Generators
             var rect = _owner.ArmyGenerator.GetArmyRect(army);
             float angleDir360XY_x = 0.0f;
             float angleDir360XY_y = 0.0f;
-            foreach (var group in army.Groups)
+            foreach (MissionGroup group in army.Groups)
             {
                 foreach (MissionUnit unit in group)
                 {
-                    if (ClassificationTypes.AIRCRAFT == unit.Data.unitClassification)
+                    if (ClassificationTypes.planes == unit.Data.unitClassification)
                     {
                         foreach (MissionUnit pilot in unit.CrewGroup)
                         {

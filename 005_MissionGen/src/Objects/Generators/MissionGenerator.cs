@@ -108,11 +108,11 @@ namespace MissionGen.Objects.Generators
             CE.Campaign mpList = null;
             foreach (CE.Campaign c in campaign_manager.Campaigns)
             {
-                if (CE.eCampaignType.SingleMissions == c.Type)
+                if (CE.eCampaignType.MISSION_LIST == c.Type)
                 {
                     singleMissions = c;
                 }
-                else if (CE.eCampaignType.MPList == c.Type)
+                else if (CE.eCampaignType.MP_LIST == c.Type)
                 {
                     mpList = c;
                 }
@@ -173,7 +173,7 @@ namespace MissionGen.Objects.Generators
         #region property SinglePlayerMode
         public bool SinglePlayerMode
         {
-            get { return _mission.MPType == ME.Objects.Mission.eMPType.SinglePlayer; }
+            get { return _mission.MPType == ME.Objects.Mission.eMPType.none; }
         }
         #endregion
         #region property TargetCampaignDirs
@@ -257,7 +257,7 @@ namespace MissionGen.Objects.Generators
         /// </summary>
         public void SetMPAreaPlacesVisibleOnly(ME.Objects.MPArea mpArea)
         {
-            ME.Objects.MPArea.MPAreaPlaceCollection places;
+            ME.Objects.MPPlaces places;
             bool isCurrentArea;
             foreach (ME.Objects.MPArea area in _mission.NetSpawn.Areas)
             {
@@ -328,7 +328,7 @@ namespace MissionGen.Objects.Generators
             {
                 // Checked before MPType is overwritten below: leaving single player clears army
                 // 0's units and all supports.
-                if (_mission.MPType == ME.Objects.Mission.eMPType.SinglePlayer)
+                if (_mission.MPType == ME.Objects.Mission.eMPType.none)
                 {
                     _unitGenerator.RemoveArmyUnits(_mission.Armies.GetArmy(0));
                     _supportGenerator.RemoveAllSupports();
@@ -337,23 +337,23 @@ namespace MissionGen.Objects.Generators
 
                 if (_missionInfo._missionType.Type == MissionType.Types.MULTIPLAYER_ATTACK_DEFEND)
                 {
-                    _mission.MPType = ME.Objects.Mission.eMPType.AttackDefend;
+                    _mission.MPType = ME.Objects.Mission.eMPType.ATTACK_DEFEND;
                 }
                 else if (_missionInfo._missionType.Type == MissionType.Types.MULTIPLAYER_DEATHMATCH)
                 {
-                    _mission.MPType = ME.Objects.Mission.eMPType.Deathmatch;
+                    _mission.MPType = ME.Objects.Mission.eMPType.TEAM_PLAY;
                 }
                 _mission.Campaign.SetValue(_mpList.DirName, false);
             }
             else
             {
                 // Leaving a multiplayer type drops every spawn area.
-                if (_mission.MPType != ME.Objects.Mission.eMPType.SinglePlayer)
+                if (_mission.MPType != ME.Objects.Mission.eMPType.none)
                 {
                     _mpAreaGenerator.RemoveAllMPAreas();
                 }
 
-                _mission.MPType = ME.Objects.Mission.eMPType.SinglePlayer;
+                _mission.MPType = ME.Objects.Mission.eMPType.none;
                 _mission.Campaign.SetValue(_singleMissions.DirName, false);
             }
 
@@ -449,8 +449,7 @@ namespace MissionGen.Objects.Generators
             ME.Objects.AC.Filter filter;
             foreach (Editor.JavaClasses.ClassificationTypes type in classificationTypes)
             {
-                if (Editor.JavaClasses.ClassificationTypes.none != type
-                    && Editor.JavaClasses.ClassificationTypes.submission != type)
+                if (Editor.JavaClasses.ClassificationTypes.UNKNOWN != type)
                 {
                     permisionsCount = 0;
                     permisionsCount += GetPermisionUnitsCount(type, playerArmy);
@@ -566,11 +565,11 @@ namespace MissionGen.Objects.Generators
                 throw new InvalidOperationException("enemyArmyRect is null");
             }
 
-            _mission.CameraCurrentTarget.Type = ME.Objects.CameraPoint.eType.Rect;
+            _mission.CameraCurrentTarget.Type = ME.Objects.CameraPoint.eType.NamedRect_H;
             _mission.CameraCurrentTarget.Rect = playerArmyRect;
             _mission.CameraCurrentTarget.Height = _cameraTagetHeight;
 
-            _mission.CameraCurrentPosition.Type = ME.Objects.CameraPoint.eType.Field;
+            _mission.CameraCurrentPosition.Type = ME.Objects.CameraPoint.eType.Point_H;
             _mission.CameraCurrentPosition.Height = _cameraPosHeight;
 
             float enemyCenterX = enemyArmyRect.X + enemyArmyRect.Width / 2;
@@ -674,7 +673,7 @@ namespace MissionGen.Objects.Generators
                 CE.SubMission submissionRec = new CE.SubMission(missionRec.Briefing);
                 submissionRec.SID = _submissionSID;
                 submissionRec.EXP = 0;
-                submissionRec.State = CE.SubMission.eSubMissionState.Open;
+                submissionRec.State = CE.SubMission.eSubMissionState.ACTIVE;
                 submissionRec.Objectives = _missionInfo._taskName;
                 submissionRec.Description = _missionInfo._taskDescription;
                 missionRec.Briefing.AddSubmission(submissionRec);

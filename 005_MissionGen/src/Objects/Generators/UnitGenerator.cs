@@ -84,16 +84,7 @@ namespace MissionGen.Objects.Generators
             if (data == null)
             {
                 unit.Data = null;
-                // An artillery detachment is stored with the STATIC classification. The same
-                // mapping is applied whether or not data is given.
-                if (type == ClassificationTypes.ARTILLERY_DETACHMENT)
-                {
-                    unit.Classification.Value = ClassificationTypesParser.GetName(ClassificationTypes.STATIC);
-                }
-                else
-                {
-                    unit.Classification.Value = ClassificationTypesParser.GetName(type);
-                }
+                unit.Classification.Value = ClassificationTypesParser.GetName(type);
 
                 unit.Unit.Value = null;
                 return;
@@ -106,14 +97,7 @@ namespace MissionGen.Objects.Generators
                 throw new ArgumentException("type != data.unitClassification; type = " + type + "; data.unitClassification = " + data.unitClassification);
             }
 
-            if (type == ClassificationTypes.ARTILLERY_DETACHMENT)
-            {
-                unit.Classification.Value = ClassificationTypesParser.GetName(ClassificationTypes.STATIC);
-            }
-            else
-            {
-                unit.Classification.Value = ClassificationTypesParser.GetName(type);
-            }
+            unit.Classification.Value = ClassificationTypesParser.GetName(type);
 
             unit.Unit.Value = data.DirName;
 
@@ -199,8 +183,8 @@ namespace MissionGen.Objects.Generators
                             ClassificationTypes classification = unitData.unitClassification;
                             // Planes and fortifications do not count themselves, but their crew
                             // members still do.
-                            if ((ClassificationTypes.PLANE != classification) &&
-                                (ClassificationTypes.FORTIFICATION != classification))
+                            if ((ClassificationTypes.planes != classification) &&
+                                (ClassificationTypes.fortification != classification))
                             {
                                 count++;
                             }
@@ -397,7 +381,7 @@ namespace MissionGen.Objects.Generators
             {
                 // Every unit must have data here; a unit whose Data is null is not skipped. The
                 // azimuth is not wrapped, so 270 becomes 450.
-                if (ClassificationTypes.FORTIFICATION == unit.Data.unitClassification)
+                if (ClassificationTypes.fortification == unit.Data.unitClassification)
                 {
                     unit.Azimuth += 180f;
                 }
@@ -423,7 +407,7 @@ namespace MissionGen.Objects.Generators
                 return false;
             }
 
-            if (LevelTypes.LEVEL_TYPE_UNKNOWN == LevelTypesParser.Parse(unit.CrewSetLevel.Value))
+            if (LevelTypes.UNKNOWN == LevelTypesParser.Parse(unit.CrewSetLevel.Value))
             {
                 return false;
             }

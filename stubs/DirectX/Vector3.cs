@@ -8,10 +8,6 @@ namespace Microsoft.DirectX
     /// </summary>
     public struct Vector3
     {
-        public float X;
-        public float Y;
-        public float Z;
-
         /// <summary>
         /// The zero vector.
         /// </summary>

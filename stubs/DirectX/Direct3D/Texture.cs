@@ -228,16 +228,16 @@ namespace Microsoft.DirectX.Direct3D
     /// </summary>
     public struct ColorValue
     {
-        public float Red;
-        public float Green;
-        public float Blue;
+        private float _red;
+        private float _green;
+        private float _blue;
         public float Alpha;
 
         public ColorValue(float r, float g, float b, float a)
         {
-            Red = r;
-            Green = g;
-            Blue = b;
+            _red = r;
+            _green = g;
+            _blue = b;
             Alpha = a;
         }
 
@@ -246,7 +246,7 @@ namespace Microsoft.DirectX.Direct3D
         /// </summary>
         public int ToArgb()
         {
-            return (ToByte(Alpha) << 24) | (ToByte(Red) << 16) | (ToByte(Green) << 8) | ToByte(Blue);
+            return (ToByte(Alpha) << 24) | (ToByte(_red) << 16) | (ToByte(_green) << 8) | ToByte(_blue);
         }
 
         private static int ToByte(float value)

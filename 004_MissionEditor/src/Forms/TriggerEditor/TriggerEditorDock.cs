@@ -303,7 +303,7 @@ namespace MissionEditor.Forms.TriggerEditor
 
 			string result = Editor.JavaClasses.TriggerManager.CheckMission(fPath);
 			
-			// The checker's output is only logged, never shown in a dialog.
+			// The checker's output is logged and shown in a log window.
 			Editor.Utils.Log.WriteLog(result, "TriggerCompileResult", true);
 		}
 

@@ -186,6 +186,8 @@ public class GameDataTests
         OpenGame();
 
         Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tank/ger/tiger"));
+        // the mission files' spelling of a unit path finds the same DLC file
+        Assert.Null(ACUnitData.getOrCreateACUnitData(@"Data\Units\tank\ger\tiger"));
         Assert.False(DLC.isAllowed(DLC.getEntityGUID("maps/dlcmap")));
         Assert.True(DLC.isAllowed(DLC.getEntityGUID("maps/testmap")));
         Assert.False(DLC.isAllowed(null));

@@ -91,7 +91,12 @@ public class MissionEditorWindowTests
         FindItem(plugin.GetMenu(), "New").PerformClick();
 
         Mission mission = MissionSDI.Mission;
-        Assert.Equal(1, mission.Armies.Count);
+        int gameArmies = 0;
+        foreach (MissionArmy army in mission.Armies)
+            if (army.IsGameArmy())
+                gameArmies++;
+        Assert.Equal(1, gameArmies);
+        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionGroup)));
         Assert.NotNull(mission.TriggerDoc.GetTrigger("init"));
         Assert.Same(mission, control.MissionTree.TreeView.Nodes[0].Tag);
         Assert.Same(mission, control.PropertyGrid.SelectedObject);

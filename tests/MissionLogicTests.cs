@@ -210,6 +210,32 @@ public class MissionLogicTests
     }
 
     [Fact]
+    public void DraggingTheFormationHandleMovesAllSelectedObjectsTogether()
+    {
+        Mission mission = OpenSpTest();
+        DirectXWindowControl view;
+        MissionMapEditor editor = CreateMapEditor(mission, 1010, 400, out view);
+        MissionUnit unit = null;
+        foreach (MissionUnit u in mission.AllUnits)
+            if (u.OwnerGroup.CrewOwner == null)
+                unit = u;
+        MissionPoint point = mission.Points.GetPoint("Point_1");
+        unit.Point.Value = new PointF(1000, 400);
+        point.Value = new PointF(1020, 400);
+        Selection.Instance.Add(unit);
+        Selection.Instance.Add(point);
+        PointF handle = Selection.Instance.Formation.GetWorldPoint();
+        Point from = ToWin(editor, handle.X, handle.Y);
+
+        Drag(editor, view, from, new Point(from.X + 20, from.Y + 10));
+
+        Assert.Same(Selection.Instance.Formation, Selection.Instance.DragObject);
+        Assert.True(unit.Point.X > 1000 && unit.Point.Y < 400, unit.Point.ToString());
+        Assert.Equal(20, point.X - unit.Point.X, 2);
+        Assert.Equal(0, point.Y - unit.Point.Y, 2);
+    }
+
+    [Fact]
     public void DraggingARectsLeftBorderInRectModeResizesItAndKeepsTheRightBorder()
     {
         Mission mission = OpenSpTest();

@@ -62,6 +62,7 @@ public class MissionModelTests
         Assert.NotNull(mission.GetZoneByName("Zone_1"));
         Assert.Equal(2, mission.MissionArrayCollection.Cast<MissionArray>().Single().Count());
         Assert.Equal(2, mission.TriggerDoc.Cast<object>().Count());
+        Assert.Equal("birds", mission.Sounds.Sounds.Single().Sid);
         Assert.Equal(1, MissionEffects.getEffectsCount());
         Assert.False(mission.Modified);
         // The map's trees and roads.
@@ -219,7 +220,7 @@ public class MissionModelTests
 
         Click(mission.Sounds, "Add Sound");
         Click(mission.Effects, "Add Effect");
-        Assert.Single(mission.Sounds.Sounds);
+        Assert.Equal(2, mission.Sounds.Sounds.Length);
         Assert.Equal(2, MissionEffects.getEffectsCount());
 
         MissionEffect effect = mission.Effects.Cast<MissionEffect>().First();
@@ -287,6 +288,8 @@ public class MissionModelTests
 
         Mission reopened = Mission.OpenMission(mission.FileName);
         Assert.Equal(mission.AllUnits.Count, reopened.AllUnits.Count);
+        // A unit is saved by its FullName, <classification>/<country>/<unit>, which names its
+        // data folder under data/units.
         Assert.True(reopened.GetUnit("sherman").IsVehicle());
         Assert.Equal(2, reopened.TriggerDoc.Cast<object>().Count());
         Assert.Equal(1, MissionEffects.getEffectsCount());

@@ -302,7 +302,7 @@ namespace MissionEditor.Objects
 
 			Mission mission = unit.Mission;
 			MissionGroup crew = new MissionGroup(mission);
-			crew.Name = unit.Name + "_crew";
+			crew._name = mission != null ? mission.GetOriginalGroupName2(unit.Name + "_crew") : unit.Name + "_crew";
 			foreach (ACCrewSetPlace place in crewSet.places)
 			{
 				MissionUnit human = new MissionUnit(mission, place.unitData);

@@ -324,6 +324,10 @@ namespace MissionGen.Objects.Generators
         public void ApplyMissionInfo()
         {
             bool isMP = _missionInfo._missionType.IsMP;
+            // The armies exist before MPType changes: switching to multiplayer reads the player
+            // army, army 1.
+            while (_mission.Armies.Count < 3)
+            { _armyGenerator.AddArmy(); }
             if (isMP)
             {
                 // Checked before MPType is overwritten below: leaving single player clears army

@@ -61,10 +61,10 @@ public class GameDataTests
         OpenGame();
         var dirs = FilesID.getInstance().Where(id => ACDataRequests.TryGetOrdinaryMissionXmlUnit(id) != null).ToList();
 
-        Assert.Contains("data/units/tank/ger/panzer", dirs);
-        Assert.Contains("data/units/infantry/usa/rifle_squad", dirs);
+        Assert.Contains("data/units/tanks/ger/panzer", dirs);
+        Assert.Contains("data/units/detachment/usa/rifle_squad", dirs);
         // locked by its DLC file, and a container destroyed on an empty backpack
-        Assert.DoesNotContain("data/units/tank/ger/tiger", dirs);
+        Assert.DoesNotContain("data/units/tanks/ger/tiger", dirs);
         Assert.DoesNotContain("data/units/container/any/ammosack", dirs);
         Assert.Equal(8, dirs.Count);
     }
@@ -73,9 +73,9 @@ public class GameDataTests
     public void Tank_ReadsPartsGunAmmoCrewAndSkins()
     {
         OpenGame();
-        ACUnitData tank = ACUnitData.getOrCreateACUnitData(@"Data\Units\tank\ger\panzer\");
+        ACUnitData tank = ACUnitData.getOrCreateACUnitData(@"Data\Units\tanks\ger\panzer\");
 
-        Assert.Same(tank, ACUnitData.getOrCreateACUnitData("data/units/tank/ger/panzer"));
+        Assert.Same(tank, ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/panzer"));
         Assert.Equal(Country.GER, tank.country);
         Assert.Equal(ClassificationTypes.tanks, tank.unitClassification);
         ACUnitPartList parts = tank.getPartList();
@@ -103,7 +103,7 @@ public class GameDataTests
     public void Gun_ReadsWeaponAndCrew()
     {
         OpenGame();
-        ACUnitData pak = ACUnitData.getOrCreateACUnitData("data/units/gun/ger/pak40");
+        ACUnitData pak = ACUnitData.getOrCreateACUnitData("data/units/artillery/ger/pak40");
 
         Assert.Equal(ClassificationTypes.artillery, pak.unitClassification);
         ACGun gun = ((ACWeaponStatic)pak.getPartList().getACWeaponStatics()[0]).Gun;
@@ -119,7 +119,7 @@ public class GameDataTests
     public void InfantrySquad_ReadsMenRanksAndBackpacks()
     {
         OpenGame();
-        ACUnitData squad = ACUnitData.getOrCreateACUnitData("data/units/infantry/usa/rifle_squad");
+        ACUnitData squad = ACUnitData.getOrCreateACUnitData("data/units/detachment/usa/rifle_squad");
 
         ACCrewSetPlace[] places = squad.getPartList().getACCrewSetByName("Squad").places;
         Assert.Equal(3, places.Length);
@@ -162,7 +162,7 @@ public class GameDataTests
         Assert.Equal(0.5f, variety._probability);
         Assert.Equal(new object[] { "fire", "smoke" }, variety._effectNames.Cast<object>());
 
-        Assert.Equal("Tank", ACUnitData.getOrCreateACUnitData("data/units/tank/usa/sherman").visibPreset.name);
+        Assert.Equal("Tank", ACUnitData.getOrCreateACUnitData("data/units/tanks/usa/sherman").visibPreset.name);
         Assert.Null(VisibPreset.getPreset("Submarine"));
     }
 
@@ -172,10 +172,10 @@ public class GameDataTests
         OpenGame();
         Localized.Load();
 
-        Assert.Equal("Panzer IV", ACUnitData.getOrCreateACUnitData("data/units/tank/ger/panzer").LocalName);
-        Assert.Equal("Sherman", ACUnitData.getOrCreateACUnitData("data/units/tank/usa/sherman").LocalShortName);
+        Assert.Equal("Panzer IV", ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/panzer").LocalName);
+        Assert.Equal("Sherman", ACUnitData.getOrCreateACUnitData("data/units/tanks/usa/sherman").LocalShortName);
         // no ".Short" entry: the short name falls back to the full one
-        Assert.Equal("Rifle squad", ACUnitData.getOrCreateACUnitData("data/units/infantry/usa/rifle_squad").LocalShortName);
+        Assert.Equal("Rifle squad", ACUnitData.getOrCreateACUnitData("data/units/detachment/usa/rifle_squad").LocalShortName);
         Assert.Equal("German artillery", ACSupportPreset.GetOrCreatePreset("artillery_ger").LocalName);
         Assert.Equal("Rain", ((WeatherPreset)WeatherPresets.Instance.Presets["rain"]).LocName);
     }
@@ -185,9 +185,9 @@ public class GameDataTests
     {
         OpenGame();
 
-        Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tank/ger/tiger"));
+        Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/tiger"));
         // the mission files' spelling of a unit path finds the same DLC file
-        Assert.Null(ACUnitData.getOrCreateACUnitData(@"Data\Units\tank\ger\tiger"));
+        Assert.Null(ACUnitData.getOrCreateACUnitData(@"Data\Units\tanks\ger\tiger"));
         Assert.False(DLC.isAllowed(DLC.getEntityGUID("maps/dlcmap")));
         Assert.True(DLC.isAllowed(DLC.getEntityGUID("maps/testmap")));
         Assert.False(DLC.isAllowed(null));
@@ -211,13 +211,13 @@ public class GameDataTests
     public void UnitLoad_SkipsUnknownParts_AndFailsWithoutBase()
     {
         string game = OpenGame();
-        Write(game, "data/units/tank/ger/broken/unit.ini", "[Base]\nClass UNIT\nName Broken\n\n[Odd]\nType Hovercraft\n\n[Hull]\nType Armored\n");
-        Write(game, "data/units/tank/ger/nobase/unit.ini", "[Other]\nClass UNIT\n");
+        Write(game, "data/units/tanks/ger/broken/unit.ini", "[Base]\nClass UNIT\nName Broken\n\n[Odd]\nType Hovercraft\n\n[Hull]\nType Armored\n");
+        Write(game, "data/units/tanks/ger/nobase/unit.ini", "[Other]\nClass UNIT\n");
 
-        ACUnitData broken = ACUnitData.getOrCreateACUnitData("data/units/tank/ger/broken");
+        ACUnitData broken = ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/broken");
         Assert.Equal(Country.GER, broken.country);
         Assert.Equal(new[] { "Hull" }, broken.getPartList().allParts.Select(p => p.sectionName));
-        Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tank/ger/nobase"));
+        Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/nobase"));
     }
 
     [Fact]
@@ -234,7 +234,7 @@ public class GameDataTests
     [Fact]
     public void JavaPath_PreparesIdsAndAddsPrefixOnce()
     {
-        Assert.Equal("data/units/tank/ger/panzer", JavaPath.Prepare(@"\\Data\Units//tank\ger\panzer\"));
+        Assert.Equal("data/units/tanks/ger/panzer", JavaPath.Prepare(@"\\Data\Units//tanks\ger\panzer\"));
         Assert.Equal("data/guns/Throw", JavaPath.AddPrefix("data/guns/", "Throw"));
         Assert.Equal(@"Data/Guns/mp40", JavaPath.AddPrefix("data/guns", @"Data\Guns\mp40"));
         Assert.Equal("data/guns/data/gunsmith/x", JavaPath.AddPrefix("data/guns", "data/gunsmith/x"));

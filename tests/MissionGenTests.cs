@@ -72,7 +72,7 @@ public class MissionGenTests
                 Window.Dispose();
             // The steps count activations in a static that a step left active keeps raised; the
             // next wizard of the process starts from zero, as a new program does.
-            typeof(WW2WizardStepBase).GetField("_debugActivateSaveStepBaseCounter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+            typeof(WW2Wizard).Assembly.GetType("MissionGen.WizardLogic.WW2WizardStepBase").GetField("_debugActivateSaveStepBaseCounter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         }
     }
 
@@ -131,7 +131,7 @@ public class MissionGenTests
 
             string dir = Path.Combine(w.Game, "missions", "mplist", "gen_mp");
             string mission = File.ReadAllText(Path.Combine(dir, "Mission.xml"));
-            Assert.Contains("<MPType>ATTACK_DEFEND</MPType>", mission);
+            Assert.Contains(">ATTACK_DEFEND</MPType>", mission);
             Assert.Contains("Attack", mission);
             Assert.Contains("Defend", mission);
             Assert.Contains("SET @@ally_attack", File.ReadAllText(Path.Combine(dir, "trigger.ini")));

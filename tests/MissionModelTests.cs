@@ -112,7 +112,7 @@ public class MissionModelTests
     {
         Mission mission = Open("singlemissions", "sp_test");
         MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
-        Selection.Instance.UnitToInsert = NewUnit(mission, "data/units/infantry/usa/rifle_squad");
+        Selection.Instance.UnitToInsert = NewUnit(mission, "data/units/detachment/usa/rifle_squad");
         Selection.Instance.Set(group);
 
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(false, mission));
@@ -372,8 +372,8 @@ public class MissionModelTests
         MissionGroup deployment = tank.OwnerGroup;
         MissionGroup enemy = mission.GetUnit("panzer").OwnerGroup;
         MissionUnit human = NewUnit(mission, "data/units/human/usa/rifleman");
-        MissionUnit squad = NewUnit(mission, "data/units/infantry/usa/rifle_squad");
-        MissionUnit vehicle = NewUnit(mission, "data/units/tank/usa/sherman");
+        MissionUnit squad = NewUnit(mission, "data/units/detachment/usa/rifle_squad");
+        MissionUnit vehicle = NewUnit(mission, "data/units/tanks/usa/sherman");
 
         Assert.True(deployment.isDeploymentGroup());
         Assert.False(deployment.CanAddUnit(vehicle));   // a deployment group holds one unit

@@ -146,7 +146,6 @@ namespace MissionEditor.Forms
 			_toolBar = new ToolBar();
 			_toolBarImages = new ImageList();
 			_toolBar.ImageList = _toolBarImages;
-			_toolBar.Appearance = ToolBarAppearance.Flat;
 			_toolBar.ButtonSize = new Size(23, 22);
 			_toolBar.ButtonClick += OnToolBarButtonClick;
 

@@ -127,8 +127,10 @@ public class MissionLogicTests
         Trigger reread = reloaded.GetTrigger("defend");
         Assert.Equal("CallTrigger(attack)\nHalt", reread.Text);
         Assert.Same(reloaded.GetTrigger("attack"), Statements(reread)[0].ParamTrigger);
-        Assert.Equal(new RectangleF(300, 20, 100, 40), reloaded.TriggerDiagramm.GetNode(reread).Rect);
-        Assert.Equal(new RectangleF(130, 10, 100, 40), reloaded.TriggerDiagramm.GetNode(reloaded.GetTrigger("attack")).Rect);
+        // An open diagram view may have shifted the nodes; they are read back as they were saved.
+        Assert.Equal(doc.TriggerDiagramm.GetNode(defend).Rect, reloaded.TriggerDiagramm.GetNode(reread).Rect);
+        Assert.Equal(doc.TriggerDiagramm.GetNode(doc.GetTrigger("attack")).Rect,
+            reloaded.TriggerDiagramm.GetNode(reloaded.GetTrigger("attack")).Rect);
     }
 
     /// <summary>

@@ -14,16 +14,6 @@ namespace Editor.Configuration
 		private string m_name;
 		private IOptions m_parent;
 
-		/// <summary>
-		/// Raised before a value is set through SetValueChecked; a handler may replace the value.
-		/// </summary>
-		public event CheckValueHandler CheckValue;
-
-		/// <summary>
-		/// Raised after a value was set through SetValueChecked with notify.
-		/// </summary>
-		public event SetValueHandler ValueSet;
-
 		[Category("Option")]
 		public string Name
 		{
@@ -77,25 +67,15 @@ namespace Editor.Configuration
 		}
 
 		/// <summary>
-		/// Sets the value as an edit: check handlers run first, and the options it belongs to, up
-		/// to the root, are marked modified so they are saved.
+		/// Sets the value as an edit: the options it belongs to, up to the root, are marked
+		/// modified so they are saved.
 		/// </summary>
 		public void SetValueChecked(object value, bool notify)
 		{
-			if (CheckValue != null)
-			{
-				CheckValueArgs args = new CheckValueArgs(this, value);
-				CheckValue(args);
-				value = args.Value;
-			}
 			SetValue(value);
 			for (IOptions p = m_parent; p != null; p = p.Parent)
 			{
 				p.Modified = true;
-			}
-			if (notify && ValueSet != null)
-			{
-				ValueSet(new SetValueArgs(this, value));
 			}
 		}
 

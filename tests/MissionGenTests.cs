@@ -98,8 +98,16 @@ public class MissionGenTests
         string dir;
         using (Wizard w = new Wizard())
         {
-            // Maps, Territory, Weather, mission type (single-player attack), Army, Support, Units, Final.
-            w.Next(7);
+            // Maps, Territory, Weather, mission type (single-player attack), Army, Support.
+            w.Next(5);
+            MissionGenerator gen = w.Logic.MissionGenerator;
+            ACUnitData gun = Editor.Utils.FilesID.getInstance().Cast<string>()
+                .Select(id => Editor.GameObjects.ACDataRequests.TryGetOrdinaryMissionXmlUnit(id))
+                .First(d => d != null && d.country == Country.USA && d.unitClassification == ClassificationTypes.artillery);
+            gen.UnitGenerator.AddUnit(gen.Mission.Armies.GetArmy(1), ClassificationTypes.artillery, gun, LevelTypes.veteran);
+            gen.UnitGenerator.AddUnit(gen.Mission.Armies.GetArmy(2), ClassificationTypes.artillery, gun, LevelTypes.novice);
+            // Units, Final.
+            w.Next(2);
             w.Find<TextBox>("_txtbDirName").Text = "gen_sp";
             w.Logic.OnSaveAndExitButtonPressed();
             Assert.True(w.Window.IsDisposed);
@@ -109,6 +117,7 @@ public class MissionGenTests
         string mission = File.ReadAllText(Path.Combine(dir, "Mission.xml"));
         Assert.Contains("<MPType>none</MPType>", mission);
         Assert.Contains("_Retreate_Rect", mission);
+        Assert.Contains("<FullName>artillery/usa/m1_57mm</FullName>", mission);
         string triggers = File.ReadAllText(Path.Combine(dir, "trigger.ini"));
         Assert.Contains("[init]", triggers);
         Assert.Contains("SET @@army = 1", triggers);

@@ -27,6 +27,7 @@ public class MissionModelTests
         MissionSDI.OpenMission(Path.Combine(ACDataRequests.MissionsFullPath, campaign, name, "Mission.xml"));
         Root.Instance.CmdEnv.ClearAll();
         Selection.Instance.ClearAll();
+        Selection.Instance.Options = Selection.DefaultOptions;
         Selection.Instance.EditMode = EditMode.Units;
         return MissionSDI.Mission;
     }

@@ -73,13 +73,8 @@ namespace Microsoft.DirectX.Direct3D
             _inScene = false;
         }
 
-        /// <summary>
-        /// Returns at the display's pace, as a device presenting with vsync does (about 60 frames
-        /// a second), so a render loop leaves the window's input its turn.
-        /// </summary>
         public void Present()
         {
-            System.Threading.Thread.Sleep(16);
         }
 
         public void Clear(ClearFlags flags, Color color, float zdepth, int stencil)

@@ -174,10 +174,14 @@ namespace MissionEditor.Forms.Render
         /// </summary>
         private void OnIdle(object sender, EventArgs e)
         {
-            // While the control is visible, every idle pass queues a repaint, so the scene redraws
-            // continuously.
-            if (Visible)
+            // While the control is visible, an idle pass queues a repaint, at most one a frame
+            // (16 ms): Mono raises Idle again after each repaint, and an unpaced loop of repaints
+            // leaves no turn to the mouse and keyboard.
+            if (Visible && Environment.TickCount - _lastIdleRepaint >= 16)
+            {
+                _lastIdleRepaint = Environment.TickCount;
                 Invalidate();
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -335,6 +339,7 @@ namespace MissionEditor.Forms.Render
         private MissionMapEditor _mapEditor;
         private Mission _mission;
         private bool _mouseEntered;
+        private int _lastIdleRepaint;
 
         #endregion Member Variables
     }

@@ -4,6 +4,7 @@ using Editor;
 using MissionEditor;
 using MissionEditor.EditorLogic;
 using MissionEditor.Forms;
+using MissionEditor.Forms.Objects;
 using MissionEditor.Objects;
 using Xunit;
 
@@ -48,6 +49,17 @@ public class MissionEditorWindowTests
         return null;
     }
 
+    static T Find<T>(Control parent) where T : Control
+    {
+        foreach (Control c in parent.Controls)
+        {
+            T found = c as T ?? Find<T>(c);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
     static TreeNode FindNode(TreeNodeCollection nodes, System.Type tagType)
     {
         foreach (TreeNode node in nodes)
@@ -69,9 +81,9 @@ public class MissionEditorWindowTests
         Assert.True(control.OpenFromCommandLine(new[] { "editor.exe", "-campaign", "singlemissions", "-mission", "sp_test" }));
 
         Assert.Equal("sp_test", MissionSDI.Mission.Name);
-        Assert.Same(MissionSDI.Mission, control.MissionTree.TreeView.Nodes[0].Tag);
-        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionArmy)));
-        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit)));
+        Assert.Same(MissionSDI.Mission, Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
+        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionArmy)));
+        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)));
     }
 
     [Fact]
@@ -96,10 +108,10 @@ public class MissionEditorWindowTests
             if (army.IsGameArmy())
                 gameArmies++;
         Assert.Equal(1, gameArmies);
-        Assert.NotNull(FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionGroup)));
+        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionGroup)));
         Assert.NotNull(mission.TriggerDoc.GetTrigger("init"));
-        Assert.Same(mission, control.MissionTree.TreeView.Nodes[0].Tag);
-        Assert.Same(mission, control.PropertyGrid.SelectedObject);
+        Assert.Same(mission, Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
+        Assert.Same(mission, Find<PropertyGrid>(control).SelectedObject);
     }
 
     [Fact]
@@ -107,13 +119,13 @@ public class MissionEditorWindowTests
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
         control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        MissionUnit unit = (MissionUnit)FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit)).Tag;
+        MissionUnit unit = (MissionUnit)FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)).Tag;
 
         Selection.Instance.Set(unit);
         Selection.Instance.NotifySelectionChanged(eUpdateViewAction.ViewportSelection);
 
-        Assert.Same(Selection.Instance.Tags[0], control.PropertyGrid.SelectedObject);
-        Assert.Same(unit, control.MissionTree.TreeViewSelection.SelectedNodesTags[0]);
+        Assert.Same(Selection.Instance.Tags[0], Find<PropertyGrid>(control).SelectedObject);
+        Assert.Same(unit, Find<MissionTreeViewDock>(control).TreeViewSelection.SelectedNodesTags[0]);
     }
 
     [Fact]
@@ -121,7 +133,7 @@ public class MissionEditorWindowTests
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
         control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        TreeNode unitNode = FindNode(control.MissionTree.TreeView.Nodes, typeof(MissionUnit));
+        TreeNode unitNode = FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit));
         MissionSDI.Mission.SelectedArmyID = -1;
 
         MissionEditorControl.upateMPSelectedArmy(unitNode);

@@ -91,16 +91,6 @@ namespace MissionEditor.Forms
 			return _menu;
 		}
 
-		public MissionTreeViewDock MissionTree
-		{
-			get { return _missionTree; }
-		}
-
-		public PropertyGrid PropertyGrid
-		{
-			get { return _propertyGrid; }
-		}
-
 		/// <summary>
 		/// Opens the mission named by "-campaign C -mission M" (the campaign may be left out).
 		/// Returns false when the arguments name no mission or it could not be opened.

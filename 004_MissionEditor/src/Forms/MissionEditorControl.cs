@@ -456,7 +456,8 @@ namespace MissionEditor.Forms
 
 		void OnMissionSDIEvent(object sender, EventArgs args)
 		{
-			if (args == MissionSDI.EventCurMissionChanged)
+			// DocumentManager2 keeps its handlers: a disposed window ignores the events.
+			if (!IsDisposed && args == MissionSDI.EventCurMissionChanged)
 				OnCurMissionChanged();
 		}
 
@@ -565,6 +566,10 @@ namespace MissionEditor.Forms
 		{
 			if (disposing)
 			{
+				DocumentManager.Instance.DeregisterView(typeof(Mission), this);
+				DocumentManager.Instance.DeregisterView(typeof(MissionSounds), this);
+				DocumentManager.Instance.DeregisterView(typeof(MissionEffects), this);
+				DocumentManager.Instance.DeregisterView(typeof(TriggerDoc), this);
 				Selection.Instance.SelectionChanged -= OnSelectionChanged;
 				Selection.Instance.EditModeChanged -= OnEditModeChanged;
 				if (_mission != null)

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 
 using Editor;
@@ -24,8 +26,7 @@ public class MissionEditorWindowTests
     static MissionEditorControl CreateWindow(out MissionEditorPlugin plugin)
     {
         TestGame.Open();
-        if (Root.Instance.CmdEnv == null)
-            Root.Instance.Init(false);
+        Root.Instance.Init(false);
         MissionSDI.CloseMission();
         if (_plugin == null)
         {
@@ -87,6 +88,24 @@ public class MissionEditorWindowTests
     }
 
     [Fact]
+    public void EditorStartedWithAMissionShowsTheMissionEditorWithIt()
+    {
+        TestGame.Open();
+        foreach (string file in new[] { "EditorLib.dll", "missioneditor.dll", "campaigneditor.dll" })
+            File.Copy(Path.Combine(TestGame.BinDir, file), file);
+        Root.Instance.Init(true);
+        EditorForm main = (EditorForm)Root.Instance.WindowManager.GetMainWindow();
+        string shownTab = null;
+        main.Shown += delegate { main.BeginInvoke((MethodInvoker)delegate { shownTab = main.TabControl.SelectedTab.Text; main.Close(); }); };
+
+        Root.Instance.RunEditors(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
+        Root.Instance.Uninit();
+
+        Assert.Equal("MissionEditor", shownTab);
+        Assert.Equal("sp_test", MissionSDI.Mission.Name);
+    }
+
+    [Fact]
     public void ArgumentsWithoutAMissionOpenNothing()
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
@@ -142,5 +161,23 @@ public class MissionEditorWindowTests
         while (!(armyNode.Tag is MissionArmy))
             armyNode = armyNode.Parent;
         Assert.Equal(((MissionArmy)armyNode.Tag).Index, MissionSDI.Mission.SelectedArmyID);
+    }
+
+    [Fact]
+    public void AGroupRenamedInTheGridGetsItsNewTitleInTheTree()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+        control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
+        control.FindForm().Show();
+        TreeNode groupNode = FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionGroup));
+
+        ((MissionGroup)groupNode.Tag).Name = "Renamed";
+
+        for (int i = 0; i < 500 && groupNode.Text != "Renamed"; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        Assert.Equal("Renamed", groupNode.Text);
     }
 }

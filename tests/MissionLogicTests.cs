@@ -292,6 +292,8 @@ public class MissionLogicTests
         Selection.Instance.EditMode = EditMode.Rects;
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.ERR_BAD_MODE, Selection.Instance.InsertUnitToInsert(false, mission));
         Assert.Equal(count + 1, group.Units.Count);
+        // The army composition takes the unit in any mode.
+        Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(true, mission));
     }
 
     [Fact]

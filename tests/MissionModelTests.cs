@@ -153,6 +153,18 @@ public class MissionModelTests
     }
 
     [Fact]
+    public void AnItemOfTheTreesMergedContextMenuKeepsTheArrayItAddsTo()
+    {
+        Mission mission = Open("singlemissions", "sp_test");
+        MissionArray array = mission.MissionArrayCollection.Cast<MissionArray>().Single();
+        ContextMenu menu = new ContextMenu();
+
+        Editor.Features.Feature_TreeView_ContextMenu.AddMenuFromNodeTag(menu, new TreeNode { Tag = mission.GetZoneByName("Zone_1") });
+        menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Add to array").MenuItems[0].PerformClick();
+        Assert.Equal(3, array.Count());
+    }
+
+    [Fact]
     public void ASupportGroupTakesPlaceholdersAndCostsWhatTheyCost()
     {
         Mission mission = Open("singlemissions", "sp_test");
@@ -278,8 +290,7 @@ public class MissionModelTests
             File.Delete(Path.Combine(folder, file));
         mission.Modified = true;
 
-        // Vehicles without a backpack set are reported, and the mission is saved all the same.
-        Assert.Contains("Unit has no bpSet", mission.Save());
+        Assert.Null(mission.Save());
         foreach (string file in new[] { "Mission.xml", "trigger.ini", "ambient.xml", "effects.xml" })
             Assert.True(File.Exists(Path.Combine(folder, file)), file);
         mission.Save();

@@ -41,6 +41,7 @@ namespace Editor
 		private PluginManager pluginManager;
 		private ICommandEnv cmdEnv;
 		private CultureInfo initialCurrentCulture;
+		private string[] args;
 
 		public Options Options
 		{
@@ -63,6 +64,14 @@ namespace Editor
 		}
 
 		/// <summary>
+		/// The command line given to RunEditors, from which the plugins take their start.
+		/// </summary>
+		public string[] Args
+		{
+			get { return args; }
+		}
+
+		/// <summary>
 		/// The thread culture at start-up; Init switches the thread to the culture of the options.
 		/// </summary>
 		public CultureInfo InitialCurrentCulture
@@ -81,6 +90,7 @@ namespace Editor
 			Thread.CurrentThread.CurrentCulture = options.Culture;
 
 			cmdEnv = new CommandSingleEnv();
+			args = new string[0];
 			windowManager = new TabWindowManager();
 			pluginManager = new PluginManager();
 			// A repeated Init keeps the one listener already added.
@@ -107,6 +117,7 @@ namespace Editor
 		/// </summary>
 		public void RunEditors( string[] args )
 		{
+			this.args = args;
 			pluginManager.LoadPlugins( PluginsConfigFileName );
 			for( int i = 0; i < pluginManager.GetCount(); ++i )
 			{

@@ -47,8 +47,11 @@ namespace MissionEditor
             parent.Controls.Add(_control);
             parent.Text = "MissionEditor";
 
-            // "editor.exe -campaign C -mission M" opens that mission once the window is shown.
-            _control.Load += delegate { _control.OpenFromCommandLine(Environment.GetCommandLineArgs()); };
+            // "editor.exe -campaign C -mission M" turns to this window once the main window is shown
+            // (the docks' child forms can't be shown before it under Mono), and opens the mission.
+            _control.Load += delegate { _control.OpenFromCommandLine(Root.Instance.Args); };
+            if (new CommandLineParsingEngine(Root.Instance.Args).Exists("mission"))
+                Root.Instance.WindowManager.GetMainWindow().Shown += delegate { Root.Instance.WindowManager.ActivateWindow(parent); };
 
             return _control;
         }

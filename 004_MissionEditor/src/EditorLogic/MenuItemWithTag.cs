@@ -13,5 +13,15 @@ namespace MissionEditor
 		{
 			Tag = tag;
 		}
+
+		/// <summary>
+		/// A merged context menu holds clones of its items; the clone keeps the type and the Tag.
+		/// </summary>
+		public override MenuItem CloneMenu()
+		{
+			MenuItemWithTag item = new MenuItemWithTag(Text, Tag);
+			item.CloneMenu(this);
+			return item;
+		}
 	}
 }

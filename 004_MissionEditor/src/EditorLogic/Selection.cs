@@ -164,7 +164,7 @@ namespace MissionEditor.EditorLogic
 					return UNIT_TO_INSERT_RESULT.ERR_BAD_MODE;
 				}
 			}
-			return UNIT_TO_INSERT_RESULT.ERR_BAD_MODE;
+			return UNIT_TO_INSERT_RESULT.OK;
 		}
 
 		object _dragObject;

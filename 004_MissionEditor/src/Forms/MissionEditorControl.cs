@@ -232,8 +232,8 @@ namespace MissionEditor.Forms
 			_menuClose = new MenuItem("Close", OnClose);
 			mission.MenuItems.Add(_menuClose);
 			mission.MenuItems.Add("-");
-			mission.MenuItems.Add(new MenuItem("Undo", OnUndo, Shortcut.CtrlZ));
-			mission.MenuItems.Add(new MenuItem("Redo", OnRedo, Shortcut.CtrlY));
+			mission.MenuItems.Add(new MenuItem("Save as army template...", delegate { SaveTemplate(Mission.MissionTemplateType.ARMY_TEMPLATE); }));
+			mission.MenuItems.Add(new MenuItem("Save as mission template...", delegate { SaveTemplate(Mission.MissionTemplateType.MISSION_TEMPLATE); }));
 			mission.MenuItems.Add("-");
 			mission.MenuItems.Add(new MenuItem("Insert unit into selected group", OnInsertUnit));
 			mission.MenuItems.Add(new MenuItem("Insert unit into army composition", OnInsertUnitToArmyComposition));
@@ -379,16 +379,21 @@ namespace MissionEditor.Forms
 			}
 		}
 
-		void OnUndo(object sender, EventArgs e)
+		/// <summary>
+		/// Saves the current mission as a template of the given type into a file the user picks.
+		/// </summary>
+		void SaveTemplate(Mission.MissionTemplateType templateType)
 		{
-			if (Root.Instance.CmdEnv.CanUndo())
-				Root.Instance.CmdEnv.Undo();
-		}
+			if (MissionSDI.Mission == null)
+				return;
 
-		void OnRedo(object sender, EventArgs e)
-		{
-			if (Root.Instance.CmdEnv.CanRedo())
-				Root.Instance.CmdEnv.Redo();
+			using (SaveFileDialog dialog = new SaveFileDialog())
+			{
+				dialog.Title = "Save template";
+				dialog.Filter = "Template (*.xml)|*.xml";
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					MissionSDI.Mission.SaveTemplate(dialog.FileName, templateType);
+			}
 		}
 
 		void OnInsertUnit(object sender, EventArgs e)

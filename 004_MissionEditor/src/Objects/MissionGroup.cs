@@ -20,7 +20,7 @@ namespace MissionEditor.Objects
 	/// passengers of a unit (Autobus). A sleeping group is not deployed at the mission start; a
 	/// support group is a sleeping reinforcement made of placeholders.
 	/// </summary>
-	public class MissionGroup : IXmlObject, IContextMenu, IGetTreeNode, IDocumentData, IDataSource, IEnumerable
+	public class MissionGroup : IXmlObject, IContextMenu, IGetTreeNode, IDocumentData, IDataSource, IEnumerable, ITreeNodeTitle
 	{
 		private Mission _mission;
 		private string _name;
@@ -581,6 +581,15 @@ namespace MissionEditor.Objects
 		private void OnDelete(object sender, EventArgs e)
 		{
 			Remove();
+		}
+
+		#endregion
+
+		#region ITreeNodeTitle Members
+
+		public string GetTreeNodeTitle()
+		{
+			return Name;
 		}
 
 		#endregion

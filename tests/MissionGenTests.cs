@@ -191,6 +191,29 @@ public class MissionGenTests
     }
 
     [Fact]
+    public void UnitsStepAddsRowsBehindASelectedOneAndAnEmptyTypeOffersNoUnits()
+    {
+        using (Wizard w = new Wizard())
+        {
+            w.Next(6);
+            DataGridView grid = w.Find<DataGridView>("_dgvUnitsList");
+            Button add = w.Window.Controls.Find("_btnAdd", true).Cast<Button>().Single(b => b.Visible);
+            for (int i = 0; i < 3; i++)
+                add.PerformClick();
+            Assert.Equal(3, grid.Rows.Count);
+            Assert.Same(grid.Rows[2], grid.SelectedRows.Cast<DataGridViewRow>().Single());
+
+            // The Type cell opened and closed without a choice, then the Unit cell opened.
+            grid.CurrentCell = grid.Rows[2].Cells["_clmnType"];
+            grid.BeginEdit(false);
+            grid.EndEdit();
+            grid.CurrentCell = grid.Rows[2].Cells["_clmnName"];
+            grid.BeginEdit(false);
+            Assert.Empty(((ComboBox)grid.EditingControl).Items);
+        }
+    }
+
+    [Fact]
     public void StepsWithoutAllTheirDataKeepNextDisabled()
     {
         using (Wizard w = new Wizard())

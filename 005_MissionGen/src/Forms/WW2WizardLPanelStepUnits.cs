@@ -730,7 +730,7 @@ namespace MissionGen.Forms
 				var currentRow = _dgvUnitsList.Rows[curRowIndex];
 				string typeLoc = (string) currentRow.Cells[_clmnType.Index].Value;
 				DataGridViewComboBoxEditingControl cbc = (DataGridViewComboBoxEditingControl) e.Control;
-				if (null == typeLoc)
+				if (string.IsNullOrEmpty(typeLoc))
 				{
 					cbc.Items.Clear();
 				}
@@ -843,6 +843,7 @@ namespace MissionGen.Forms
 			dgvRow.Cells[_clmnCount.Index].Value = 1;
 
 			// Bringing newly added row for visibility
+			_dgvUnitsList.ClearSelection();
 			dgvRow.Selected = true;
 			_dgvUnitsList.CurrentCell = dgvRow.Cells[0];
 		}

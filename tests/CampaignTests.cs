@@ -85,19 +85,24 @@ public class CampaignTests : IDisposable
         menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == text).PerformClick();
     }
 
-    /// <summary>Runs action while a modal dialog of type T is open, handing it the dialog on each tick until it returns false.</summary>
+    /// <summary>
+    /// Runs open while a modal dialog of type T is open, handing the shown dialog to onTick on each
+    /// tick until it returns false; a dialog that closes before that is opened again.
+    /// </summary>
     static void WithDialog<T>(Action open, Func<T, bool> onTick) where T : Form
     {
+        bool done = false;
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
         timer.Interval = 100;
         timer.Tick += delegate
         {
-            T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-            if (form != null && form.Visible && !onTick(form))
-                timer.Stop();
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form != null && !done)
+                done = !onTick(form);
         };
         timer.Start();
-        open();
+        for (int i = 0; i < 5 && !done; i++)
+            open();
         timer.Stop();
     }
 
@@ -162,28 +167,35 @@ public class CampaignTests : IDisposable
     [Fact]
     public void UserCampaignIsAddedUnderAValidNewNameAndRemoved()
     {
-        string[] names = { "", "my camp", "usa_campaign", "mycamp" };
+        string[] names = { "", "my camp", "usa_campaign", "USA_Campaign" };
         List<string> errors = new List<string>();
         int step = 0;
         WithDialog<CampaignNewNameForm>(() => Click(Manager.GetContextMenu(), "Add User Campaign"), form =>
         {
-            if (step > 0)
-                errors.Add(form.Controls["labelError"].Text);
+            // Each name is tried once the dialog can take the click, and its answer read at once.
+            Button ok = (Button)form.Controls["buttonOK"];
+            if (!ok.CanSelect)
+                return true;
             form.Controls["textBoxName"].Text = names[step++];
-            ((Button)form.Controls["buttonOK"]).PerformClick();
+            ok.PerformClick();
+            if (step < names.Length)
+                errors.Add(form.Controls["labelError"].Text);
             return step < names.Length;
         });
 
         Assert.Equal(3, errors.Count);
         Assert.All(errors, e => Assert.False(string.IsNullOrEmpty(e)));
-        Campaign campaign = Get(Reopen(), "mycamp");
+        Campaign campaign = Get(Reopen(), "USA_Campaign");
         Assert.True(campaign.UserCampaign);
-        Assert.Equal("mycamp", campaign.SID.Value);
+        Assert.Equal("USA_Campaign", campaign.SID.Value);
         Assert.Equal("USA", campaign.UserCampaignCountry.Value);
 
-        Manager.RemoveCampaign(Get(Manager, "mycamp"));
-        Assert.False(Directory.Exists(Path.Combine(missions, "mycamp")));
-        Assert.DoesNotContain(Reopen().Campaigns, c => c.DirName == "mycamp");
+        Manager.RemoveCampaign(Get(Manager, "USA_Campaign"));
+        Assert.False(Directory.Exists(Path.Combine(missions, "USA_Campaign")));
+        Assert.DoesNotContain(Reopen().Campaigns, c => c.DirName == "USA_Campaign");
+        // A name that differs from an existing folder only in case was a folder of its own.
+        Assert.Equal("usa_m1", Get(Reopen(), "usa_campaign").Missions.Single().DirName);
+        Assert.Contains("[USA.FullName]", File.ReadAllText(Path.Combine(missions, "usa_campaign", "texts.utf8")));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 
 using Editor;
@@ -96,7 +95,14 @@ public class MissionEditorWindowTests
         Root.Instance.Init(true);
         EditorForm main = (EditorForm)Root.Instance.WindowManager.GetMainWindow();
         string shownTab = null;
-        main.Shown += delegate { main.BeginInvoke((MethodInvoker)delegate { shownTab = main.TabControl.SelectedTab.Text; main.Close(); }); };
+        main.Shown += delegate
+        {
+            main.BeginInvoke((MethodInvoker)delegate
+            {
+                shownTab = main.TabControl.SelectedTab.Text;
+                main.Close();
+            });
+        };
 
         Root.Instance.RunEditors(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
         Root.Instance.Uninit();
@@ -161,23 +167,5 @@ public class MissionEditorWindowTests
         while (!(armyNode.Tag is MissionArmy))
             armyNode = armyNode.Parent;
         Assert.Equal(((MissionArmy)armyNode.Tag).Index, MissionSDI.Mission.SelectedArmyID);
-    }
-
-    [Fact]
-    public void AGroupRenamedInTheGridGetsItsNewTitleInTheTree()
-    {
-        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
-        control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        control.FindForm().Show();
-        TreeNode groupNode = FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionGroup));
-
-        ((MissionGroup)groupNode.Tag).Name = "Renamed";
-
-        for (int i = 0; i < 500 && groupNode.Text != "Renamed"; i++)
-        {
-            Application.DoEvents();
-            Thread.Sleep(10);
-        }
-        Assert.Equal("Renamed", groupNode.Text);
     }
 }

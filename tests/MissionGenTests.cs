@@ -187,6 +187,15 @@ public class MissionGenTests
             dirName.Text = "mp_test";
             Assert.Equal(new[] { "A mission with this folder name already exists." }, w.Errors);
             Assert.False(save.Enabled);
+
+            // A name that differs from a taken one only in case is a folder of its own.
+            string singles = Path.Combine(w.Game, "missions", "singlemissions");
+            string spTest = File.ReadAllText(Path.Combine(singles, "sp_test", "Mission.xml"));
+            dirName.Text = "SP_TEST";
+            Assert.True(save.Enabled);
+            w.Logic.OnSaveAndExitButtonPressed();
+            Assert.True(File.Exists(Path.Combine(singles, "SP_TEST", "Mission.xml")));
+            Assert.Equal(spTest, File.ReadAllText(Path.Combine(singles, "sp_test", "Mission.xml")));
         }
     }
 

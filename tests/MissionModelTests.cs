@@ -165,6 +165,30 @@ public class MissionModelTests
     }
 
     [Fact]
+    public void ARenamedGroupGetsItsNewTitleInAShownTree()
+    {
+        Mission mission = Open("singlemissions", "sp_test");
+        MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
+        using (Form form = new Form())
+        {
+            TreeView tree = new TreeView();
+            form.Controls.Add(tree);
+            new Editor.Features.Feature_TreeView_ITreeNodeTitleOrCheckUpdate(tree).Activate();
+            TreeNode node = group.GetTreeNode();
+            tree.Nodes.Add(node);
+            form.Show();
+
+            group.Name = "Renamed";
+            for (int i = 0; i < 500 && node.Text != "Renamed"; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.Equal("Renamed", node.Text);
+        }
+    }
+
+    [Fact]
     public void ASupportGroupTakesPlaceholdersAndCostsWhatTheyCost()
     {
         Mission mission = Open("singlemissions", "sp_test");

@@ -6,7 +6,8 @@ namespace Editor
 	/// <summary>
 	/// Event based variant of DocumentManager: views register a handler for a document type, and
 	/// UpdateViews calls every handler registered for the type of the document it is given
-	/// (or for the type itself when a Type is given), with the document as sender.
+	/// (or for the type itself when a Type is given), with the document as sender, except those of
+	/// disposed controls.
 	/// </summary>
 	public class DocumentManager2
 	{
@@ -33,7 +34,10 @@ namespace Editor
 			Type docType = doc as Type ?? doc.GetType();
 			EventHandler registered;
 			if( handlers.TryGetValue( docType, out registered ) && registered != null )
-				registered( doc, e );
+				foreach( EventHandler handler in registered.GetInvocationList() )
+					// The views of a closed window stay registered and are left out.
+					if( !( handler.Target is System.Windows.Forms.Control view && view.IsDisposed ) )
+						handler( doc, e );
 		}
 	}
 }

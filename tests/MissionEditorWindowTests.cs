@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 using Editor;
@@ -167,5 +168,18 @@ public class MissionEditorWindowTests
         while (!(armyNode.Tag is MissionArmy))
             armyNode = armyNode.Parent;
         Assert.Equal(((MissionArmy)armyNode.Tag).Index, MissionSDI.Mission.SelectedArmyID);
+    }
+
+    [Fact]
+    public void AZoneAddedToAnArrayFromTheTreesMenuShowsUnderTheArray()
+    {
+        MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
+        control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
+        TreeView tree = Find<RectsTreeViewDock>(control).TreeView;
+
+        Editor.Features.Feature_TreeView_ContextMenu.AddMenuFromNodeTag(tree.ContextMenu, FindNode(tree.Nodes, typeof(MissionQuadrilateral)));
+        tree.ContextMenu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Add to array").MenuItems[0].PerformClick();
+
+        Assert.Equal(3, FindNode(tree.Nodes, typeof(MissionArray)).Nodes.Count);
     }
 }

@@ -153,18 +153,6 @@ public class MissionModelTests
     }
 
     [Fact]
-    public void AnItemOfTheTreesMergedContextMenuKeepsTheArrayItAddsTo()
-    {
-        Mission mission = Open("singlemissions", "sp_test");
-        MissionArray array = mission.MissionArrayCollection.Cast<MissionArray>().Single();
-        ContextMenu menu = new ContextMenu();
-
-        Editor.Features.Feature_TreeView_ContextMenu.AddMenuFromNodeTag(menu, new TreeNode { Tag = mission.GetZoneByName("Zone_1") });
-        menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Add to array").MenuItems[0].PerformClick();
-        Assert.Equal(3, array.Count());
-    }
-
-    [Fact]
     public void ARenamedGroupGetsItsNewTitleInAShownTree()
     {
         Mission mission = Open("singlemissions", "sp_test");

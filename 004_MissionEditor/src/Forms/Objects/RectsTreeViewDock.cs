@@ -71,6 +71,7 @@ namespace MissionEditor.Forms.Objects
 			// Each mission collection type is registered with the same handler, so a change to any
 			// one of them rebuilds the whole tree.
 			DocumentManager2.Instance.RegisterView(typeof(MissionArrayCollection), new EventHandler(UpdateMissionRectAndPointsTree));
+			DocumentManager2.Instance.RegisterView(typeof(MissionArray), new EventHandler(UpdateMissionRectAndPointsTree));
 			DocumentManager2.Instance.RegisterView(typeof(MissionQuadrilaterals), new EventHandler(UpdateMissionRectAndPointsTree));
 			DocumentManager2.Instance.RegisterView(typeof(MissionRects), new EventHandler(UpdateMissionRectAndPointsTree));
 			DocumentManager2.Instance.RegisterView(typeof(MissionPoints), new EventHandler(UpdateMissionRectAndPointsTree));

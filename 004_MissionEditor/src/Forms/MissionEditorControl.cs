@@ -461,8 +461,7 @@ namespace MissionEditor.Forms
 
 		void OnMissionSDIEvent(object sender, EventArgs args)
 		{
-			// DocumentManager2 keeps its handlers: a disposed window ignores the events.
-			if (!IsDisposed && args == MissionSDI.EventCurMissionChanged)
+			if (args == MissionSDI.EventCurMissionChanged)
 				OnCurMissionChanged();
 		}
 

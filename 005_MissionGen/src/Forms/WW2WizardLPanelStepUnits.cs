@@ -511,8 +511,9 @@ namespace MissionGen.Forms
 		}
 
 		/// <summary>
-		/// MultiSelect is off, so more than one selected row is treated as a broken state. Internal
-		/// callers pass a null or empty EventArgs.
+		/// MultiSelect is off; Mono still selects a new row (clicked or added) before it leaves the
+		/// old one, and that passing state of two rows is followed by one of a single row, so it is
+		/// let pass. Internal callers pass a null or empty EventArgs.
 		/// </summary>
 		private void DgvUnitsList_SelectionChanged(object sender, EventArgs e)
 		{
@@ -539,11 +540,6 @@ namespace MissionGen.Forms
 				{
 					_owner.OnUserChangedSelection(null);
 				}
-			}
-			else
-			{
-				throw new InvalidOperationException(
-					"selected.Count is expected to be 0 or 1, but got " + selected.Count);
 			}
 		}
 
@@ -843,7 +839,6 @@ namespace MissionGen.Forms
 			dgvRow.Cells[_clmnCount.Index].Value = 1;
 
 			// Bringing newly added row for visibility
-			_dgvUnitsList.ClearSelection();
 			dgvRow.Selected = true;
 			_dgvUnitsList.CurrentCell = dgvRow.Cells[0];
 		}

@@ -38,7 +38,7 @@ public class CampaignTests : IDisposable
         plugin = CampaignEditorPlugin.Instance;
         main = Root.Instance.WindowManager.GetMainWindow();
         main.Show();
-        control = Find<CampaignEditorControl>(main);
+        control = TestGame.Find<CampaignEditorControl>(main);
         if (control.Parent is TabPage)
             ((TabControl)control.Parent.Parent).SelectedTab = (TabPage)control.Parent;
         Application.DoEvents();
@@ -59,17 +59,6 @@ public class CampaignTests : IDisposable
     Campaign Get(CampaignManager manager, string dir)
     {
         return manager.Campaigns.Single(c => c.DirName == dir);
-    }
-
-    static T Find<T>(Control parent) where T : Control
-    {
-        foreach (Control c in parent.Controls)
-        {
-            T found = c as T ?? Find<T>(c);
-            if (found != null)
-                return found;
-        }
-        return null;
     }
 
     /// <summary>A fresh manager reading the saved files, as on reopening the tab.</summary>
@@ -109,7 +98,7 @@ public class CampaignTests : IDisposable
     [Fact]
     public void Tab_ListsCampaignsWithMissionsSubmissionsAndStringTables()
     {
-        TreeView tree = Find<TreeView>(control);
+        TreeView tree = TestGame.Find<TreeView>(control);
 
         TreeNode root = tree.Nodes.Cast<TreeNode>().Single();
         Assert.Equal("Campaigns", root.Text);
@@ -121,7 +110,7 @@ public class CampaignTests : IDisposable
         Assert.Equal("obj1", mission.Nodes[0].Nodes.Cast<TreeNode>().Single().Text);
 
         tree.SelectedNode = usa;
-        Assert.Same(usa.Tag, Find<PropertyGrid>(control).SelectedObject);
+        Assert.Same(usa.Tag, TestGame.Find<PropertyGrid>(control).SelectedObject);
         Assert.Equal("USA campaign", ((Campaign)usa.Tag).FullName);
     }
 

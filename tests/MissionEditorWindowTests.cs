@@ -50,17 +50,6 @@ public class MissionEditorWindowTests
         return null;
     }
 
-    static T Find<T>(Control parent) where T : Control
-    {
-        foreach (Control c in parent.Controls)
-        {
-            T found = c as T ?? Find<T>(c);
-            if (found != null)
-                return found;
-        }
-        return null;
-    }
-
     static TreeNode FindNode(TreeNodeCollection nodes, System.Type tagType)
     {
         foreach (TreeNode node in nodes)
@@ -82,9 +71,9 @@ public class MissionEditorWindowTests
         Assert.True(control.OpenFromCommandLine(new[] { "editor.exe", "-campaign", "singlemissions", "-mission", "sp_test" }));
 
         Assert.Equal("sp_test", MissionSDI.Mission.Name);
-        Assert.Same(MissionSDI.Mission, Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
-        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionArmy)));
-        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)));
+        Assert.Same(MissionSDI.Mission, TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
+        Assert.NotNull(FindNode(TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionArmy)));
+        Assert.NotNull(FindNode(TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)));
     }
 
     [Fact]
@@ -134,10 +123,10 @@ public class MissionEditorWindowTests
             if (army.IsGameArmy())
                 gameArmies++;
         Assert.Equal(1, gameArmies);
-        Assert.NotNull(FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionGroup)));
+        Assert.NotNull(FindNode(TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionGroup)));
         Assert.NotNull(mission.TriggerDoc.GetTrigger("init"));
-        Assert.Same(mission, Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
-        Assert.Same(mission, Find<PropertyGrid>(control).SelectedObject);
+        Assert.Same(mission, TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes[0].Tag);
+        Assert.Same(mission, TestGame.Find<PropertyGrid>(control).SelectedObject);
     }
 
     [Fact]
@@ -145,13 +134,13 @@ public class MissionEditorWindowTests
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
         control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        MissionUnit unit = (MissionUnit)FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)).Tag;
+        MissionUnit unit = (MissionUnit)FindNode(TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit)).Tag;
 
         Selection.Instance.Set(unit);
         Selection.Instance.NotifySelectionChanged(eUpdateViewAction.ViewportSelection);
 
-        Assert.Same(Selection.Instance.Tags[0], Find<PropertyGrid>(control).SelectedObject);
-        Assert.Same(unit, Find<MissionTreeViewDock>(control).TreeViewSelection.SelectedNodesTags[0]);
+        Assert.Same(Selection.Instance.Tags[0], TestGame.Find<PropertyGrid>(control).SelectedObject);
+        Assert.Same(unit, TestGame.Find<MissionTreeViewDock>(control).TreeViewSelection.SelectedNodesTags[0]);
     }
 
     [Fact]
@@ -159,7 +148,7 @@ public class MissionEditorWindowTests
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
         control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        TreeNode unitNode = FindNode(Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit));
+        TreeNode unitNode = FindNode(TestGame.Find<MissionTreeViewDock>(control).TreeView.Nodes, typeof(MissionUnit));
         MissionSDI.Mission.SelectedArmyID = -1;
 
         MissionEditorControl.upateMPSelectedArmy(unitNode);
@@ -175,7 +164,7 @@ public class MissionEditorWindowTests
     {
         MissionEditorControl control = CreateWindow(out MissionEditorPlugin plugin);
         control.OpenFromCommandLine(new[] { "-campaign", "singlemissions", "-mission", "sp_test" });
-        TreeView tree = Find<RectsTreeViewDock>(control).TreeView;
+        TreeView tree = TestGame.Find<RectsTreeViewDock>(control).TreeView;
 
         Editor.Features.Feature_TreeView_ContextMenu.AddMenuFromNodeTag(tree.ContextMenu, FindNode(tree.Nodes, typeof(MissionQuadrilateral)));
         tree.ContextMenu.MenuItems.Cast<MenuItem>().Single(i => i.Text == "Add to array").MenuItems[0].PerformClick();

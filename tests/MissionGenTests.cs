@@ -204,6 +204,7 @@ public class MissionGenTests
     {
         using (Wizard w = new Wizard())
         {
+            // Maps, Territory, Weather, mission type, Army, Support.
             w.Next(6);
             DataGridView grid = w.Find<DataGridView>("_dgvUnitsList");
             Button add = w.Window.Controls.Find("_btnAdd", true).Cast<Button>().Single(b => b.Visible);

@@ -190,10 +190,7 @@ public class MissionLogicTests
         Mission mission = OpenSpTest();
         DirectXWindowControl view;
         MissionMapEditor editor = CreateMapEditor(mission, 1000, 400, out view);
-        MissionUnit unit = null;
-        foreach (MissionUnit u in mission.AllUnits)
-            if (u.OwnerGroup.CrewOwner == null)
-                unit = u;
+        MissionUnit unit = mission.GetUnit("panzer");
         // A free place, so nothing else lies under the cursor.
         unit.Point.Value = new PointF(1000, 400);
         Point from = ToWin(editor, 1000, 400);
@@ -217,10 +214,7 @@ public class MissionLogicTests
         Mission mission = OpenSpTest();
         DirectXWindowControl view;
         MissionMapEditor editor = CreateMapEditor(mission, 1010, 400, out view);
-        MissionUnit unit = null;
-        foreach (MissionUnit u in mission.AllUnits)
-            if (u.OwnerGroup.CrewOwner == null)
-                unit = u;
+        MissionUnit unit = mission.GetUnit("panzer");
         MissionPoint point = mission.Points.GetPoint("Point_1");
         unit.Point.Value = new PointF(1000, 400);
         point.Value = new PointF(1020, 400);
@@ -277,16 +271,13 @@ public class MissionLogicTests
     public void TheUnitToInsertGoesIntoTheGroupOfTheFirstSelectedObjectInUnitMode()
     {
         Mission mission = OpenSpTest();
-        MissionUnit sherman = null;
-        foreach (MissionUnit u in mission.AllUnits)
-            if (u.OwnerGroup.CrewOwner == null)
-                sherman = u;
-        MissionGroup group = sherman.OwnerGroup;
+        MissionUnit panzer = mission.GetUnit("panzer");
+        MissionGroup group = panzer.OwnerGroup;
         int count = group.Units.Count;
-        Selection.Instance.UnitToInsert = sherman.Clone(mission);
+        Selection.Instance.UnitToInsert = panzer.Clone(mission);
 
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.ERR_NO_GROUP_TO_INSERT, Selection.Instance.InsertUnitToInsert(false, mission));
-        Selection.Instance.Add(sherman);
+        Selection.Instance.Add(panzer);
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(false, mission));
         Assert.Equal(count + 1, group.Units.Count);
         Selection.Instance.EditMode = EditMode.Rects;

@@ -1,25 +1,14 @@
 namespace Editor.Configuration
 {
 	/// <summary>
-	/// The option and the value about to be set; a handler may replace Value.
+	/// The option and the value about to be set, as SetValueArgs carries them; a handler may
+	/// replace Value.
 	/// </summary>
-	public class CheckValueArgs : System.EventArgs
+	public class CheckValueArgs : SetValueArgs
 	{
 		public CheckValueArgs(Option option, object value)
+			: base(option, value)
 		{
-			this.option = option;
-			this.value = value;
 		}
-		public Option Option
-		{
-			get { return this.option; }
-		}
-		public object Value
-		{
-			set { this.value = value; }
-			get { return this.value; }
-		}
-		private Option option;
-		private object value;
 	}
 }

@@ -232,8 +232,8 @@ namespace MissionEditor.Forms
 			_menuClose = new MenuItem("Close", OnClose);
 			mission.MenuItems.Add(_menuClose);
 			mission.MenuItems.Add("-");
-			mission.MenuItems.Add(new MenuItem("Save as army template...", delegate { SaveTemplate(Mission.MissionTemplateType.ARMY_TEMPLATE); }));
-			mission.MenuItems.Add(new MenuItem("Save as mission template...", delegate { SaveTemplate(Mission.MissionTemplateType.MISSION_TEMPLATE); }));
+			mission.MenuItems.Add(new MenuItem("Save as army template...", OnSaveArmyTemplate));
+			mission.MenuItems.Add(new MenuItem("Save as mission template...", OnSaveMissionTemplate));
 			mission.MenuItems.Add("-");
 			mission.MenuItems.Add(new MenuItem("Insert unit into selected group", OnInsertUnit));
 			mission.MenuItems.Add(new MenuItem("Insert unit into army composition", OnInsertUnitToArmyComposition));
@@ -377,6 +377,16 @@ namespace MissionEditor.Forms
 				default:
 					return false;
 			}
+		}
+
+		void OnSaveArmyTemplate(object sender, EventArgs e)
+		{
+			SaveTemplate(Mission.MissionTemplateType.ARMY_TEMPLATE);
+		}
+
+		void OnSaveMissionTemplate(object sender, EventArgs e)
+		{
+			SaveTemplate(Mission.MissionTemplateType.MISSION_TEMPLATE);
 		}
 
 		/// <summary>

@@ -14,27 +14,29 @@ using Xunit;
 /// The mission editor's window as editor.exe creates it: the plug-in's control, its menu and the
 /// "-campaign C -mission M" start.
 /// </summary>
-public class MissionEditorWindowTests
+public class MissionEditorWindowTests : System.IDisposable
 {
-    static MissionEditorPlugin _plugin;
-    static MissionEditorControl _control;
+    MissionEditorControl _control;
 
     /// <summary>
-    /// One window for all tests (its docks follow the editor's static selection and documents),
-    /// with no mission open in a fresh copy of the game.
+    /// A window of the test's own, with no mission open in a fresh copy of the game; it is
+    /// disposed after the test, so its docks stop following the editor's static selection and
+    /// documents.
     /// </summary>
-    static MissionEditorControl CreateWindow(out MissionEditorPlugin plugin)
+    MissionEditorControl CreateWindow(out MissionEditorPlugin plugin)
     {
         TestGame.Open();
         Root.Instance.Init(false);
         MissionSDI.CloseMission();
-        if (_plugin == null)
-        {
-            _plugin = new MissionEditorPlugin();
-            _control = (MissionEditorControl)_plugin.CreatePluginWindow(new Form());
-        }
-        plugin = _plugin;
+        plugin = new MissionEditorPlugin();
+        _control = (MissionEditorControl)plugin.CreatePluginWindow(new Form());
         return _control;
+    }
+
+    public void Dispose()
+    {
+        if (_control != null)
+            _control.Dispose();
     }
 
     static MenuItem FindItem(Menu menu, string text)

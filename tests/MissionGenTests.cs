@@ -188,14 +188,10 @@ public class MissionGenTests
             Assert.Equal(new[] { "A mission with this folder name already exists." }, w.Errors);
             Assert.False(save.Enabled);
 
-            // A name that differs from a taken one only in case is a folder of its own.
-            string singles = Path.Combine(w.Game, "missions", "singlemissions");
-            string spTest = File.ReadAllText(Path.Combine(singles, "sp_test", "Mission.xml"));
+            // A name that differs from a taken one only in case names the same folder.
             dirName.Text = "SP_TEST";
-            Assert.True(save.Enabled);
-            w.Logic.OnSaveAndExitButtonPressed();
-            Assert.True(File.Exists(Path.Combine(singles, "SP_TEST", "Mission.xml")));
-            Assert.Equal(spTest, File.ReadAllText(Path.Combine(singles, "sp_test", "Mission.xml")));
+            Assert.Equal(new[] { "A mission with this folder name already exists." }, w.Errors);
+            Assert.False(save.Enabled);
         }
     }
 

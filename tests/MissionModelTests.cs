@@ -1,10 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 
 using Editor;
+using Editor.ComponentModel.Property;
 using Editor.GameObjects;
 using Editor.JavaClasses;
 using MissionEditor.EditorLogic;
@@ -128,6 +130,26 @@ public class MissionModelTests
         MissionUnit reloaded = reopened.Armies.GetArmy(2).GetGroup(0).Units[1];
         Assert.Equal(3, reloaded.CrewGroup.Units.Count);
         Assert.Equal("Rifleman", reloaded.CrewGroup.Units[0].BpSet.BpSetName.Value);
+    }
+
+    [Fact]
+    public void ABackpackSetChosenInTheGridFillsItsGroupsAndLetsAnInsertedUnitBeSaved()
+    {
+        Mission mission = Open("singlemissions", "sp_test");
+        MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
+        Selection.Instance.UnitToInsert = NewUnit(mission, "data/units/detachment/ger/grenadiers");
+        Selection.Instance.Set(group);
+        Selection.Instance.InsertUnitToInsert(false, mission);
+        MissionUnit squad = group.Units[1];
+        Assert.Contains("Unit has no bpSet", mission.Save());
+
+        PropertyDescriptor name = TypeDescriptor.GetProperties(squad.BackpackSet)["Name"];
+        Assert.False(name.IsReadOnly);
+        Assert.Contains("Stowage", squad.BackpackSet.Name.Variants().Cast<string>());
+        name.SetValue(squad.BackpackSet, new StringVariant("Stowage"));
+        Assert.True(mission.Modified);
+        Assert.Single(squad.BackpackSet.Groups);
+        Assert.Null(mission.Save());
     }
 
     [Fact]

@@ -51,15 +51,16 @@ namespace Editor.GameObjects
 
 
         /// <summary>
-        /// True when the mission folder exists under any of the given campaign folders.
+        /// True when the mission folder exists under any of the given campaign folders, in any letter case.
         /// </summary>
         public static bool DoesMissionDirExist(string[] campaignDirs, string missionDirName)
         {
             foreach (string campaignDir in campaignDirs)
             {
                 string up = Path.Combine(MissionsFullPath, campaignDir);
-                string path = Path.Combine(up, missionDirName);
-                if (Directory.Exists(path))
+                // A folder differing only in letter case is the same mission on the game's platform.
+                if (Directory.Exists(up) && Array.Exists(Directory.GetDirectories(up),
+                    dir => string.Equals(Path.GetFileName(dir), missionDirName, StringComparison.OrdinalIgnoreCase)))
                 {
                    return true;
                 }

@@ -21,6 +21,7 @@ namespace MissionEditor.Objects
 		public StringVariant Name
 		{
 			get { return _bpSet.BpSetName; }
+			set { _bpSet.BpSetName.SetValue(value, true); }
 		}
 
 		[Description("Item groups of the backpack set")]

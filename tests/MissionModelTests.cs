@@ -143,6 +143,7 @@ public class MissionModelTests
         MissionUnit squad = group.Units[1];
         Assert.Contains("Unit has no bpSet", mission.Save());
 
+        Assert.NotNull(TypeDescriptor.GetConverter(squad).GetProperties(squad)["BackpackSet"]);
         PropertyDescriptor name = TypeDescriptor.GetProperties(squad.BackpackSet)["Name"];
         Assert.False(name.IsReadOnly);
         Assert.Contains("Stowage", squad.BackpackSet.Name.Variants().Cast<string>());

@@ -124,7 +124,6 @@ namespace MissionEditor.Objects
                         pl.RemoveProperty("UnitToAttach");
                         pl.RemoveProperty("DivisionNumber");
                         pl.RemoveProperty("VehicleSkin");
-                        pl.RemoveProperty("BackpackSet");
                         pl.RemoveProperty("Skills");
                         pl.RemoveProperty("HumanSkin");
                         pl.RemoveProperty("Job");

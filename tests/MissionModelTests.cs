@@ -46,6 +46,16 @@ public class MissionModelTests
         return new MissionUnit(mission, ACUnitData.getOrCreateACUnitData(dataPath));
     }
 
+    /// <summary>Inserts a unit of the palette into army 2's first group, as the Mission menu does.</summary>
+    static MissionUnit InsertIntoArmy2(Mission mission, string dataPath)
+    {
+        MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
+        Selection.Instance.UnitToInsert = NewUnit(mission, dataPath);
+        Selection.Instance.Set(group);
+        Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(false, mission));
+        return group.Units[group.Units.Count - 1];
+    }
+
     [Fact]
     public void ASinglePlayerMissionOpensWithItsArmiesMapObjectsTriggersAndEffects()
     {
@@ -114,12 +124,7 @@ public class MissionModelTests
     public void AUnitFromThePaletteGetsACrewWithBackpackSetsAndIsSavedWithThem()
     {
         Mission mission = Open("singlemissions", "sp_test");
-        MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
-        Selection.Instance.UnitToInsert = NewUnit(mission, "data/units/detachment/usa/rifle_squad");
-        Selection.Instance.Set(group);
-
-        Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(false, mission));
-        MissionUnit squad = group.Units[1];
+        MissionUnit squad = InsertIntoArmy2(mission, "data/units/detachment/usa/rifle_squad");
         squad.AddCrewFromCrewSet("Squad", "regular");
 
         Assert.Equal(3, squad.CrewGroup.Units.Count);
@@ -136,11 +141,7 @@ public class MissionModelTests
     public void ABackpackSetChosenInTheGridFillsItsGroupsAndLetsAnInsertedUnitBeSaved()
     {
         Mission mission = Open("singlemissions", "sp_test");
-        MissionGroup group = mission.Armies.GetArmy(2).GetGroup(0);
-        Selection.Instance.UnitToInsert = NewUnit(mission, "data/units/detachment/ger/grenadiers");
-        Selection.Instance.Set(group);
-        Selection.Instance.InsertUnitToInsert(false, mission);
-        MissionUnit squad = group.Units[1];
+        MissionUnit squad = InsertIntoArmy2(mission, "data/units/detachment/ger/grenadiers");
         Assert.Contains("Unit has no bpSet", mission.Save());
 
         Assert.NotNull(TypeDescriptor.GetConverter(squad).GetProperties(squad)["BackpackSet"]);

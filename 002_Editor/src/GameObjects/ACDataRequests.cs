@@ -51,7 +51,8 @@ namespace Editor.GameObjects
 
 
         /// <summary>
-        /// True when the mission folder exists under any of the given campaign folders, in any letter case.
+        /// True when the mission folder exists under any of the given campaign folders, in any
+        /// letter case.
         /// </summary>
         public static bool DoesMissionDirExist(string[] campaignDirs, string missionDirName)
         {

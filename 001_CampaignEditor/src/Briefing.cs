@@ -274,10 +274,18 @@ namespace CampaignEditor
             Xml.WriteXmlDocument(document, fileName);
 
             // save briefing texttable file
+            foreach (StringItem item in m_table.getAllItems())
+            {
+                if (item.Key.ToLower().StartsWith("stringtable."))
+                {
+                    m_table.Remove(item.Key);
+                }
+            }
+
             foreach (BriefingStringTable.StringTableObject obj in m_stringTable.Strings)
             {
-                // Entries are created or overwritten, but keys whose SIDs were removed or renamed
-                // in the grid stay in m_table and are written again.
+                // Existing "StringTable." keys were dropped above, so only the SIDs currently in
+                // the grid are written.
                 m_table.CreateStringItem("StringTable." + obj.SID, obj.Message, true);
             }
 

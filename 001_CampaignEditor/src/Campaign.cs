@@ -636,7 +636,7 @@ namespace CampaignEditor
 				// These campaign-level checks apply to every type except MISSION_LIST and MP_LIST.
 				if (Type != eCampaignType.MISSION_LIST && Type != eCampaignType.MP_LIST)
 				{ 
-					if (SID == null || SID.Value.Length < 1)
+					if (SID == null || SID.Value == null || SID.Value.Length < 1)
 					{
 						s.Append("SID for campaign " + ToString() + " is not defined");
 						s.Append(Environment.NewLine);

@@ -49,7 +49,8 @@ namespace Editor
 
 			foreach(string txt in args)
 			{
-				parts = spliter.Split(txt, 3);
+				// Only a prefixed name is split; any other word is a whole value.
+				parts = (txt.StartsWith("-") || txt.StartsWith("/")) ? spliter.Split(txt, 3) : new string[] { txt };
 
 				switch(parts.Length)
 				{

@@ -193,7 +193,7 @@ namespace Editor.ComponentModel.Generic
 			if (m_value != null && m_value.ToString() == str)
 				result = m_value;
 			else
-				foreach(T v in this.Variants())
+				foreach(T v in this.Variants() ?? new List<T>())
 					if (v.ToString() == str)
 					{
 						result = v;

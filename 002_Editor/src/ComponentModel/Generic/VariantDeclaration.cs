@@ -31,8 +31,7 @@ namespace Editor.ComponentModel.Generic
                     if (policy.IsExclusive())
                     {
                         T objval = ov.GetByString(str);
-                        if (objval != null && !objval.Equals(default(T)))
-                            assignValue = false;
+                        assignValue = objval != null && !objval.Equals(default(T));
                     }
                     else
                         assignValue = true;

@@ -198,6 +198,16 @@ namespace Editor.Data
         }
 
         /// <summary>
+        /// Turns a value made by Quote into a single-quoted literal for a DataTable filter
+        /// </summary>
+        static string CashLiteral(string val)
+        {
+            if (val.Length < 2 || val[0] != '"')
+                return val;
+            return "'" + val.Substring(1, val.Length - 2).Replace("\"\"", "\"").Replace("'", "''") + "'";
+        }
+
+        /// <summary>
         /// Doubles the single quotes of a text value that goes between single quotes in a SQL command
         /// </summary>
         static object Escape(object obj)
@@ -809,15 +819,25 @@ namespace Editor.Data
 
         public void RunCommand(string command)
         {
+            ExecuteCommand(command);
+        }
+
+        /// <summary>
+        /// Runs a command and reports whether the database accepted it
+        /// </summary>
+        private bool ExecuteCommand(string command)
+        {
             try
             {
                 this.command.CommandText = command;
                 this.command.ExecuteNonQuery();
+                return true;
             }
             catch (OleDbException myEx)
             {
                 string strErr = string.Format("{0}\nCommand {1} failed", myEx, command);
                 Log.WriteLog(strErr, "Error", true);
+                return false;
             }
         }
 
@@ -923,6 +943,7 @@ namespace Editor.Data
                 m_cmd.Append(table);
 
                 m_CashWhere.Length = 0;
+                m_FieldValuePairs.Clear();
 
                 m_state = st.TABLE;
             }
@@ -1029,7 +1050,7 @@ namespace Editor.Data
                 m_CashWhere.Append('[');
                 m_CashWhere.Append(field);
                 m_CashWhere.Append("] = ");
-                m_CashWhere.Append(val);
+                m_CashWhere.Append(CashLiteral(val));
             }
 
             public
@@ -1074,11 +1095,11 @@ namespace Editor.Data
             public 
             void Run(DataBase db)
             {
-                // The cache is updated after RunCommand whatever its outcome, because RunCommand
-                // swallows OleDbException.
+                // The cache is updated only when the database accepted the command.
                 string cmd = m_cmd.ToString();
 
-                db.RunCommand(cmd);
+                if (!db.ExecuteCommand(cmd))
+                    return;
 
                 DataTable table = db.cash[m_TableName];
 
@@ -1133,8 +1154,8 @@ namespace Editor.Data
                 m_values.Append("VALUES ");
                 m_values.Append(" ( ");
 
-                // The pair list is cleared here only; UpdateCmd and DeleteRowsCmd never clear
-                // theirs, so those pairs pile up across reuse.
+                // The pair list is cleared here; DeleteRowsCmd never clears its own, so those
+                // pairs pile up across reuse.
                 m_FieldValuePairs.Clear();
                 
                 m_TableName = table;
@@ -1220,7 +1241,8 @@ namespace Editor.Data
 
                 string cmd = m_field.ToString() + m_values.ToString();
 
-                db.RunCommand(cmd);
+                if (!db.ExecuteCommand(cmd))
+                    return;
 
                 DataTable table = db.cash[m_TableName];
 
@@ -1231,8 +1253,7 @@ namespace Editor.Data
                     row[((string)(val.Obj1))] = DataBase.MakeObject(val.Obj2);
                 }
 
-                // The in-memory row is added after RunCommand even when the database insert
-                // failed, because RunCommand logs OleDbException and does not rethrow.
+                // The in-memory row is added only after the database accepted the insert.
                 table.Rows.Add(row);
 
             }
@@ -1471,6 +1492,8 @@ namespace Editor.Data
                 m_cmd.Append("DELETE * FROM ");
                 m_cmd.Append(table);
 
+                m_CashWhere.Length = 0;
+
                 m_TableName = table;
                 m_state = st.TABLE;
             }
@@ -1481,6 +1504,7 @@ namespace Editor.Data
                 if (st.WHERE == m_state)
                 {
                     m_cmd.Append(" AND ");
+                    m_CashWhere.Append(" AND ");
                 }
                 else
                 {
@@ -1492,6 +1516,11 @@ namespace Editor.Data
                 m_cmd.Append(field);
                 m_cmd.Append("]=");
                 m_cmd.Append(val);
+
+                m_CashWhere.Append('[');
+                m_CashWhere.Append(field);
+                m_CashWhere.Append("] = ");
+                m_CashWhere.Append(CashLiteral(val));
             }
 
             public
@@ -1548,10 +1577,11 @@ namespace Editor.Data
             {
 
                 string cmd = m_cmd.ToString();
-                db.RunCommand(cmd);
+                if (!db.ExecuteCommand(cmd))
+                    return;
 
-                // m_CashWhere is never appended to in this class, so the filter is always empty
-                // and every cached row of the table is deleted, whatever the Where clauses were.
+                // The filter is built from the Where clauses; with none, every cached row of the
+                // table is deleted.
                 DataRow[] row = db.cash[m_TableName].Select(m_CashWhere.ToString());
                 foreach (DataRow r in row)
                 {

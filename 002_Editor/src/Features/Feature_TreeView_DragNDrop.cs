@@ -156,6 +156,8 @@ namespace Editor.Features
 					}
 				}
 			}
+			// The drag has ended, so a later drop started elsewhere has no source in this tree.
+			m_source = null;
 		}
 
 		/// <summary>

@@ -843,7 +843,7 @@ namespace MissionEditor.Objects
 			{
 				bool WasSupportGroupCopied = MissionGroup.WasSupportGroupCopied();
 
-				if ((action & DragDropEffects.Move) == DragDropEffects.Move)
+				if ((action & DragDropEffects.Move) == DragDropEffects.Move && context.Source is MissionGroup)
 				{
 					// A move takes the dragged source, not the clipboard copy, and removes it
 					// here, so the drag code must not remove it again.

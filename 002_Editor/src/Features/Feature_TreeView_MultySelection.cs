@@ -297,8 +297,9 @@ namespace Editor.Features
                     {
                         _DecolorizeNode(node);
 
-                        m_nodes.Remove(node);
-                        m_selectedNames.Remove(node.FullPath);
+                        int index = m_nodes.IndexOf(node);
+                        m_nodes.RemoveAt(index);
+                        m_selectedNames.RemoveAt(index);
 
                         bSelectionChanged = true;
                     }

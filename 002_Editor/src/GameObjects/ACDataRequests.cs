@@ -263,7 +263,7 @@ namespace Editor.GameObjects
                     if (SFS.DLC.isAllowed(o))
                     {
                         string item = Path.GetFileName(path1);
-                        tmpAvailableMapsSet.Add(item, item);
+                        tmpAvailableMapsSet[item] = item;
                     }
                 }
             }

@@ -322,6 +322,7 @@ namespace Editor.JavaClasses
 					{
 						Trace.TraceError("ACUnitData.LoadFromIni(): section [MoveType] not found, assuming type GROUND, unit: " + _fullName);
 					}
+					_moveType = 1;
 				}
 
 				// A hierarchy is loaded only for classes 6, 1 and 5, so _achier stays null for

@@ -130,7 +130,7 @@ namespace Editor.JavaClasses {
 
     /// <summary>
     /// Returns the compiler's redirected standard output, or null if Start throws
-    /// InvalidOperationException. The caller owns the reader and must dispose it.
+    /// InvalidOperationException or Win32Exception. The caller owns the reader and must dispose it.
     /// </summary>
     private static StreamReader Launch(string cmdParams) {
       using (System.Diagnostics.Process pr = new System.Diagnostics.Process()) {
@@ -139,7 +139,7 @@ namespace Editor.JavaClasses {
         // The leading space keeps the arguments separated even when the prefix is empty.
         prInfo.Arguments = " " + cmdParams;
         prInfo.RedirectStandardOutput = true;
-        prInfo.RedirectStandardError = true;
+        prInfo.RedirectStandardError = false;
         // UseShellExecute must be false, or the output streams cannot be redirected.
         prInfo.UseShellExecute = false;
         prInfo.WorkingDirectory = Path.GetFullPath(WW2Options.Instance.Path.WW2_DATA);
@@ -147,6 +147,8 @@ namespace Editor.JavaClasses {
         try {
           pr.Start();
         } catch (InvalidOperationException) {
+          return null;
+        } catch (System.ComponentModel.Win32Exception) {
           return null;
         }
         return pr.StandardOutput;

@@ -107,6 +107,7 @@ namespace Editor.JavaClasses
 									if ( ( isEnd && suckIdx > 2 ) || ch == ']' )
 									{
 										suckIdx = 0;
+										tmpData[ 3 ] = int.MinValue;
 									}
 								}
 								else

@@ -58,13 +58,13 @@ namespace Editor.Math2D
     }
 
     /// <summary>
-    /// Uses b = x2-x1 rather than x1-x2. For example, (0,0)-(1,1) gives a=1, b=1, c=0, so a and b
-    /// only point along the line direction, not as the usual normal form.
+    /// Uses b = x1-x2, so a*x + b*y + c = 0 holds on the line. For example, (0,0)-(1,1) gives
+    /// a=1, b=-1, c=0.
     /// </summary>
     public static Line2D Create(float x1, float y1, float x2, float y2)
     {
       float a = y2 - y1;
-      float b = x2 - x1;
+      float b = x1 - x2;
       float c = y1 * (x2 - x1) - x1 * (y2 - y1);
 
       Line2D result = new Line2D(a, b, c);
@@ -92,15 +92,15 @@ namespace Editor.Math2D
     //Создает перпендикулярную линии line, проходящую через точку point
     public static Line2D CreatePerpendicularLine(Line2D line, Point2D point)
     {
-      // This offset is (B,-A), the same vector GetNormalVector returns.
-      Vector2D normal = new Vector2D(line.B, -line.A);
+      // This offset is (A,B), the same vector GetNormalVector returns.
+      Vector2D normal = new Vector2D(line.A, line.B);
       Point2D p2 = point.Sum(normal);
       return Create(point, p2);
     }
 
     public Vector2D GetNormalVector()
     {
-      return new Vector2D(b, -a);
+      return new Vector2D(a, b);
     }
 
     /// <summary>

@@ -9,13 +9,13 @@ using Editor.SectFile.Table;
 namespace Editor.SectFile.Factory {
     /// <summary>
     /// Picks the section class per name: an exact name match first, then the first matching
-    /// condition, then the default type. Both lookups are case-insensitive.
+    /// condition, then the default type. The name lookup is case-insensitive.
     /// </summary>
     public class SectFileFactory_Adaptive : ISectFileFactory {
         private Type sectionTableType;
         private Type defaultSectionType;
         private IDictionary nameToSectionType = new HybridDictionary(true);
-        private IDictionary conditionToSectionType = new HybridDictionary(true);
+        private IDictionary conditionToSectionType = new HybridDictionary();
 		
         public SectFileFactory_Adaptive(Type sectionTableType, Type defaultSectionType) {
 			SetSectionTableType(sectionTableType);

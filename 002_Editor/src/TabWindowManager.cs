@@ -47,7 +47,7 @@ namespace Editor
             Control lastActive = lastActivated;
 
             // With a single tab, its content is moved onto the form and the tab strip is hidden.
-            if (form.TabControl.TabCount == 1)
+            if (form.TabControl.TabCount == 1 && form.TabControl.SelectedTab.Controls.Count > 0)
             {
                 Control c = form.TabControl.SelectedTab.Controls[0];
                 form.TabControl.SelectedTab.Controls.RemoveAt(0);

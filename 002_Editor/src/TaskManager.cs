@@ -252,13 +252,13 @@ namespace Editor
 					type = type.Substring(need.Length);
 				}
 
-				// The dictionary indexer throws KeyNotFoundException for an unregistered name, so
-				// the assembly fallback below is not reached.
-				Type taskType = GetTaskType(type);
+				// An unregistered name leaves taskType null, so the assembly fallback below is tried.
+				Type taskType;
+				m_dicNameToType.TryGetValue(type, out taskType);
 
-				if (taskType == null)
+				if (taskType == null && type.LastIndexOf(".") > 0)
 				{
-					// A name with no dot gives LastIndexOf of -1, and Substring then throws.
+					// Only a name with a dot gives an assembly name to load.
 					string assName = type.Substring(0, type.LastIndexOf("."));
 
 					Assembly ass = Assembly.LoadWithPartialName(assName);
@@ -365,15 +365,14 @@ namespace Editor
 		}
 
 		/// <summary>
-		/// Example: with 5 tasks, the current index 2 and the subtask at 0.5, this gives 0.25 × 2.5
-		/// = 0.625. With a single task the divisor is 0 and the result is infinite or NaN. When
-		/// idle the index is -1, so the result is negative.
+		/// Example: with 5 tasks, the current index 2 and the subtask at 0.5, this gives 0.2 × 2.5
+		/// = 0.5. When idle the index is -1, so the result is negative.
 		/// </summary>
 		public float GetProgress01()
 		{
 			int total = m_tasks.Count;
 			int curr = m_iCurrentTask;
-			float deltaperTask = 1.0f / (total - 1.0f);
+			float deltaperTask = 1.0f / total;
 			IProgress subTask = GetTask(curr) as IProgress;
 			float subProgress01 = subTask != null ? subTask.GetProgress01() : 0;
 			float progress01 = deltaperTask * (curr + subProgress01);

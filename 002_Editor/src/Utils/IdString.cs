@@ -160,7 +160,7 @@ namespace Editor.Utils
                 }
                 else if ("" == filter)
                 {
-                    filter = view.filter;
+                    filter = columnID + " = " + Convert.ToString(id, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 // A failed lookup is logged and leaves value unset instead of throwing out of the
                 // constructor.

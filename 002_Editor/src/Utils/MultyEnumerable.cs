@@ -9,44 +9,51 @@ namespace Editor.Utils
 	public class MultyEnumerable<T> : IEnumerable<T>
 	{
 		/// <summary>
-		/// One shared enumerator is handed to every caller, so enumerating twice at once
-		/// interferes, and a second pass needs Reset.
+		/// The sources in the order added. Each call to GetEnumerator builds a fresh enumerator
+		/// over them, so several passes or nested loops do not interfere.
 		/// </summary>
-		private MultyEnumerator< T > enumerator;
+		private List<IEnumerable<T>> enumerables;
 
 		//*************************************************************************
 		public MultyEnumerable() {
-			this.enumerator = new MultyEnumerator<T>();
+			this.enumerables = new List<IEnumerable<T>>();
 		}
 		//*************************************************************************
 		public MultyEnumerable(int capacity) {
-			this.enumerator = new MultyEnumerator<T>(capacity);
+			this.enumerables = new List<IEnumerable<T>>(capacity);
 		}
 		//*************************************************************************
-		public MultyEnumerable(IEnumerable<T> enumerable1, IEnumerable<T> enumerable2) {
+		public MultyEnumerable(IEnumerable<T> enumerable1, IEnumerable<T> enumerable2) : this(2) {
 			// Null sources are skipped rather than failing.
-			IEnumerator<T> enm1 = (enumerable1 != null) ? enumerable1.GetEnumerator() : null;
-			IEnumerator<T> enm2 = (enumerable2 != null) ? enumerable2.GetEnumerator() : null;
-			this.enumerator = new MultyEnumerator<T>(enm1, enm2);
+			this.AddEnumerable(enumerable1);
+			this.AddEnumerable(enumerable2);
 		}
 
 		//*************************************************************************
 		public void AddEnumerable(IEnumerable<T> enumerable) {
 			if (enumerable != null) {
-				this.enumerator.AddEnumerator(enumerable.GetEnumerator());
+				this.enumerables.Add(enumerable);
 			}
 		}
 
 		//*************************************************************************
 		#region IEnumerable Members
 		public IEnumerator GetEnumerator() {
-			return this.enumerator;
+			return this.CreateEnumerator();
+		}
+
+		private MultyEnumerator<T> CreateEnumerator() {
+			MultyEnumerator<T> result = new MultyEnumerator<T>(this.enumerables.Count);
+			foreach (IEnumerable<T> enm in this.enumerables) {
+				result.AddEnumerator(enm.GetEnumerator());
+			}
+			return result;
 		}
 		#endregion
 		
 		#region IEnumerable<T> Members
 		IEnumerator<T> IEnumerable<T>.GetEnumerator() {
-			return this.enumerator;
+			return this.CreateEnumerator();
 		}
 		#endregion
 	}

@@ -107,7 +107,7 @@ namespace Editor.Utils
                 return;
             }
 
-            if (oldView != ViewName)
+            if (string.Compare(oldView, ViewName, true) != 0)
                 AddView(oldView, ViewName);
         }
     }

@@ -129,7 +129,7 @@ namespace Editor.Utils
             const int WM_USER = 0x0400;
             // Fills result with the scroll offset of the content. The point goes through lParam,
             // which is why the ref overload is used.
-            const int EM_GETSCROLLPOS = WM_USER + 29; // EM_GETSCROLLPOS (WM_USER + 29)
+            const int EM_GETSCROLLPOS = WM_USER + 221; // EM_GETSCROLLPOS (WM_USER + 221)
             AssertValidWndHandler(control);
             SendMessage(control.Handle, EM_GETSCROLLPOS, 0, ref result);
 		}
@@ -140,7 +140,7 @@ namespace Editor.Utils
 		public static void SetLineScrollPos(System.Windows.Forms.RichTextBox control, ref POINT point)
 		{
             const int WM_USER = 0x0400;
-            const int EM_SETSCROLLPOS = WM_USER + 30; // EM_SETSCROLLPOS (WM_USER + 30)
+            const int EM_SETSCROLLPOS = WM_USER + 222; // EM_SETSCROLLPOS (WM_USER + 222)
             AssertValidWndHandler(control);
             // Takes a point read earlier by GetLineScrollPos to bring the view back to the same
             // place.

@@ -373,6 +373,7 @@ namespace Editor.Windows.Forms
             // The selection index is kept as a position.
             DataTable.DefaultView.RowFilter = filter;
             m_FirstVisibleItem = 0;
+            m_VScrollBar.Value = 0;
             UpdateScroll();
             Invalidate();
         }
@@ -381,6 +382,7 @@ namespace Editor.Windows.Forms
         {
             DataTable.DefaultView.Sort = sort;
             m_FirstVisibleItem = 0;
+            m_VScrollBar.Value = 0;
             UpdateScroll();
             Invalidate();
         }
@@ -878,6 +880,7 @@ namespace Editor.Windows.Forms
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics g = null;
+            Bitmap image = m_PaintObjects.m_image;
 
             if (Transparent)
             {
@@ -885,8 +888,8 @@ namespace Editor.Windows.Forms
                 {
                     RepaintBackground();
                 }
-                m_PaintObjects.m_image = new Bitmap(m_PaintObjects.m_imageBack);
-                g = Graphics.FromImage(m_PaintObjects.m_image);
+                image = new Bitmap(m_PaintObjects.m_imageBack);
+                g = Graphics.FromImage(image);
                 
             }
             else
@@ -903,7 +906,12 @@ namespace Editor.Windows.Forms
             DrawContent(g);
             DrawBorder(g);
 
-            e.Graphics.DrawImageUnscaled(m_PaintObjects.m_image, 0, 0);
+            e.Graphics.DrawImageUnscaled(image, 0, 0);
+            if (image != m_PaintObjects.m_image)
+            {
+                g.Dispose();
+                image.Dispose();
+            }
         }
 
         /// <summary>
@@ -1344,18 +1352,23 @@ namespace Editor.Windows.Forms
 
         public void SelectRow(int colIndex, string val)
         {
-            // The cast requires the column to hold strings. The first match becomes selected; with
+            // Only string cells can match. The first match becomes selected; with
             // no match the selection is unchanged. The selected row is then put at the top, within
             // the m_FirstVisibleItem clamp.
             for (int i = 0; i < DataTable.DefaultView.Count; i++)
             {
-                if ((string)DataTable.DefaultView[i][colIndex] == val)
+                if (object.Equals(DataTable.DefaultView[i][colIndex], val))
                 {
                     SelectedItemIndex = i;
                     break;
                 }
             }
             m_FirstVisibleItem = SelectedItemIndex;
+            if (m_FirstVisibleItem <= m_VScrollBar.Maximum)
+            {
+                m_VScrollBar.Value = m_FirstVisibleItem;
+            }
+            Invalidate();
         }
 
         public void SelectRow(string columnName, string val)
@@ -1493,11 +1506,23 @@ namespace Editor.Windows.Forms
             // because a Bitmap needs positive dimensions.
             if (Width > 0 && Height > 0)
             {
-                m_PaintObjects.m_image = new Bitmap(Width, Height, Graphics.FromHwnd(Handle));
+                if (null != m_PaintObjects.g)
+                {
+                    m_PaintObjects.g.Dispose();
+                }
+                if (null != m_PaintObjects.m_image)
+                {
+                    m_PaintObjects.m_image.Dispose();
+                }
+                using (Graphics hwndGraphics = Graphics.FromHwnd(Handle))
+                {
+                    m_PaintObjects.m_image = new Bitmap(Width, Height, hwndGraphics);
+                }
                 m_PaintObjects.g = Graphics.FromImage(m_PaintObjects.m_image);
             }
             Invalidate();
             UpdateScroll();
+            base.OnSizeChanged(e);
         }
 
         public void SizeColumnsToContent()

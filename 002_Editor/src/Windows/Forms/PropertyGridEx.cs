@@ -79,6 +79,15 @@ namespace Editor.Windows.Forms
             m_gridList.Add(this);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_gridList.Remove(this);
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Вызов делегата PropertyChanged свойства объекта
         /// </summary>

@@ -147,7 +147,7 @@ namespace Editor.Xml
     public static object GetValue(this XmlNode node, string elemName, object defaultValue)
     {
       XmlElement elem = GetXmlElement(node, elemName);
-      if (elem != null)
+      if (elem != null && defaultValue != null)
       {
         System.ComponentModel.TypeConverter cnvrt = System.ComponentModel.TypeDescriptor.GetConverter(defaultValue);
         if (cnvrt != null)
@@ -531,7 +531,8 @@ namespace Editor.Xml
           // Indents with one tab per level.
           writer.Indentation = 1;
           writer.IndentChar = '\t';
-          writer.WriteStartDocument();
+          if (!(doc.FirstChild is XmlDeclaration))
+            writer.WriteStartDocument();
           doc.Save(writer);
         }
         finally

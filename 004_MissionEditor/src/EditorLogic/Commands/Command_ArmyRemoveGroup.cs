@@ -59,11 +59,11 @@ namespace MissionEditor.EditorLogic.Commands
       {
         if (unit.GetUnitToAttach() != null)
         {
-          _unitAttachToTractor.Add(unit, unit.GetUnitToAttach());
+          _unitAttachToTractor[unit] = unit.GetUnitToAttach();
         }
         else if (unit.Tractor != null)
         {
-          _unitAttachToTractor.Add(unit.Tractor, unit);
+          _unitAttachToTractor[unit.Tractor] = unit;
         }
       }
       _wasRemoved = _group.Army != null ? _group.Army.RemoveGroup(_group) : false;

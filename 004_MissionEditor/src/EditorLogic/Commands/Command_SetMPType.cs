@@ -70,7 +70,7 @@ namespace MissionEditor.EditorLogic.Commands
 			{
 				ToSPMission();
 			}
-			else
+			else if( _newValue == Mission.eMPType.none )
 			{
 				ToMPMission();
 			}
@@ -150,6 +150,7 @@ namespace MissionEditor.EditorLogic.Commands
 			_restoredReserves.Clear();
 
 			// Goes backwards because Remove takes the group out of the list being walked.
+			if( _playerArmy != null )
 			for( int i = _playerArmy.Groups.Count - 1; i >= 0; --i )
 			{
 				MissionGroup group = (MissionGroup)_playerArmy.Groups[ i ];

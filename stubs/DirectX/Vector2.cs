@@ -41,6 +41,11 @@ namespace Microsoft.DirectX
             return (float)Math.Sqrt(X * X + Y * Y);
         }
 
+        public float LengthSq()
+        {
+            return X * X + Y * Y;
+        }
+
         /// <summary>
         /// Makes this vector one unit long; a zero vector stays zero.
         /// </summary>

@@ -1508,8 +1508,10 @@ namespace MissionEditor.EditorLogic {
 					halfWidth = (float)currPoint.Parent.Width / 2;
 
 				// Interior points offset along the normalized sum of the unit vectors toward both
-				// neighbours, which bisects the corner angle. If the two segments are collinear
-				// that sum is zero and the normalized result is not a usable direction.
+				// neighbours, which bisects the corner angle. When the segments are nearly
+				// collinear that sum nears zero, so the perpendicular of the difference of the
+				// unit vectors, which lies on the same line, is used instead; the side check
+				// below orders P1 and P2.
 				if((i > 0) && (i < road.NumPoints - 1))
 					{
 					Vector2 v3 = v1 - v2;
@@ -1517,6 +1519,9 @@ namespace MissionEditor.EditorLogic {
 					v3.Normalize();
 					v4.Normalize();
 					Vector2 v5 = v3 + v4;
+					Vector2 v6 = v4 - v3;
+					if(v5.LengthSq() < v6.LengthSq())
+						v5 = new Vector2(-v6.Y, v6.X);
 					v5.Normalize();
 					v5.Scale(halfWidth);
 

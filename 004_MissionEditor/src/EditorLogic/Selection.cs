@@ -655,6 +655,7 @@ namespace MissionEditor.EditorLogic
 			// Stored even when invalid; the candidate follows the cursor only for a valid
 			// position.
 			_curMousePos = pos;
+			_curMousePosValid = valid;
 			if (valid && UnitToInsert != null)
 			{
 				UnitToInsert.Point.Value = _curMousePos;

@@ -64,6 +64,7 @@ namespace MissionEditor.Objects
 
 				//итоговое количество элиментов в разрешенное кол-во
 				int initCount = value;
+				int overcount = initCount - _itemCount.Count;
 
 				if (newSumCountParent <= _parentGroup.MaxItems)
 				{
@@ -71,12 +72,11 @@ namespace MissionEditor.Objects
 				}
 				else if (sumCountWithoutCurrent < 0)
 				{
-					//if without current item equal zero, we can to correct new count
-					//for allowing maxvalue of items in group.
-					initCount -= sumCountWithoutCurrent;
+					//the free room below the cap is used first; only the rest
+					//is taken from the other items.
+					overcount += sumCountWithoutCurrent;
 				}//if
 
-				int overcount = initCount - _itemCount.Count;
 				_itemCount.Count = initCount;
 
 

@@ -44,6 +44,11 @@ namespace MissionEditor.Objects
       // army; otherwise the army selected for multiplayer is used.
       MissionArmy army = (_mission.MPType == Mission.eMPType.none || !Mission.ALLOW_NET_ARMY_COMPOSITION) ? _army : _mission.getMPSelectedArmy();
 
+      if (army == null)
+      {
+        return menu;
+      }
+
       var prefix = "[" + army.Name + "] ";
 
       var addNewGroup = new MenuItem(prefix + "Add New Group");
@@ -130,7 +135,7 @@ namespace MissionEditor.Objects
       var group = (MissionGroup)Editor.ClipboardHelper.GetData(dataObject, typeof(MissionGroup));
       // When a group is present but cannot be added, this falls through to try a unit from the
       // same data object.
-      if (group != null && CanAddGroup(group))
+      if (army != null && group != null && CanAddGroup(group))
       {
         MissionGroup pasteGroup = army.PasteGroup(group, action, context);
         if (pasteGroup != null)
@@ -142,7 +147,7 @@ namespace MissionEditor.Objects
       else
       {
         var unit = (MissionUnit)Editor.ClipboardHelper.GetData(dataObject, typeof(MissionUnit));
-        if (unit != null)
+        if (unit != null && army != null)
         {
           army.PasteUnit(unit);
         }

@@ -59,8 +59,8 @@ namespace MissionEditor.Objects.Effects{
                 }
             }
 
-            // The alias object is shared between original and copy, not duplicated.
-            effect._alias = this._alias;
+            // The copy gets its own alias object holding the same value as the original's.
+            effect.Alias.SetValue(Alias.Value, false);
             // The position is cloned and hooked to the copy's own handler so moving the copy marks
             // the effects modified.
             effect._position = _position.Clone();

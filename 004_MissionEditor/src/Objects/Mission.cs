@@ -1739,8 +1739,14 @@ namespace MissionEditor.Objects
 			// TemplateType is static, so this changes the output of every Mission until it is
 			// reset below.
 			TemplateType = templateType;
-			SaveToXml( fullFileName );
-			TemplateType = MissionTemplateType.NONE;
+			try
+			{
+				SaveToXml( fullFileName );
+			}
+			finally
+			{
+				TemplateType = MissionTemplateType.NONE;
+			}
 		}
 
 		private const int MAX_BACKUP_FILES_LIMIT = 10;

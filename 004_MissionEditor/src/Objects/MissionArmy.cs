@@ -648,14 +648,16 @@ namespace MissionEditor.Objects
 				// Passenger groups are skipped here.
 				if (!grp.isPassengerGroup())
 				{
-                    // In generator mode a one-unit group gets the unit name appended, and this
-                    // renames the group in memory, so each save appends again.
+                    // In generator mode a one-unit group is saved with the unit name appended;
+                    // the in-memory name is restored after saving.
+                    string savedName = grp.Name;
                     if (this.Mission.GeneratorMode && grp.Units.Count == 1){
                         grp.Name = grp.Name + "_" + grp.Units[0].Name;
                     }
 
 					XmlElement node = groups.CreateNode("group");
 					grp.SaveToXml(node);
+					grp.Name = savedName;
 				}//if
 			}//foreach
 		}//SaveToXml

@@ -112,6 +112,7 @@ namespace MissionEditor.Objects
             set
             {
                 rotate((double)value);
+                _quadCollection.SetModified();
             }
         }
 

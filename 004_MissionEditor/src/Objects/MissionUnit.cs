@@ -224,6 +224,7 @@ namespace MissionEditor.Objects
 			newUnit.CrewSetLevel.SetValue(CrewSetLevel.Value, false);
 
 			// Assigned through the lowercase field so the copy's change handler does not fire.
+			newUnit._vehicleSkin = null;
 			newUnit.VehicleSkin.value = this.VehicleSkin.Value;
 
 			newUnit._divisNumber = this._divisNumber.Clone(newUnit);
@@ -996,22 +997,15 @@ namespace MissionEditor.Objects
 					if (oldCrewGroup.Units.Count > 0 && oldCrewGroup.Units.Count < newGroup.Units.Count)
 					{
 						Editor.Utils.PointF newPos = this.Point.Clone(_mission);
-						List<MissionUnit> _removedUnitsBecausePosIsSame = new List<MissionUnit>();
 						// Starts one slot before the first extra crewman, so the last reused
 						// crewman is also stepped; e.g. old 3 and new 5 walks indices 2..4, each
 						// HUMAN_RADIUS further along the diagonal from the unit's point.
 						for (int i = oldCrewGroup.Units.Count - 1; i < newGroup.Units.Count; i++)
 						{
 							MissionUnit newUnit = newGroup.Units[i];
-							// Every unit stepped here is collected and then taken out of newGroup
-							// below, so the assigned offsets do not survive in the group.
-							_removedUnitsBecausePosIsSame.Add(newUnit);
+							// Units stepped here stay in newGroup with their assigned offsets.
 							newPos.Offset(MissionUnit.HUMAN_RADIUS, MissionUnit.HUMAN_RADIUS);
 							newUnit.Point.Value = newPos.Value;
-						}
-						foreach (MissionUnit u in _removedUnitsBecausePosIsSame)
-						{
-							newGroup.Units.Remove(u);
 						}
 					}
 				}

@@ -133,8 +133,8 @@ namespace MissionEditor.Objects
 				{
 					PlaceholderDetachment ph = (PlaceholderDetachment)value;
 					// UnitCost is hidden for a detachment with no support group outside a dynamic
-					// campaign. A null _mission throws here.
-					if( ph._supportGroup == null && !ph._mission.DynamicCampaign )
+					// campaign. A null _mission counts as outside a dynamic campaign.
+					if( ph._supportGroup == null && ( ph._mission == null || !ph._mission.DynamicCampaign ) )
 					{
 						helper.RemoveProperty( "UnitCost" );
 					}

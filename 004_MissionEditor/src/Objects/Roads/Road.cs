@@ -390,7 +390,12 @@ namespace MissionEditor.Objects.Roads
             {
               PointF p = (PointF) TypeDescriptor.GetConverter(typeof(PointF))
                 .ConvertFromString(node.InnerText);
-              _points.Add(p);
+              RoadPoint rp = new RoadPoint(this);
+              rp.X = p.X;
+              rp.Y = p.Y;
+              rp.Width = -1;
+              rp.Opacity = 1;
+              _points.Add(rp);
             }
           }
         }

@@ -369,7 +369,7 @@ namespace Editor.SectFile
 					float[] _valueFloatArray =  new float[_parseResult.Length];
 					for(int i = 0; i < _parseResult.Length; i++)
 					{
-						_valueFloatArray[i] = float.Parse(_parseResult[i]);
+						_valueFloatArray[i] = float.Parse(_parseResult[i], System.Globalization.CultureInfo.InvariantCulture);
 					}
 					_result = _valueFloatArray;
 				}

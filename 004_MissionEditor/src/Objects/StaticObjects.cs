@@ -211,8 +211,8 @@ namespace MissionEditor.Objects
 								List<Microsoft.DirectX.Vector2> list = new List<Microsoft.DirectX.Vector2>();
 								for( int j = 0; j < valueCount; j++ )
 								{
-									float x = (float)double.Parse( reader.ReadString() );
-									float y = (float)double.Parse( reader.ReadString() );
+									float x = (float)double.Parse( reader.ReadString(), System.Globalization.CultureInfo.InvariantCulture );
+									float y = (float)double.Parse( reader.ReadString(), System.Globalization.CultureInfo.InvariantCulture );
 									list.Add( new Microsoft.DirectX.Vector2( x, y ) );
 								}
 								m_windowHooksData.Add( key, list );

@@ -60,9 +60,10 @@ namespace MissionEditor.Objects
 			}
 			protected override object CreateInstance(Type itemType)
 			{
-				// The new item has no mission yet. FillFromArray, Add or Insert attaches it to the
-				// list's mission.
-				return new Support(null);
+				// The new item takes the mission of the list being edited. FillFromArray, Add or
+				// Insert attaches it to the list's mission again.
+				SupportList list=(Context!=null && Context.PropertyDescriptor!=null)?Context.PropertyDescriptor.GetValue(Context.Instance) as SupportList:null;
+				return new Support(list!=null?list._mission:null);
 			}
 			protected override Type CreateCollectionItemType()
 			{
@@ -658,8 +659,9 @@ namespace MissionEditor.Objects
 			if (NumCalls==-1 && _supportPreset!=null)
 				NumCalls=_supportPreset.defCallsCount;
 			// NumCalls and NumAmmo share one field, so NumAmmo is loaded last and overrides
-			// NumCalls. A missing NumAmmo leaves -1.
-			NumAmmo=Xml.GetValue(node,"NumAmmo",-1);
+			// NumCalls. A missing NumAmmo leaves -1 for artillery and keeps the NumCalls value
+			// for other supports.
+			NumAmmo=Xml.GetValue(node,"NumAmmo",IsArtSupport()?-1:_numCallsOrAmmo);
 		}
 
 		public void SaveToXml(XmlElement parentNode)

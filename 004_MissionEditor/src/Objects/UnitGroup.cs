@@ -184,7 +184,7 @@ namespace MissionEditor.Objects
     private void Classification_ValueAfterChange (ObjectVariant<string> sender, string? newValue)
     {
       // A new classification makes the old country (and, through its handler, the name) invalid.
-      _country!.Clear();
+      Country!.Clear();
       if (_mission != null)
       {
         _mission.SetModified ();
@@ -193,7 +193,7 @@ namespace MissionEditor.Objects
 
     private void Country_ValueAfterChange (ObjectVariant<string> sender, string? newValue)
     {
-      _name!.Clear();
+      Name!.Clear();
       if (_mission != null)
       {
         _mission.SetModified ();

@@ -74,6 +74,7 @@ namespace MissionEditor.Render
         private List<PointF> hookLocations = new List<PointF>();
 
         private bool _inRenderLoop;
+        private bool _iconsLoaded;
         private bool _inResetState;
         private const float GROUP_RECT_SCALE_FACTOR = 0.125f;
 
@@ -316,11 +317,12 @@ namespace MissionEditor.Render
                     _mgSupportReconSelected = TexLoaderTools.FromFileDxt(_device, "icons/mg_support_recon_selected.tga", 2);
                     _mgSupportMortarSelected = TexLoaderTools.FromFileDxt(_device, "icons/mg_support_mortar_selected.tga", 2);
                 }
+                _iconsLoaded = true;
             }
             catch (Exception ex)
             {
-                // A failed load is logged and the renderer is still created. The texture that
-                // failed, and every later one in this block, stays null.
+                // A failed load is logged and the renderer is still created; RenderScene then
+                // draws only the map and the roads.
                 Log.WriteLog(ex);
             }
 
@@ -413,6 +415,9 @@ namespace MissionEditor.Render
                     {
                         RenderMissionTextures(mission);
                         RenderRoadTextures(mission);
+                        // Without the icons (a failed load in InitGraphics) only the map is drawn.
+                        if (!_iconsLoaded)
+                            return;
 
                         if (_renderFlags.Statics)
                             RenderStatics(mission);

@@ -80,18 +80,35 @@ namespace MissionEditor.TriggerEditor.Parser
 				// Worked out before the length is updated: replacing 3 characters with 5 gives a
 				// shift of 2.
 				int shift = value.Length - Length;
+				int end = Index + Length;
 				// The cast throws unless the root is a SyntaxConstructRoot.
 				SyntaxConstructRoot rootConstruct = (SyntaxConstructRoot)Root;
 				rootConstruct.Text = sb.ToString();
 				_length = value.Length;
-				// Every root child except this one moves by the shift, and Offset carries the move
-				// down to its descendants.
+				// Pieces after this one move by the shift, with Offset carrying the move down to
+				// their descendants; pieces holding this one grow by the shift.
 				foreach (SyntaxConstruct element in rootConstruct.Elements)
 				{
-					if (element != this)
-						element.Offset(shift);
+					ShiftAfterEdit(element, end, shift);
 				}
 
+			}
+		}
+
+		private void ShiftAfterEdit(SyntaxConstruct element, int end, int shift)
+		{
+			if (element == this)
+				return;
+			if (element._index >= end)
+			{
+				element.Offset(shift);
+				return;
+			}
+			if (element._index <= _index && element._index + element._length >= end)
+				element._length += shift;
+			foreach (SyntaxConstruct child in element._elements)
+			{
+				ShiftAfterEdit(child, end, shift);
 			}
 		}
 

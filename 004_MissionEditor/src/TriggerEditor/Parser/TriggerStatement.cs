@@ -44,10 +44,10 @@ namespace MissionEditor.TriggerEditor.Parser {
             // keeps it for later.
             root.Text = Root.Text.Insert(Index, "//");
 
-            // Every other element shifts right by the two inserted characters, or their indexes
-            // would point two characters early.
+            // Every element after this one shifts right by the two inserted characters, or their
+            // indexes would point two characters early.
             foreach (SyntaxConstruct sc in root.Elements) {
-                if (sc != this)
+                if (sc != this && sc.Index > Index)
                     sc.Offset(2);
             }
 

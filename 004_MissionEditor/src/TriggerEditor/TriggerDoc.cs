@@ -248,12 +248,13 @@ namespace MissionEditor.TriggerEditor
 
 		public void Save()
 		{
-			Write(FileName);
+			bool written = Write(FileName);
 			// The diagram is written only if it was saved before or has changes.
 			if (m_triggerDiagramm.WasSaved || m_triggerDiagramm.Modified)
 				m_triggerDiagramm.Save();
             
-			Modified = false;
+			if (written)
+				Modified = false;
 		}
 
 		internal void Select(Trigger trigger)

@@ -31,13 +31,13 @@ namespace MissionEditor.Utils
 		{
 			byte ch1 = ReadByte();
 			byte ch2 = ReadByte();
-			return Convert.ToInt16( ( ch1 << 8 ) + ( ch2 ) );
+			return unchecked( (short)( ( ch1 << 8 ) + ( ch2 ) ) );
 		}
 
 		public override string ReadString()
 		{
-			// The length is a signed 16-bit value, so lengths over 32767 come out negative.
-			int utflen = this.ReadInt16();
+			// The length is an unsigned 16-bit value.
+			int utflen = (ushort)this.ReadInt16();
 			StringBuilder builder = new StringBuilder( utflen );
 
 			int c, char2, char3;

@@ -495,7 +495,7 @@ namespace MissionGen.Forms
             InfoGroup group = CurGroup;
             if(null == group) throw new InvalidOperationException("null == group");
 
-            group._alliance = true;
+            group._alliance = ((CheckBox)sender).Checked;
         }
 
         private void NudX_ValueChanged(object sender, EventArgs e)

@@ -639,10 +639,10 @@ namespace MissionGen.Forms
 				ListItem item = (ListItem)_lstbSupports.SelectedItem;
 				if(null == item)
 				{
-					_nudX.Value = 0;
+					_nudX.Value = Math.Max(_nudX.Minimum, Math.Min(_nudX.Maximum, 0m));
 					_nudX.Enabled = false;
 					_lblX.Enabled = false;
-					_nudY.Value = 0;
+					_nudY.Value = Math.Max(_nudY.Minimum, Math.Min(_nudY.Maximum, 0m));
 					_nudY.Enabled = false;
 					_lblY.Enabled = false;
 					_tudDelay.SecondsOrMinutes = 0;

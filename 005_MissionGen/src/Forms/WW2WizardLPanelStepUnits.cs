@@ -639,7 +639,7 @@ namespace MissionGen.Forms
 				_lockInfoArmyValueChangeHandlers = true;
 				try
 				{
-					cell.Value = record._acUnitData.LocalShortName;
+					cell.Value = (null == record._acUnitData) ? null : record._acUnitData.LocalShortName;
 				}
 				finally
 				{

@@ -418,6 +418,11 @@ namespace MissionGen.Forms
 			{
 				if (components != null)
 					components.Dispose();
+				if (_mapControlTick != null)
+				{
+					_mapControlTick.Stop();
+					_mapControlTick.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}

@@ -61,6 +61,10 @@ namespace MissionGen.WizardLogic
         public void RemoveArmy(WW2WizardLPanelStepArmy.InfoArmy army, int armyId)
         {
             _owner.MissionGenerator.ArmyGenerator.RemoveArmy(army._missionArmy, armyId);
+            if (armyId >= 1 && armyId - 1 < _oldCenterPointArmyRects.Count)
+            {
+                _oldCenterPointArmyRects.RemoveAt(armyId - 1);
+            }
             _owner.MissionGenerator.SetArmyRectVisibleOnly(_leftPanel.ArmyIndex);
         }
 

@@ -147,9 +147,9 @@ namespace MissionGen.WizardLogic
 			// Set while this step changes the selection itself, so the echo does not write back to
 			// the panel.
 			if (_lockLeftPanelSelectionUpdate) return;
-			// Only a single selected object maps to a panel row; the cast assumes it is a Support
-			// while this step is active.
-			if (1 == Selection.Instance.Count)
+			// Only a single selected Support maps to a panel row; any other selection clears the
+			// panel selection.
+			if (1 == Selection.Instance.Count && Selection.Instance.First is Support)
 			{
 				_leftPanel.SelectedSupport = _leftPanel.FindInfoSupport(
 					(Support)Selection.Instance.First);

@@ -41,7 +41,7 @@ namespace MissionEditor.Objects
 			_quadCollection = quadCollection;
 			if (_quadCollection != null)
 			{
-                _color = quadCollection.Mission._textures.СolorScheme.ColorRect;
+                _color = quadCollection.Mission._textures.ColorScheme.ColorRect;
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace MissionEditor.Objects
 			// call SetModified on the collection need it to be non-null.
 			if(_rectCollection!=null)
 			{
-				_color			= rectCollection.Mission._textures.СolorScheme.ColorRect;
+				_color			= rectCollection.Mission._textures.ColorScheme.ColorRect;
 			}
 		}
 

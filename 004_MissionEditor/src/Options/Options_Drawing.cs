@@ -10,20 +10,20 @@ namespace MissionEditor.Options
     /// </summary>
     public class Options_Drawing : OptionsData
     {
-        private readonly ColorOption _сolor1;
-        private readonly ColorOption _сolor2;
-        private readonly ColorOption _сolor3;
-        private readonly ColorOption _сolor4;
+        private readonly ColorOption _color1;
+        private readonly ColorOption _color2;
+        private readonly ColorOption _color3;
+        private readonly ColorOption _color4;
 
-        private readonly ColorOption _сolorIsoline;
-        private readonly ColorOption _сolorIsolineBck;
+        private readonly ColorOption _colorIsoline;
+        private readonly ColorOption _colorIsolineBck;
 
-        private readonly ColorOption _сolorTree;
-        private readonly ColorOption _сolorBush;
-        private readonly ColorOption _сolorFir;
+        private readonly ColorOption _colorTree;
+        private readonly ColorOption _colorBush;
+        private readonly ColorOption _colorFir;
 
-        private readonly ColorOption _сolorRect;
-        private readonly ColorOption _сolorQuadrilateral;
+        private readonly ColorOption _colorRect;
+        private readonly ColorOption _colorQuadrilateral;
 
         private readonly ColorOption _colorRectForWinter;
         private readonly ColorOption _colorRectForSpring;
@@ -62,7 +62,7 @@ namespace MissionEditor.Options
         private readonly IntOption _sizeMPPlaceTarget;
         private readonly IntOption _widthMPPlaceArrow;
 
-        private readonly ColorOption _сolorPoint;
+        private readonly ColorOption _colorPoint;
 
         private readonly IntOption _rectLinePattern;
         private readonly DoubleOption _rectLinePatternScale;
@@ -94,10 +94,10 @@ namespace MissionEditor.Options
         {
             // These four defaults use alpha 127, about half opacity, so the map underneath stays
             // visible through them.
-            _сolor1 = GetColorOption("MGColor1", Color.FromArgb(127, 0, 0, 255));
-            _сolor2 = GetColorOption("MGColor2", Color.FromArgb(127, 255, 255, 255));
-            _сolor3 = GetColorOption("MGColor3", Color.FromArgb(127, 255, 127, 127));
-            _сolor4 = GetColorOption("MGColor4", Color.FromArgb(127, 255, 0, 0));
+            _color1 = GetColorOption("MGColor1", Color.FromArgb(127, 0, 0, 255));
+            _color2 = GetColorOption("MGColor2", Color.FromArgb(127, 255, 255, 255));
+            _color3 = GetColorOption("MGColor3", Color.FromArgb(127, 255, 127, 127));
+            _color4 = GetColorOption("MGColor4", Color.FromArgb(127, 255, 0, 0));
 
             // FromArgb with three arguments gives alpha 255, so these seasonal colours are fully
             // opaque by default.
@@ -107,16 +107,16 @@ namespace MissionEditor.Options
             _autumnSchemeAvgColor = GetColorOption("MGAutumnSchemeAvgColor", Color.FromArgb(166, 112, 48));
             _groundSchemeAvgColor = GetColorOption("MGGroundSchemeAvgColor", Color.FromArgb(69, 56, 41));
 
-            _сolorIsoline = GetColorOption("MGColorIsoline", Color.White);
-            _сolorIsolineBck = GetColorOption("MGColorIsolineBck", Color.Black);
+            _colorIsoline = GetColorOption("MGColorIsoline", Color.White);
+            _colorIsolineBck = GetColorOption("MGColorIsolineBck", Color.Black);
 
             // Alpha 204 is 80% opacity (204 / 255 = 0.8) for the vegetation colours.
-            _сolorTree = GetColorOption("MGColorTree", Color.FromArgb(204,128,128,0));
-            _сolorBush = GetColorOption("MGColorBush", Color.FromArgb(204, 50, 205, 50));
-            _сolorFir = GetColorOption("MGColorFir", Color.FromArgb(204, 144, 238, 144));
+            _colorTree = GetColorOption("MGColorTree", Color.FromArgb(204,128,128,0));
+            _colorBush = GetColorOption("MGColorBush", Color.FromArgb(204, 50, 205, 50));
+            _colorFir = GetColorOption("MGColorFir", Color.FromArgb(204, 144, 238, 144));
 
-            _сolorRect = GetColorOption("ColorRect", Color.Yellow);
-            _сolorQuadrilateral = GetColorOption("ColorRect", Color.Yellow);
+            _colorRect = GetColorOption("ColorRect", Color.Yellow);
+            _colorQuadrilateral = GetColorOption("ColorRect", Color.Yellow);
 
             // Winter has its own default here. The other four seasons share one default.
             _colorRectForWinter = GetColorOption("MGColorRectForWinter", Color.FromArgb(255, 0, 0));
@@ -160,7 +160,7 @@ namespace MissionEditor.Options
             _sizeMPPlaceTarget = GetIntOption("MGSizeMPPlaceTarget", 4);
             _widthMPPlaceArrow = GetIntOption("MGWidthMPPlaceArrow", 3);
 
-            _сolorPoint = GetColorOption("ColorPoint", Color.Orange);
+            _colorPoint = GetColorOption("ColorPoint", Color.Orange);
 
             // The pattern is stored as an integer bit value and handed to callers unchanged,
             // together with its scale and width.
@@ -191,7 +191,7 @@ namespace MissionEditor.Options
         /// </summary>
         internal ColorOption Option_Color1
         {
-            get { return _сolor1; }
+            get { return _color1; }
         }
 
         /// <summary>
@@ -200,72 +200,72 @@ namespace MissionEditor.Options
         /// </summary>
         public Color Color1
         {
-            get { return _сolor1.Color; }
+            get { return _color1.Color; }
         }
 
         internal ColorOption option_Color2
         {
-            get { return _сolor2; }
+            get { return _color2; }
         }
 
         public Color Color2
         {
-            get { return _сolor2.Color; }
+            get { return _color2.Color; }
         }
 
         internal ColorOption option_Color3
         {
-            get { return _сolor3; }
+            get { return _color3; }
         }
 
         public Color Color3
         {
-            get { return _сolor3.Color; }
+            get { return _color3.Color; }
         }
 
         internal ColorOption option_Color4
         {
-            get { return _сolor4; }
+            get { return _color4; }
         }
 
         public Color Color4
         {
-            get { return _сolor4.Color; }
+            get { return _color4.Color; }
         }
 
         public Color ColorIsoline
         {
-            get { return _сolorIsoline.Color; }
+            get { return _colorIsoline.Color; }
         }
 
         public Color ColorIsolineBck
         {
-            get { return _сolorIsolineBck.Color; }
+            get { return _colorIsolineBck.Color; }
         }
 
         public Color ColorTree
         {
-            get { return _сolorTree.Color; }
+            get { return _colorTree.Color; }
         }
 
         public Color ColorBush
         {
-            get { return _сolorBush.Color; }
+            get { return _colorBush.Color; }
         }
 
         public Color ColorFir
         {
-            get { return _сolorFir.Color; }
+            get { return _colorFir.Color; }
         }
 
         public Color ColorRect
         {
-            get { return _сolorRect.Color; }
+            get { return _colorRect.Color; }
         }
 
         public Color ColorQuadrilateral
         {
-            get { return _сolorQuadrilateral.Color; }
+            get { return _colorQuadrilateral.Color; }
         }
 
         public Color ColorRectForWinter
@@ -425,7 +425,7 @@ namespace MissionEditor.Options
 
         public Color ColorPoint
         {
-            get { return _сolorPoint.Color; }
+            get { return _colorPoint.Color; }
         }
 
         public int RectLinePattern

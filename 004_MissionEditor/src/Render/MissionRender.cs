@@ -789,7 +789,7 @@ namespace MissionEditor.Render
             Color iconColor;
 
             if (unit.IsSelected())
-                iconColor = mission._textures.СolorScheme.ColorSelectedMGIcon;
+                iconColor = mission._textures.ColorScheme.ColorSelectedMGIcon;
             else
                 iconColor = Color.White;
 
@@ -1033,7 +1033,7 @@ namespace MissionEditor.Render
                         string label = "Z" + ii;
 
                         // text color
-                        Color textColor = mission._textures.СolorScheme.ColorRect;
+                        Color textColor = mission._textures.ColorScheme.ColorRect;
                         // text position
                         pos.Y += _fontNormal.Description.Height - 7;
                         pos.X -= 7;
@@ -1316,7 +1316,7 @@ namespace MissionEditor.Render
                     continue;
 
                 bool selected = Selection.Instance.Contains(q);
-                Color selectedColor = q.Mission._textures.СolorScheme.ColorSelectionQuadraliteral; // rect color
+                Color selectedColor = q.Mission._textures.ColorScheme.ColorSelectionQuadraliteral; // rect color
                 // A DraggablePoint of -1 means the whole zone is selected, not one corner. Only
                 // then are the edges drawn in the selection color.
                 Color color = (selected && -1 == q.DraggablePoint) ? selectedColor : q.Color;
@@ -1587,7 +1587,7 @@ namespace MissionEditor.Render
                     selectionRect.Y,
                     selectionRect.Width,
                     selectionRect.Height,
-                    mission._textures.СolorScheme.ColorSelectionRect); // rect color
+                    mission._textures.ColorScheme.ColorSelectionRect); // rect color
             }
         }
 

@@ -69,7 +69,7 @@ namespace MissionEditor.Render
     }
 
     readonly RenderColorScheme _colorScheme = new RenderColorScheme();
-    public RenderColorScheme СolorScheme
+    public RenderColorScheme ColorScheme
     {
       get { return _colorScheme; }
     }

@@ -487,7 +487,7 @@ namespace MissionGen.Forms
             RemoveSelectedArmy();
         }
 
-        private void СhbAlliance_CheckedChanged(object sender, EventArgs e)
+        private void ChbAlliance_CheckedChanged(object sender, EventArgs e)
         {
             if(_lockAllControlsChangedHandlers)
                 return;

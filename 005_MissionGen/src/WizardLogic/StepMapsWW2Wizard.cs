@@ -131,7 +131,7 @@ namespace MissionGen.WizardLogic
 
         private static void UpdateMapColorInfo(Mission mission)
         {
-            Color color = mission._textures.СolorScheme.ColorRect;
+            Color color = mission._textures.ColorScheme.ColorRect;
             mission.Territory.Color = color;
 
             foreach (MissionRect rect in mission.Rects)

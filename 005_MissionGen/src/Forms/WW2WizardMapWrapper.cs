@@ -193,10 +193,10 @@ namespace MissionGen.Forms
 
 		private void UpdateScrolls(object sender, EventArgs e)
 		{
-			_maxPosX = _missionMapWindow.ScrollVBarMaximum;
-			_posX = _missionMapWindow.ScrollVBarValue;
-			_maxPosY = _missionMapWindow.ScrollHBarMaximum;
-			_posY = _missionMapWindow.ScrollHBarValue;
+			_maxPosX = _missionMapWindow.ScrollHBarMaximum;
+			_posX = _missionMapWindow.ScrollHBarValue;
+			_maxPosY = _missionMapWindow.ScrollVBarMaximum;
+			_posY = _missionMapWindow.ScrollVBarValue;
 		}
 
 		private void UpdateMousePos(PointF pos, bool valid)

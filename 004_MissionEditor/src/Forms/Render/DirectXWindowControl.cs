@@ -81,24 +81,24 @@ namespace MissionEditor.Forms.Render
             set { _mapEditor.MaxZoomRatio = value; }
         }
 
-        public int ScrollVBarMaximum
+        public int ScrollHBarMaximum
         {
             // The limit is the texture width minus the visible width, never below zero. A 2048
             // texture with an 800-wide view gives 1248, and a view wider than the map gives 0.
             get { return (_mapEditor != null) ? Math.Max(0, (int)(TexWidth - _mapEditor.ViewRegion.Width)) : 0; }
         }
 
-        public int ScrollVBarValue
+        public int ScrollHBarValue
         {
             get { return (_mapEditor != null) ? (int)_mapEditor.ViewRegion.X : 0; }
         }
 
-        public int ScrollHBarMaximum
+        public int ScrollVBarMaximum
         {
             get { return (_mapEditor != null) ? Math.Max(0, (int)(TexHeight - _mapEditor.ViewRegion.Height)) : 0; }
         }
 
-        public int ScrollHBarValue
+        public int ScrollVBarValue
         {
             get { return (_mapEditor != null) ? (int)_mapEditor.ViewRegion.Y : 0; }
         }

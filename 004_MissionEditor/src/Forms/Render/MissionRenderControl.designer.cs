@@ -64,10 +64,10 @@ namespace MissionEditor.Forms.Render
 
     private void UpdateScrolls(object sender, System.EventArgs e)
     {
-      _hScrollBar.Maximum = _missionMapWindow.ScrollVBarMaximum;
-      _hScrollBar.Value   = _missionMapWindow.ScrollVBarValue;
-      _vScrollBar.Maximum = _missionMapWindow.ScrollHBarMaximum;
-      _vScrollBar.Value   = _missionMapWindow.ScrollHBarValue;
+      _hScrollBar.Maximum = _missionMapWindow.ScrollHBarMaximum;
+      _hScrollBar.Value   = _missionMapWindow.ScrollHBarValue;
+      _vScrollBar.Maximum = _missionMapWindow.ScrollVBarMaximum;
+      _vScrollBar.Value   = _missionMapWindow.ScrollVBarValue;
     }
 
     private void UpdateMousePos(PointF pos, bool valid)

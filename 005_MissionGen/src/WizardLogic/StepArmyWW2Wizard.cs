@@ -38,7 +38,7 @@ namespace MissionGen.WizardLogic
         public StepArmyWW2Wizard(IWW2WizardInterfaceForStep owner)
             : base(owner, WW2WizardAdditionalLocalization.StepArmyTitle, WW2WizardAdditionalLocalization.StepArmyDescription)
         {
-            _leftPanel = new WW2WizardLPanelStepArmy(this, 50f);
+            _leftPanel = new WW2WizardLPanelStepArmy(this, MissionGenerator._minARectSize);
 
             _selOptions.OnChangeMissionRect = OnChangeMissionRectPosSize;
             _renderFlags.Rects = true;
@@ -222,7 +222,7 @@ namespace MissionGen.WizardLogic
                 generator.GetTerritoryWithARectBorder(_tmpTerritoryWithARectBorder);
                 // A side rect is kept inside the territory plus its border, with 50 as the size
                 // limit passed to the constraint helper.
-                ChangeConstrainedRect(rect, newRect, _tmpTerritoryWithARectBorder, 50f);
+                ChangeConstrainedRect(rect, newRect, _tmpTerritoryWithARectBorder, MissionGenerator._minARectSize);
 
                 _leftPanel.CopyRectToCurrentInfoArmyControls(rect);
             }

@@ -29,7 +29,7 @@ namespace MissionGen.WizardLogic
         public StepTerritoryWW2Wizard(IWW2WizardInterfaceForStep owner)
             : base(owner, WW2WizardAdditionalLocalization.StepTerritoryTitle, WW2WizardAdditionalLocalization.StepTerritoryDescription)
         {
-            _leftPanel = new WW2WizardLPanelStepTerritory(this, MissionGenerator._nearZoneRect, 350f);
+            _leftPanel = new WW2WizardLPanelStepTerritory(this, MissionGenerator._nearZoneRect, MissionGenerator._minTerritorySize);
 
             _selOptions.OnChangeMissionRect = OnChangeMissionRectPosSize;
             _renderFlags.Rects = true;
@@ -120,7 +120,7 @@ namespace MissionGen.WizardLogic
                 var oldHeight = (int)Math.Round(rect.Height);
                 // The territory is kept inside the near-zone rect with 350 as the size limit
                 // passed to the constraint helper.
-                ChangeConstrainedRect(rect, newRect, MissionGenerator._nearZoneRect, 350f);
+                ChangeConstrainedRect(rect, newRect, MissionGenerator._nearZoneRect, MissionGenerator._minTerritorySize);
 
                 int newWidth = (int)Math.Round(rect.Width);
                 int newHeight = (int)Math.Round(rect.Height);

@@ -283,7 +283,7 @@ namespace MissionGen.WizardLogic {
          bool doAllArmiesHaveUnits = unitGenerator.DoAllArmiesHaveUnits();
          bool areAllUnitsDefined = unitGenerator.AreAllUnitsDefined();
          // At most 255 walkable units are allowed in total.
-         bool enoughWalkableUnits = unitGenerator.WalkableUnitsCount <= 255;
+         bool enoughWalkableUnits = unitGenerator.WalkableUnitsCount <= MissionGenerator._maxWalkableUnitsCount;
          // The shared array is cleared so messages from an earlier check do not persist; it holds
          // three entries, one per possible error.
          Array.Clear(_tmpErrorDescription, 0, _tmpErrorDescription.Length);

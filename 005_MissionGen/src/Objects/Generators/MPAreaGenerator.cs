@@ -394,7 +394,7 @@ namespace MissionGen.Objects.Generators
             double angleInRadians = angleInDegrees*Math.PI/180.0;
             // The target point is placed 100 units along the heading, so the heading can be read
             // back from the pos-to-target vector.
-            float arrowLength = 100.0f;
+            float arrowLength = MissionGenerator._mpplacePosTargetDefaultLength;
             pTarget.X = points.X + arrowLength * (float) Math.Cos(angleInRadians);
             pTarget.Y = points.Y + arrowLength * (float) Math.Sin(angleInRadians);
         }
@@ -545,7 +545,7 @@ namespace MissionGen.Objects.Generators
                     _tmpMPPlacePosRectBorders.Clamp(_tmpMPPlaceNewPointPos);
                     var target = place.Target;
                     float distance = target.Distance(_tmpMPPlaceNewPointPos);
-                    if (distance >= 10.0f)
+                    if (distance >= MissionGenerator._mpplacePosTargetMinLength)
                     {
                         posOrTarget.Set(_tmpMPPlaceNewPointPos.X, _tmpMPPlaceNewPointPos.Y);
                         return;
@@ -571,7 +571,7 @@ namespace MissionGen.Objects.Generators
             {
                 var pos = place.Pos;
                 float distance = pos.Distance(_tmpMPPlaceNewPointPos);
-                if (distance >= 10.0f)
+                if (distance >= MissionGenerator._mpplacePosTargetMinLength)
                 {
                     posOrTarget.Set(_tmpMPPlaceNewPointPos.X, _tmpMPPlaceNewPointPos.Y);
                     return;
@@ -584,7 +584,7 @@ namespace MissionGen.Objects.Generators
                 {
                     float dx = _tmpMPPlaceNewPointPos.X - pos.X;
                     float dy = _tmpMPPlaceNewPointPos.Y - pos.Y;
-                    float scale = 10.0f / (float)Math.Sqrt(dx * dx + dy * dy);
+                    float scale = MissionGenerator._mpplacePosTargetMinLength / (float)Math.Sqrt(dx * dx + dy * dy);
                     posOrTarget.X = pos.X + dx * scale;
                     posOrTarget.Y = pos.Y + dy * scale;
                     return;

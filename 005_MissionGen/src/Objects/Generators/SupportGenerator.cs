@@ -19,8 +19,8 @@ namespace MissionGen.Objects.Generators
       var support = new Support(mission);
       // Army is stored as the army's index in text form, e.g. index 2 becomes "2".
       support.Army.Value = "" + army.Index;
-      support.Delay = 10;
-      support.Timeout = 60;
+      support.Delay = MissionGenerator._defaultSupportDelay;
+      support.Timeout = MissionGenerator._defaultSupportTimeout;
       mission.Supports.Add(support);
       // The support is added to the mission before it is positioned.
       GenerateSupportPos.Do(_owner, army, support);

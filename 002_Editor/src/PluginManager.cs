@@ -80,7 +80,7 @@ namespace Editor
 				writer	= new XmlTextWriter(pluginsConfig, Encoding.Default);
 				writer.Formatting = Formatting.Indented;
 				writer.Indentation = 1;
-				writer.IndentChar = (char)'\t';
+				writer.IndentChar = '\t';
 				writer.WriteStartDocument(true);
 				writer.WriteStartElement("plugins");
 				//	<plugin module="" class="" load=""></plugin>

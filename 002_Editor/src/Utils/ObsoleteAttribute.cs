@@ -58,7 +58,7 @@ namespace Editor.Utils
 		
                 // Each section name maps to its position in the constructor arguments; a repeated
                 // name keeps the later position.
-                this.order[(object)sections[i]] = (object)i;
+                this.order[sections[i]] = i;
 			}
 		}
 
@@ -68,7 +68,7 @@ namespace Editor.Utils
             {
                 // The cast unboxes the stored index, so a section name never passed in yields null
                 // and the cast throws rather than returning a default order.
-                return (int)order[(object)SectName];
+                return (int)order[SectName];
             }
         }
 	}

@@ -108,7 +108,7 @@ namespace MissionEditor.Objects
 		{
 			// Hit area is a square 8 world units wide centred on the point, e.g. (10,10) gives
 			// 6..14 on both axes.
-			float size = (float)4;
+			float size = 4;
 			
 			return new RectangleF(X - size, Y - size, 2 * size, 2 * size);
 		}

@@ -1303,7 +1303,7 @@ namespace MissionEditor.Render
 
                 // ... and draw name for this point
                 PointF p = _editor.GetWinFromWorld(point.X, point.Y);
-                Graphics2D.DrawCircle(_line, p.X, p.Y, 2.0f * _editor.Zoom, (int)6, pointColor);
+                Graphics2D.DrawCircle(_line, p.X, p.Y, 2.0f * _editor.Zoom, 6, pointColor);
             }
         }
 
@@ -1333,10 +1333,10 @@ namespace MissionEditor.Render
 
                 // && binds tighter than ||. A corner is highlighted when the whole zone is
                 // selected, or when its index equals DraggablePoint, whatever the selection state.
-                Graphics2D.DrawCircle(_line, p0.X, p0.Y, 2.0f * _editor.Zoom, (int)6, selected && -1 == q.DraggablePoint || 0 == q.DraggablePoint ? selectedColor : q.Color);
-                Graphics2D.DrawCircle(_line, p1.X, p1.Y, 2.0f * _editor.Zoom, (int)6, selected && -1 == q.DraggablePoint || 1 == q.DraggablePoint ? selectedColor : q.Color);
-                Graphics2D.DrawCircle(_line, p2.X, p2.Y, 2.0f * _editor.Zoom, (int)6, selected && -1 == q.DraggablePoint || 2 == q.DraggablePoint ? selectedColor : q.Color);
-                Graphics2D.DrawCircle(_line, p3.X, p3.Y, 2.0f * _editor.Zoom, (int)6, selected && -1 == q.DraggablePoint || 3 == q.DraggablePoint ? selectedColor : q.Color);
+                Graphics2D.DrawCircle(_line, p0.X, p0.Y, 2.0f * _editor.Zoom, 6, selected && -1 == q.DraggablePoint || 0 == q.DraggablePoint ? selectedColor : q.Color);
+                Graphics2D.DrawCircle(_line, p1.X, p1.Y, 2.0f * _editor.Zoom, 6, selected && -1 == q.DraggablePoint || 1 == q.DraggablePoint ? selectedColor : q.Color);
+                Graphics2D.DrawCircle(_line, p2.X, p2.Y, 2.0f * _editor.Zoom, 6, selected && -1 == q.DraggablePoint || 2 == q.DraggablePoint ? selectedColor : q.Color);
+                Graphics2D.DrawCircle(_line, p3.X, p3.Y, 2.0f * _editor.Zoom, 6, selected && -1 == q.DraggablePoint || 3 == q.DraggablePoint ? selectedColor : q.Color);
 
                 p0.Y += _fontNormal.Description.Height - 2;
                 _fontNormal.DrawText(null, q.Name, (int)p0.X, (int)p0.Y, q.Color);

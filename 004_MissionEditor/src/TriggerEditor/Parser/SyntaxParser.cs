@@ -161,7 +161,7 @@ namespace MissionEditor.TriggerEditor.Parser
             while (match.Success)
             {
                 // pos marks the start of the current non-whitespace token.
-                pos = (int)match.Index;
+                pos = match.Index;
 
                 // Order is important. Only first matched grammar 
                 // may be identified as current

@@ -123,6 +123,7 @@ public class CampaignTests : IDisposable
         mission.Briefing.SubMissions[0].Objectives = "Take the bridge";
         Click(mission.Briefing.GetContextMenu(), "Add Submission");
         Click(mission.Briefing.SubMissions[0].GetContextMenu(), "Remove Submission");
+        mission.Briefing.StringTable.Strings = new[] { new Briefing.BriefingStringTable.StringTableObject("Outro", "Well done") };
         Manager.SaveToFile();
 
         Campaign campaign = Get(Reopen(), "usa_campaign");
@@ -130,6 +131,7 @@ public class CampaignTests : IDisposable
         Assert.Equal("Road to the Rhine", campaign.FullName);
         Assert.Equal("Line one\r\nLine two", mission.Description);
         Assert.Equal("NewSubmission", mission.Briefing.SubMissions.Single().SID);
+        Assert.Equal(new[] { "Outro" }, mission.Briefing.StringTable.Strings.Select(s => s.SID));
         Assert.Contains("[USA.FullName]\r\nRoad to the Rhine\r\n", File.ReadAllText(Path.Combine(missions, "usa_campaign", "texts.utf8")));
         Assert.Contains("[obj1.Objectives]\r\nTake the bridge\r\n", File.ReadAllText(Path.Combine(missions, "usa_campaign", "usa_m1", "texts.utf8")));
     }
@@ -235,6 +237,8 @@ public class CampaignTests : IDisposable
     {
         Campaign usa = Get(Manager, "usa_campaign");
         usa.SID.Value = "";
+        Assert.Contains("SID for campaign usa_campaign is not defined", usa.Save(null));
+        usa.SID.Value = null;
         Assert.Contains("SID for campaign usa_campaign is not defined", usa.Save(null));
         usa.SID.Value = "U S A";
         CampaignEditor.Mission second = new CampaignEditor.Mission(usa, Path.Combine(missions, "usa_campaign", "usa_m2", "Mission.xml"), true);

@@ -106,6 +106,17 @@ public class CoreTests
         Assert.Equal(1, two.Deactivated);
         main.Dispose();
         Uninit();
+
+        // A single tab's content goes onto the form, and the tab can still be activated again.
+        Root.Instance.Init(true);
+        windows = Root.Instance.WindowManager;
+        tabOne = windows.NewWindow();
+        tabOne.Tag = one;
+        tabOne.Controls.Add(new Label());
+        windows.ActivateWindow(tabOne);
+        Assert.Same(tabOne, windows.ActivateWindow(tabOne));
+        windows.GetMainWindow().Dispose();
+        Uninit();
     }
 
     [Fact]

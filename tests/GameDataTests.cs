@@ -39,6 +39,9 @@ public class GameDataTests
     {
         OpenGame();
         Assert.Equal(new[] { "testmap" }, ACDataRequests.GetAvailableMaps().Cast<string>());
+        // A second folder whose name differs only in case is the same map.
+        Write(OpenGame(), "maps/TestMap/load.ini", "");
+        Assert.Equal(new[] { "testmap" }, ACDataRequests.GetAvailableMaps().Cast<string>());
     }
 
     [Fact]
@@ -205,6 +208,12 @@ public class GameDataTests
         Assert.StartsWith("error: no trigger.ini", TriggerManager.CheckMission(mission));
         File.WriteAllText(Path.Combine(mission, "trigger.ini"), "");
         Assert.Equal("", TriggerManager.CheckMission(mission));
+
+        // Without the compiler there are no keywords and no check result.
+        File.Delete(Path.Combine(game, "triggercompiler.exe"));
+        TriggerManager.InitKeywords();
+        Assert.Empty(TriggerManager.Functions);
+        Assert.Null(TriggerManager.CheckMission(mission));
     }
 
     [Fact]

@@ -234,6 +234,13 @@ public class MissionGenTests
             w.Find<Button>("_btnAdd").PerformClick();
             Assert.False(w.Find<Button>("_btnNext").Enabled);
             Assert.Equal(new[] { "Not all supports are defined." }, w.Errors);
+
+            // A map object that is not a support, selected alone, leaves no support selected.
+            ListBox supports = w.Find<ListBox>("_lstbSupports");
+            Assert.NotNull(supports.SelectedItem);
+            Selection.Instance.Set(w.Logic.MissionGenerator.Mission.Rects.GetRect("A1"));
+            Selection.Instance.NotifySelectionChanged(eUpdateViewAction.SelectionChanged);
+            Assert.Null(supports.SelectedItem);
         }
     }
 

@@ -15,16 +15,21 @@ using Xunit;
 public class RenderTests
 {
     [Theory]
-    [InlineData("singlemissions", "sp_test", true)]
-    [InlineData("mplist", "mp_test", true)]
-    [InlineData("singlemissions", "sp_test", false)]
-    public void TheMapViewDrawsAFrameOfAnOpenedMissionWithEveryLayerOn(string campaign, string name, bool missionEditorStyle)
+    [InlineData("singlemissions", "sp_test", true, true)]
+    [InlineData("mplist", "mp_test", true, true)]
+    [InlineData("singlemissions", "sp_test", false, true)]
+    // Without its icons the view still opens and draws the map.
+    [InlineData("singlemissions", "sp_test", true, false)]
+    public void TheMapViewDrawsAFrameOfAnOpenedMissionWithEveryLayerOn(string campaign, string name, bool missionEditorStyle, bool icons)
     {
         TestGame.Open();
         // The renderer loads its icons from the working folder.
-        Directory.CreateDirectory("icons");
-        foreach (string icon in Directory.GetFiles(Path.Combine(TestGame.BinDir, "icons")))
-            File.Copy(icon, Path.Combine("icons", Path.GetFileName(icon)));
+        if (icons)
+        {
+            Directory.CreateDirectory("icons");
+            foreach (string icon in Directory.GetFiles(Path.Combine(TestGame.BinDir, "icons")))
+                File.Copy(icon, Path.Combine("icons", Path.GetFileName(icon)));
+        }
         if (Root.Instance.CmdEnv == null)
             Root.Instance.Init(false);
         Mission mission = Mission.OpenMission(Path.Combine(ACDataRequests.MissionsFullPath, campaign, name, "Mission.xml"));

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -285,6 +286,11 @@ public class MissionLogicTests
         Assert.Equal(count + 1, group.Units.Count);
         // The army composition takes the unit in any mode.
         Assert.Equal(Selection.UNIT_TO_INSERT_RESULT.OK, Selection.Instance.InsertUnitToInsert(true, mission));
+        // A group holding a tractor and the unit it tows is removed whole.
+        MissionArmy army = group.Army;
+        group.Units[0].SetUnitToAttach(group.Units[1]);
+        group.Remove();
+        Assert.DoesNotContain(group, army.Groups.Cast<MissionGroup>());
     }
 
     [Fact]

@@ -83,6 +83,15 @@ public class MissionModelTests
         MissionEditor.Objects.Roads.Road road = mission.Roads.Cast<MissionEditor.Objects.Roads.Road>().Single();
         Assert.Equal(3, road.NumPoints);
         Assert.Equal(1200f, road.GetPoint(2).X);
+        // Points of the old editor format are read as road points.
+        string oldPoints = Path.Combine(Path.GetDirectoryName(mission.FileName), "road.xml");
+        File.WriteAllText(oldPoints, "<Points><Point>10 20</Point><Point>30 40</Point></Points>");
+        road.LoadPoints(oldPoints);
+        Assert.Equal(30f, road.GetPoint(1).X);
+        // A support written without NumAmmo keeps its call count.
+        File.WriteAllText(mission.FileName, File.ReadAllText(mission.FileName)
+            .Replace("<NumCalls>-1</NumCalls>", "<NumCalls>4</NumCalls>").Replace("<NumAmmo>-1</NumAmmo>", ""));
+        Assert.Equal(4, Mission.OpenMission(mission.FileName).Supports.Cast<Support>().Single().NumCalls);
     }
 
     [Fact]
@@ -97,6 +106,9 @@ public class MissionModelTests
         Assert.Same(mission.Points.GetPoint("Spawn_1"), area.MPPlaces.DeplPlaces[0].Pos);
         Assert.Same(mission.Rects.GetRect("Disposition_1"), area.MPDispositionRects.DispositionRects[0].Rectangle);
         Assert.True(mission.Armies.GetArmy(2).IsMPPlayableArmy());
+        // Before an army is picked in the tree, its Deployment node opens an empty menu.
+        TreeNode deployment = mission.Armies.GetArmy(1).GetTreeNode().Nodes.Cast<TreeNode>().Single(n => n.Text.EndsWith("Deployment"));
+        Assert.Empty(((IContextMenu)deployment.Tag).GetContextMenu().MenuItems);
     }
 
     [Fact]
@@ -135,6 +147,10 @@ public class MissionModelTests
         MissionUnit reloaded = reopened.Armies.GetArmy(2).GetGroup(0).Units[1];
         Assert.Equal(3, reloaded.CrewGroup.Units.Count);
         Assert.Equal("Rifleman", reloaded.CrewGroup.Units[0].BpSet.BpSetName.Value);
+        // A crew set larger than the current crew gives the set's full crew.
+        squad.CrewGroup.RemoveUnit(squad.CrewGroup.Units[2]);
+        squad.AddCrewFromCrewSet("Squad", "regular");
+        Assert.Equal(3, squad.CrewGroup.Units.Count);
     }
 
     [Fact]
@@ -247,6 +263,13 @@ public class MissionModelTests
         mission.MPType = Mission.eMPType.none;
         Assert.Equal(Mission.eMPType.none, mission.MPType);
         Assert.False(mission.Armies.GetArmy(1).IsMPPlayableArmy());
+
+        // A new mission whose only army was removed becomes multiplayer without a player army.
+        MissionSDI.CreateMission();
+        Mission created = MissionSDI.Mission;
+        created.Armies.RemoveArmy(created.Armies.GetArmy(1));
+        created.MPType = Mission.eMPType.ATTACK_DEFEND;
+        Assert.Equal(Mission.eMPType.ATTACK_DEFEND, created.MPType);
     }
 
     [Fact]
@@ -393,6 +416,10 @@ public class MissionModelTests
         Assert.NotNull(template.SelectSingleNode("/mission/rects/rect[@name='Rect_1']"));
         Assert.Equal(0, template.SelectNodes("/mission/army").Count);
         Assert.Equal(Mission.MissionTemplateType.NONE, Mission.TemplateType);
+        // A template save that fails leaves the next mission save whole.
+        Assert.ThrowsAny<Exception>(() => mission.SaveTemplate(Path.GetDirectoryName(armyFile), Mission.MissionTemplateType.ARMY_TEMPLATE));
+        Assert.Null(mission.Save());
+        Assert.NotNull(Mission.OpenMission(mission.FileName).GetRectByName("Rect_1"));
     }
 
     [Fact]

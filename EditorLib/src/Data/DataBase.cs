@@ -204,7 +204,7 @@ namespace Editor.Data
         {
             if (val.Length < 2 || val[0] != '"')
                 return val;
-            return "'" + val.Substring(1, val.Length - 2).Replace("\"\"", "\"").Replace("'", "''") + "'";
+            return "'" + Escape(val.Substring(1, val.Length - 2).Replace("\"\"", "\"")) + "'";
         }
 
         /// <summary>

@@ -217,16 +217,18 @@ public class GameDataTests
     }
 
     [Fact]
-    public void UnitLoad_SkipsUnknownParts_AndFailsWithoutBase()
+    public void UnitLoad_SkipsUnknownParts_AndFailsWithoutBaseOrOnABadValue()
     {
         string game = OpenGame();
         Write(game, "data/units/tanks/ger/broken/unit.ini", "[Base]\nClass UNIT\nName Broken\n\n[Odd]\nType Hovercraft\n\n[Hull]\nType Armored\n");
         Write(game, "data/units/tanks/ger/nobase/unit.ini", "[Other]\nClass UNIT\n");
+        Write(game, "data/units/tanks/ger/badcost/unit.ini", "[Base]\nClass UNIT\nName BadCost\nCost many\n");
 
         ACUnitData broken = ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/broken");
         Assert.Equal(Country.GER, broken.country);
         Assert.Equal(new[] { "Hull" }, broken.getPartList().allParts.Select(p => p.sectionName));
         Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/nobase"));
+        Assert.Null(ACUnitData.getOrCreateACUnitData("data/units/tanks/ger/badcost"));
     }
 
     [Fact]

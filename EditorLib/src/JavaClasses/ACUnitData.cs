@@ -143,8 +143,8 @@ namespace Editor.JavaClasses
 		}
 
 		/// <summary>
-		/// Reads the unit ini below the game data folder. It returns false only when the [Base]
-		/// section is missing.
+		/// Reads the unit ini below the game data folder. It returns false when the [Base]
+		/// section is missing or reading the unit fails.
 		/// </summary>
 		bool LoadFromIni()
 		{
@@ -335,8 +335,10 @@ namespace Editor.JavaClasses
 					_achier.LoadFromIni();
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Trace.TraceError("ACUnitData.LoadFromIni(): Loading failed: " + _fullName + ": " + ex.Message);
+				return false;
 			}
 			return true;
 		}

@@ -302,6 +302,9 @@ public class MissionGenTests
             Assert.InRange(unit.Azimuth, 0f, 90f);
             Assert.Equal("tanks", unit.Classification.Value);
         }
+        // Turning the fortifications at save passes over these units without data.
+        gen.UnitGenerator.Turn180Fortifications();
+        Assert.All(gen.Mission.AllUnits.Cast<MissionUnit>(), u => Assert.InRange(u.Azimuth, 0f, 90f));
         gen.Dispose();
     }
 

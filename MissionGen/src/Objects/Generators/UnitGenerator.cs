@@ -379,9 +379,9 @@ namespace MissionGen.Objects.Generators
         {
             foreach (MissionUnit unit in _owner.Mission.AllUnits)
             {
-                // Every unit must have data here; a unit whose Data is null is not skipped. The
-                // azimuth is not wrapped, so 270 becomes 450.
-                if (ClassificationTypes.fortification == unit.Data.unitClassification)
+                // A unit whose Data is null is skipped. The azimuth is not wrapped, so 270
+                // becomes 450.
+                if (unit.Data != null && ClassificationTypes.fortification == unit.Data.unitClassification)
                 {
                     unit.Azimuth += 180f;
                 }

@@ -264,6 +264,16 @@ public class MissionModelTests
         Assert.Equal(Mission.eMPType.none, mission.MPType);
         Assert.False(mission.Armies.GetArmy(1).IsMPPlayableArmy());
 
+        // Going back to multiplayer strips the player army's support groups; undoing it returns them.
+        MissionArmy player = mission.PlayerArmy;
+        Click(player, "Add New Support Group");
+        MissionGroup support = player.Groups.Cast<MissionGroup>().Single(g => g.SupportGroup);
+        Command_SetMPType toMP = new Command_SetMPType(mission, Mission.eMPType.none, Mission.eMPType.ATTACK_DEFEND);
+        toMP.Do(false);
+        Assert.DoesNotContain(support, player.Groups.Cast<MissionGroup>());
+        toMP.Undo(false);
+        Assert.Contains(support, player.Groups.Cast<MissionGroup>());
+
         // A new mission whose only army was removed becomes multiplayer without a player army.
         MissionSDI.CreateMission();
         Mission created = MissionSDI.Mission;

@@ -21,6 +21,7 @@ namespace MissionEditor.EditorLogic.Commands
 
 		private readonly IList<MissionGroup> _sleepingGroups = new List<MissionGroup>();
 		private readonly IList<MissionGroup> _restoredReserves = new List<MissionGroup>();
+		private readonly IList<MissionGroup> _removedSupportGroups = new List<MissionGroup>();
 
 		public Command_SetMPType( Mission mission, MissionEditor.Objects.Mission.eMPType oldValue, 
 			Mission.eMPType newValue)
@@ -102,6 +103,13 @@ namespace MissionEditor.EditorLogic.Commands
 
 			_mission.PlayerArmy = _playerArmy;
 
+			// The support groups taken out by an earlier MP switch go back to the player army.
+			foreach( MissionGroup group in _removedSupportGroups )
+			{
+				_playerArmy.AddGroup( group );
+			}
+			_removedSupportGroups.Clear();
+
 			_sleepingGroups.Clear();
 			foreach( MissionGroup group in _playerArmy.Groups )
 			{
@@ -148,6 +156,7 @@ namespace MissionEditor.EditorLogic.Commands
 
 
 			_restoredReserves.Clear();
+			_removedSupportGroups.Clear();
 
 			// Goes backwards because Remove takes the group out of the list being walked.
 			if( _playerArmy != null )
@@ -156,6 +165,7 @@ namespace MissionEditor.EditorLogic.Commands
 				MissionGroup group = (MissionGroup)_playerArmy.Groups[ i ];
 				if( group.SupportGroup )
 				{
+					_removedSupportGroups.Insert( 0, group );
 					group.Remove();
 				}
 			}

@@ -29,7 +29,8 @@ public class MissionEditorWindowTests : System.IDisposable
         Root.Instance.Init(false);
         MissionSDI.CloseMission();
         plugin = new MissionEditorPlugin();
-        _control = (MissionEditorControl)plugin.CreatePluginWindow(new Form());
+        // The editor's window size: a smaller one leaves the map view no room.
+        _control = (MissionEditorControl)plugin.CreatePluginWindow(new Form { ClientSize = new System.Drawing.Size(1024, 720) });
         return _control;
     }
 
